@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace FenveNix.NFTCommon.Puppets
+{
+    /// <summary>
+    /// The base class for a throwable weapon.
+    /// </summary>
+    public class ThrowablePuppet : ObjectPuppet
+    {
+    }
+}

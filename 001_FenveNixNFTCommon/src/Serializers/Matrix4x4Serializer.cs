@@ -1,0 +1,34 @@
+using System;
+using FenveNix.NFTCommon.Simplifiers;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace FenveNix.NFTCommon.Serializers
+{
+    /// <summary>
+    /// Converts a Matrix4x4 through SimpleMatrix4x4 using its implicit and explicit conversions.
+    /// </summary>
+    public class Matrix4x4Serializer : JsonConverter<Matrix4x4>
+    {
+        public override void WriteJson(JsonWriter writer, Matrix4x4 value, JsonSerializer serializer)
+        {
+            SimpleMatrix4x4 mat = value;
+            writer.WriteRawValue(JsonConvert.SerializeObject(mat));
+        }
+
+        public override Matrix4x4 ReadJson(JsonReader reader, Type objectType, Matrix4x4 existingValue, bool hasExistingValue,
+            JsonSerializer serializer)
+        {
+            if (reader.Value != null)
+            {
+                // The reader value is cast straight to SimpleMatrix4x4 rather than parsed as JSON
+                // text.
+                SimpleMatrix4x4 mat = (SimpleMatrix4x4)reader.Value;
+                return mat;
+            }
+
+            // A missing value yields an all-zero matrix, not the identity.
+            return new Matrix4x4();
+        }
+    }
+}

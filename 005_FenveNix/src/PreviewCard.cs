@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Common base so BigCarReview can keep number and word cards in one list.
+/// </summary>
+public class PreviewCard : MonoBehaviour
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Tooltip system component with no behaviour here.
+/// </summary>
+public class TooltipSystem : MonoBehaviour
+{
+    
+}
