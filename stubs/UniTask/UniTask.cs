@@ -12,7 +12,7 @@ namespace Cysharp.Threading.Tasks
     public enum PlayerLoopTiming { Initialization, EarlyUpdate, FixedUpdate, PreUpdate, Update, PreLateUpdate, PostLateUpdate }
 
     [AsyncMethodBuilder(typeof(CompilerServices.AsyncUniTaskMethodBuilder))]
-    public readonly struct UniTask
+    public readonly partial struct UniTask
     {
         private readonly Task task;
         public UniTask(Task task) { this.task = task; }
@@ -44,7 +44,7 @@ namespace Cysharp.Threading.Tasks
     }
 
     [AsyncMethodBuilder(typeof(CompilerServices.AsyncUniTaskMethodBuilder<>))]
-    public readonly struct UniTask<T>
+    public readonly partial struct UniTask<T>
     {
         private readonly Task<T> task;
         public UniTask(Task<T> task) { this.task = task; }
@@ -57,7 +57,7 @@ namespace Cysharp.Threading.Tasks
         public static implicit operator UniTask<T>(Task<T> task) => new UniTask<T>(task);
     }
 
-    public readonly struct SwitchAwaitable : INotifyCompletion
+    public readonly partial struct SwitchAwaitable : INotifyCompletion
     {
         private readonly SynchronizationContext target;
         public SwitchAwaitable(SynchronizationContext target) { this.target = target; }
@@ -75,14 +75,14 @@ namespace Cysharp.Threading.Tasks
         }
     }
 
-    public readonly struct ReturnToContext
+    public readonly partial struct ReturnToContext
     {
         private readonly SynchronizationContext context;
         public ReturnToContext(SynchronizationContext context) { this.context = context; }
         public SwitchAwaitable DisposeAsync() => new SwitchAwaitable(context ?? Engine.MainThread);
     }
 
-    public static class UniTaskExtensions
+    public static partial class UniTaskExtensions
     {
         public static UniTask AsUniTask(this Task task) => new UniTask(task);
         public static UniTask<T> AsUniTask<T>(this Task<T> task) => new UniTask<T>(task);
@@ -97,7 +97,7 @@ namespace Cysharp.Threading.Tasks
 
 namespace Cysharp.Threading.Tasks.CompilerServices
 {
-    public struct AsyncUniTaskMethodBuilder
+    public partial struct AsyncUniTaskMethodBuilder
     {
         private AsyncTaskMethodBuilder inner;
         public static AsyncUniTaskMethodBuilder Create() => new AsyncUniTaskMethodBuilder { inner = AsyncTaskMethodBuilder.Create() };
@@ -112,7 +112,7 @@ namespace Cysharp.Threading.Tasks.CompilerServices
             where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine => inner.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
     }
 
-    public struct AsyncUniTaskMethodBuilder<T>
+    public partial struct AsyncUniTaskMethodBuilder<T>
     {
         private AsyncTaskMethodBuilder<T> inner;
         public static AsyncUniTaskMethodBuilder<T> Create() => new AsyncUniTaskMethodBuilder<T> { inner = AsyncTaskMethodBuilder<T>.Create() };

@@ -64,7 +64,7 @@ namespace UnityEngine
         internal override bool IsEnabledSelf => enabledValue;
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed partial class Coroutine : YieldInstruction
     {
         internal IEnumerator routine;
         internal MonoBehaviour owner;

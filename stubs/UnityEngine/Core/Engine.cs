@@ -11,7 +11,7 @@ using System.Threading;
 
 namespace UnityEngine
 {
-    public static class Engine
+    public static partial class Engine
     {
         private sealed class Messages
         {

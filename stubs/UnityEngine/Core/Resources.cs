@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class TextAsset : Object
+    public partial class TextAsset : Object
     {
         private readonly byte[] data;
         public TextAsset() : this("") { }
@@ -18,7 +18,7 @@ namespace UnityEngine
         public override string ToString() => text;
     }
 
-    public class ScriptableObject : Object
+    public partial class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
         public static ScriptableObject CreateInstance(Type type)
@@ -31,7 +31,7 @@ namespace UnityEngine
         }
     }
 
-    public static class Resources
+    public static partial class Resources
     {
         private static readonly Dictionary<string, Func<Object>> builders = new Dictionary<string, Func<Object>>(StringComparer.OrdinalIgnoreCase);
         private static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);

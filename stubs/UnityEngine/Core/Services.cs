@@ -13,7 +13,7 @@ namespace UnityEngine
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum CursorLockMode { None, Locked, Confined }
 
-    public static class Debug
+    public static partial class Debug
     {
         public static bool isDebugBuild => false;
         public static void Log(object message) => Write(LogType.Log, message);
@@ -37,7 +37,7 @@ namespace UnityEngine
         }
     }
 
-    public static class Time
+    public static partial class Time
     {
         private static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         public static float timeScale { get; set; } = 1f;
@@ -59,7 +59,7 @@ namespace UnityEngine
         }
     }
 
-    public static class Application
+    public static partial class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
@@ -117,7 +117,7 @@ namespace UnityEngine
         public static void Quit() { QuitRequested = true; Engine.Quit(); }
     }
 
-    public static class PlayerPrefs
+    public static partial class PlayerPrefs
     {
         private static Dictionary<string, object> values;
         private static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
@@ -144,13 +144,13 @@ namespace UnityEngine
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
     }
 
-    public struct Resolution
+    public partial struct Resolution
     {
         public int width, height;
         public override string ToString() => $"{width} x {height}";
     }
 
-    public static class Screen
+    public static partial class Screen
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
@@ -160,13 +160,13 @@ namespace UnityEngine
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
     }
 
-    public static class Cursor
+    public static partial class Cursor
     {
         public static CursorLockMode lockState { get; set; }
         public static bool visible { get; set; } = true;
     }
 
-    public static class SystemInfo
+    public static partial class SystemInfo
     {
         public static string deviceUniqueIdentifier => Environment.MachineName + "-standin";
         public static string deviceName => Environment.MachineName;
@@ -179,7 +179,7 @@ namespace UnityEngine
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-    public struct Touch
+    public partial struct Touch
     {
         public int fingerId;
         public Vector2 position, deltaPosition;
@@ -187,14 +187,14 @@ namespace UnityEngine
         public int tapCount;
     }
 
-    public class Gyroscope
+    public partial class Gyroscope
     {
         public bool enabled { get; set; }
         public Quaternion attitude => Quaternion.identity;
     }
 
     // Fed by the host: keys and mouse buttons held, pressed and released this frame, the mouse position and scroll.
-    public static class Input
+    public static partial class Input
     {
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         private static Vector2 mouseDelta;

@@ -5,7 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Color : IEquatable<Color>, IFormattable
+    public partial struct Color : IEquatable<Color>, IFormattable
     {
         public float r, g, b, a;
 
@@ -47,7 +47,7 @@ namespace UnityEngine
     }
 
     [Serializable]
-    public struct Color32 : IFormattable
+    public partial struct Color32 : IFormattable
     {
         public byte r, g, b, a;
 
@@ -65,7 +65,7 @@ namespace UnityEngine
         }
     }
 
-    public static class ColorUtility
+    public static partial class ColorUtility
     {
         // Accepts "#RGB", "#RGBA", "#RRGGBB", "#RRGGBBAA" and Unity's named colours; hex needs the leading '#'.
         public static bool TryParseHtmlString(string htmlString, out Color color)

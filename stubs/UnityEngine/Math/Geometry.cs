@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Bounds : IEquatable<Bounds>, IFormattable
+    public partial struct Bounds : IEquatable<Bounds>, IFormattable
     {
         public Vector3 center, extents;
 
@@ -42,7 +42,7 @@ namespace UnityEngine
             $"Center: {center.ToString(format, formatProvider)}, Extents: {extents.ToString(format, formatProvider)}";
     }
 
-    public struct Ray : IFormattable
+    public partial struct Ray : IFormattable
     {
         Vector3 m_Origin, m_Direction;
 
@@ -59,7 +59,7 @@ namespace UnityEngine
     }
 
     // The plane holds the points p with Dot(normal, p) + distance == 0.
-    public struct Plane : IFormattable
+    public partial struct Plane : IFormattable
     {
         public Vector3 normal;
         public float distance;

@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Matrix4x4 : IEquatable<Matrix4x4>, IFormattable
+    public partial struct Matrix4x4 : IEquatable<Matrix4x4>, IFormattable
     {
         public float m00, m10, m20, m30;
         public float m01, m11, m21, m31;

@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Quaternion : IEquatable<Quaternion>, IFormattable
+    public partial struct Quaternion : IEquatable<Quaternion>, IFormattable
     {
         public const float kEpsilon = 0.000001f;
         public float x, y, z, w;

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Random (the Unity engine is not available here): the members the project calls.
 namespace UnityEngine
 {
-    public static class Random
+    public static partial class Random
     {
         static System.Random s_Random => System.Random.Shared;
 

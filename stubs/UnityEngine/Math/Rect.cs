@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Rect : IEquatable<Rect>, IFormattable
+    public partial struct Rect : IEquatable<Rect>, IFormattable
     {
         public float x, y, width, height;
 

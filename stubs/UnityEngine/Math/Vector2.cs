@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Vector2 : IEquatable<Vector2>, IFormattable
+    public partial struct Vector2 : IEquatable<Vector2>, IFormattable
     {
         public const float kEpsilon = 0.00001f;
         public float x, y;

@@ -5,7 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Vector2Int : IEquatable<Vector2Int>, IFormattable
+    public partial struct Vector2Int : IEquatable<Vector2Int>, IFormattable
     {
         public int x, y;
 
@@ -35,7 +35,7 @@ namespace UnityEngine
     }
 
     [Serializable]
-    public struct Vector3Int : IEquatable<Vector3Int>, IFormattable
+    public partial struct Vector3Int : IEquatable<Vector3Int>, IFormattable
     {
         public int x, y, z;
 

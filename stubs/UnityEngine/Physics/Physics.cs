@@ -9,7 +9,7 @@ namespace UnityEngine
     public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
     [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
 
-    public class Collider : Component
+    public partial class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
@@ -17,19 +17,19 @@ namespace UnityEngine
         public Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
-    public class BoxCollider : Collider
+    public partial class BoxCollider : Collider
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
     }
 
-    public class SphereCollider : Collider
+    public partial class SphereCollider : Collider
     {
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
     }
 
-    public class CapsuleCollider : Collider
+    public partial class CapsuleCollider : Collider
     {
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
@@ -37,13 +37,13 @@ namespace UnityEngine
         public int direction { get; set; } = 1;
     }
 
-    public class MeshCollider : Collider
+    public partial class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
         public bool convex { get; set; }
     }
 
-    public class Rigidbody : Component
+    public partial class Rigidbody : Component
     {
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
@@ -69,7 +69,7 @@ namespace UnityEngine
         public void MoveRotation(Quaternion r) => transform.rotation = r;
     }
 
-    public struct RaycastHit
+    public partial struct RaycastHit
     {
         public Vector3 point, normal;
         public float distance;
@@ -78,7 +78,7 @@ namespace UnityEngine
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
-    public struct LayerMask
+    public partial struct LayerMask
     {
         private int mask;
         public int value { get => mask; set => mask = value; }
@@ -98,7 +98,7 @@ namespace UnityEngine
         }
     }
 
-    public static class Physics
+    public static partial class Physics
     {
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public const int DefaultRaycastLayers = -5;

@@ -7,7 +7,7 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
-    public sealed class Shader : Object
+    public sealed partial class Shader : Object
     {
         private static readonly Dictionary<string, Shader> known = new Dictionary<string, Shader>();
         private static readonly List<string> ids = new List<string>();
@@ -50,7 +50,7 @@ namespace UnityEngine
         public int FindPropertyIndex(string name) => properties.FindIndex(p => p.name == name);
     }
 
-    public class Material : Object
+    public partial class Material : Object
     {
         private Shader shaderValue;
         private int? renderQueueValue;

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
 
-    public sealed class Mesh : Object
+    public sealed partial class Mesh : Object
     {
         private readonly List<int[]> submeshes = new List<int[]> { new int[0] };
 
@@ -79,13 +79,13 @@ namespace UnityEngine
         public void UploadMeshData(bool markNoLongerReadable) { }
     }
 
-    public struct BoneWeight
+    public partial struct BoneWeight
     {
         public float weight0, weight1, weight2, weight3;
         public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
     }
 
-    public sealed class MeshFilter : Component
+    public sealed partial class MeshFilter : Component
     {
         public Mesh sharedMesh { get; set; }
         public Mesh mesh
@@ -95,7 +95,7 @@ namespace UnityEngine
         }
     }
 
-    public class Renderer : Component
+    public partial class Renderer : Component
     {
         private Material[] materialSlots = new Material[0];
         public bool enabled { get; set; } = true;
@@ -134,9 +134,9 @@ namespace UnityEngine
         public void GetSharedMaterials(List<Material> m) { m.Clear(); m.AddRange(materialSlots); }
     }
 
-    public sealed class MeshRenderer : Renderer { }
+    public sealed partial class MeshRenderer : Renderer { }
 
-    public sealed class SkinnedMeshRenderer : Renderer
+    public sealed partial class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
         public Transform rootBone { get; set; }

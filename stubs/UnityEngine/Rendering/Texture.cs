@@ -10,7 +10,7 @@ namespace UnityEngine
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
 
-    public class Texture : Object
+    public partial class Texture : Object
     {
         public virtual int width { get; protected set; }
         public virtual int height { get; protected set; }
@@ -18,7 +18,7 @@ namespace UnityEngine
         public TextureWrapMode wrapMode { get; set; }
     }
 
-    public class Texture2D : Texture
+    public partial class Texture2D : Texture
     {
         private Color32[] pixels;
 
@@ -114,7 +114,7 @@ namespace UnityEngine
         }
     }
 
-    public class Sprite : Object
+    public partial class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }

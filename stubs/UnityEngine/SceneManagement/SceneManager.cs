@@ -8,7 +8,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
 
-    public struct Scene
+    public partial struct Scene
     {
         internal int handle;
         public string name => SceneManager.NameOf(handle);
@@ -27,7 +27,7 @@ namespace UnityEngine.SceneManagement
         public override int GetHashCode() => handle;
     }
 
-    public static class SceneManager
+    public static partial class SceneManager
     {
         private static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         private static readonly List<string> names = new List<string> { null };
