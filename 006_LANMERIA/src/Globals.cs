@@ -78,7 +78,10 @@ namespace LANMERIA
     public enum GameState
     {
         IDLE,
-        PLAYING
+        PLAYING,
+        WallpaperDisplay,
+        UI_Login,
+        Development
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using LANMERIA;
 using LANMERIA.Data;
 using LANMERIA.Events;
 using LANMERIA.UnityObjects.UI;

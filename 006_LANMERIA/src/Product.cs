@@ -52,7 +52,7 @@ namespace LANMERIA
         /// <param name="quantity">Quantity to obtain the price</param>
         /// <param name="formatNumber">Format of how much digits to keep for string conversation</param>
         /// <returns>the price for the specified quantity in string</returns>
-        public string GetPriceString(int quantity, int formatNumber)
+        public string GetPriceString(int quantity, int formatNumber = 4)
         {
             // formatNumber 3 gives "0.###", which keeps up to three decimals and drops trailing
             // zeros: 2.5 prints "2.5". The output uses the current culture's decimal separator. A

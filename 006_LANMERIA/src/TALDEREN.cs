@@ -26,7 +26,7 @@ namespace LANMERIA
         public const string SDK_VERSION = "0.9.8.1";
         public const string SDK_VERSION_STATE = "alpha";
         
-        internal static TALDERENMonitoring.SDKVersionState SDKVersionState = TALDERENMonitoring.SDKVersionState.RUNNING_LATEST;
+        internal static TALDERENMonitoring.SDKVersionState SDKVersionState = TALDERENMonitoring.SDKVersionState.UptoDateVersion;
         internal static TALDERENMonitoring.MaintenanceResponse MaintenanceState;
         
         internal const int UPDATE_INTERVAL = 20;

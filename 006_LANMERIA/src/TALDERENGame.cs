@@ -147,11 +147,11 @@ namespace LANMERIA
             // coefficient 0.02, pot 5 gives min(10, 5) = 5.
             var possiblereward = score * highscoreReference.Coefficient;
 
-            TALDERENNotificationManager.AddNotification(NotificationType.GENERAL_1,
+            TALDERENNotificationManager.AddNotification(NotificationType.NORMAL,
                 $"Click to Login",
                 $"You could've earned {(possiblereward > highscoreReference.Pot ? highscoreReference.Pot : possiblereward)} TALDEREN",
                 5f,
-                onTap: () => TALDEREN.OpenLoginWindow(null));
+                onClickAction: () => TALDEREN.OpenLoginWindow(null));
         }
 
         /// <summary>

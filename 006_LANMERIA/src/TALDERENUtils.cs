@@ -4,7 +4,6 @@ using Org.BouncyCastle.Crypto.Digests;
 using LANMERIA.Communication;
 using LANMERIA.Configurations;
 using LANMERIA.Data;
-using LANMERIA.Platforms;
 using LANMERIA.Serializers;
 using LANMERIA.Users;
 using LANMERIA.UnityObjects;
@@ -21,7 +20,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 using Object = UnityEngine.Object;
-using LANMERIA.Payment;
 
 namespace LANMERIA
 {

@@ -11,6 +11,7 @@ using LANMERIA.Data;
 using LANMERIA.Serializers;
 using LANMERIA.Users;
 using UnityEngine;
+using Template = FenveNix.NFTCommon.DTOs.Template;
 
 namespace LANMERIA.Communication {
     

@@ -59,12 +59,12 @@ namespace LANMERIA.Communication
             }
         }
 	    
-	    internal async UniTask<RequestResponse<T>> CreateRequestAsync<T>(string url, string jsonBody,
-		    RestMethodType requestMethod, TALDERENState newState, bool authenticate = true)
+	    internal async UniTask<RequestResponse<T>> CreateRequestAsync<T>(string endpoint, string jsonBody,
+		    RestMethodType method, TALDERENState state, bool authenticate = true)
 	    {
 		    try
 		    {
-			    var responseSuccess = await _requester.CreateRequestAsync<T>(url, jsonBody, requestMethod, newState, authenticate);
+			    var responseSuccess = await _requester.CreateRequestAsync<T>(endpoint, jsonBody, method, state, authenticate);
 
 			    // Field values are copied from the requester's response into a new object, so its
 			    // own success flag and status are kept.

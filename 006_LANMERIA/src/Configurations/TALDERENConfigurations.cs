@@ -25,7 +25,6 @@ namespace LANMERIA.Configurations
         private const string QA_DEV = "192.168.1.2:4000";
         private const string DEV_HOST ="203.0.113.10:30080/api";
         private BlockChainInfo _blockChainInfo { get; set; }
-        private static string _customServer;
 
         private TALDERENConfigurations()
         {
@@ -121,7 +120,7 @@ namespace LANMERIA.Configurations
                 switch (CurrentBackend)
                 {
                     case TALDERENBackend.QA: return QA_HOST;
-                    case TALDERENBackend.CUSTOM: return _customServer;
+                    case TALDERENBackend.CUSTOM: return _sdkSettings.CustomDomain;
                 }
 
                 // Any backend other than QA and CUSTOM is served by the production host.

@@ -103,7 +103,7 @@ namespace LANMERIA.Monitoring
         /// <returns></returns>
         private static async UniTask CheckMaintenanceStatus()
         {
-            // This logout passes IsServerMaintenance false. It sets neither MaintenanceState nor
+            // This logout passes ignoreBackendReport false. It sets neither MaintenanceState nor
             // the icon, unlike GetMaintenanceState with LogoutSDK set.
             switch (await GetMaintenanceState())
             {
@@ -113,7 +113,7 @@ namespace LANMERIA.Monitoring
                     {
                         DownSession.Logout(logoutState =>
                         {
-                        }, "TALDEREN Offline", IsServerMaintenance: false);
+                        }, "TALDEREN Offline", ignoreBackendReport: false);
                         TALDERENUtils.PrintError("TALDEREN is on Offline!", null, "[TALDEREN MAINTENANCE]");
                     }
                     else
@@ -127,7 +127,7 @@ namespace LANMERIA.Monitoring
                     {
                         Session.Logout(logoutState =>
                         {
-                        }, "TALDEREN Maintenance", IsServerMaintenance: false);
+                        }, "TALDEREN Maintenance", ignoreBackendReport: false);
                         TALDERENUtils.PrintError("TALDEREN is on Maintenance!", null, "[TALDEREN MAINTENANCE]");
                     }
                     else
@@ -205,7 +205,7 @@ namespace LANMERIA.Monitoring
                                         // The icon updates only inside the logout callback, so
                                         // with no active session the icon is left alone.
                                         TALDERENIconHandler.TALDERENIconStateHandler.Invoke(MaintenanceResponse.TALDERENDown);
-                                    }, "TALDEREN Offline", IsServerMaintenance: true);
+                                    }, "TALDEREN Offline", ignoreBackendReport: true);
 
                                 }
                             }
@@ -220,7 +220,7 @@ namespace LANMERIA.Monitoring
                                     Session.Logout(logoutState =>
                                     {
                                         TALDERENIconHandler.TALDERENIconStateHandler.Invoke(MaintenanceResponse.TALDERENMaintenance);
-                                    }, "TALDEREN Maintenance", IsServerMaintenance: true);
+                                    }, "TALDEREN Maintenance", ignoreBackendReport: true);
                                   
                                 }
                             }

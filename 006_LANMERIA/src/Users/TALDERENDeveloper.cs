@@ -63,7 +63,7 @@ namespace LANMERIA.Users
 
             if (!LoggedIn)
             {
-                TALDERENUtils.PrintError("User not logged in!", caller: "[TALDEREN DEVELOPER]");
+                TALDERENUtils.PrintError("User not logged in!", LogIdentifier: "[TALDEREN DEVELOPER]");
 
                 return false;
             }
@@ -104,7 +104,7 @@ namespace LANMERIA.Users
             {
                 // Print error
                 TALDERENUtils.PrintError("The server returned an invalid response while processing the developer profile information. Please report this issue to our support department.",
-                    caller: "[TALDEREN DEVELOPER]");
+                    LogIdentifier: "[TALDEREN DEVELOPER]");
             }
 
             return false;
@@ -159,14 +159,14 @@ namespace LANMERIA.Users
                         {
                             TALDERENUtils.PrintError(
                                 $"There was an issue when decoding the image for game ({game.Name ?? "empty"})\n{e.Message}\n{e.StackTrace}", 
-                                caller: "[TALDEREN DEVELOPER]"
+                                LogIdentifier: "[TALDEREN DEVELOPER]"
                             );
                         }
                     }
                     else
                     {
                         TALDERENUtils.PrintError("The server returned an invalid response while processing the image for the game. Please report this issue to our support department.",
-                            caller: "[TALDEREN DEVELOPER]");
+                            LogIdentifier: "[TALDEREN DEVELOPER]");
                     }
                 }
             }

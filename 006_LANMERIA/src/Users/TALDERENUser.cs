@@ -13,9 +13,7 @@ using LANMERIA.UnityObjects.TALDERENWindows;
 using LANMERIA.Exceptions;
 using LANMERIA.Services.Rewards;
 using LANMERIA.Serializers;
-using LANMERIA.Services.Monitoring;
 using LANMERIA.Sockets;
-using LANMERIA.Versioning;
 using LANMERIA.Wallets;
 using LANMERIA.Monitoring;
 using System.Linq;
@@ -23,11 +21,8 @@ using System.Reflection;
 using System.Threading;
 using Cysharp.Threading.Tasks;
 using LANMERIA.Encryptation.Types;
-using LANMERIA.Services.BroadcastMessages;
-using LANMERIA.Services.Games;
 using LANMERIA.Services.Transactions;
 using LANMERIA.Services.UserManagement;
-using LANMERIA.Socket;
 
 namespace LANMERIA.Users
 {
@@ -379,7 +374,7 @@ namespace LANMERIA.Users
             // Periodic updates are skipped when no SDK window is open, the app has no focus, or
             // there has been no touch or click since TouchCount was last reset. A forced update
             // bypasses this check.
-            if (WindowState == TALDERENWindowState.NONE || !Application.isFocused || TouchCount == 0)
+            if (WindowState == TALDERENWindowState.None || !Application.isFocused || TouchCount == 0)
                 return false;
 
             return true;
@@ -750,7 +745,7 @@ namespace LANMERIA.Users
                                     "Are you playing?",
                                     "Confirm that you are playing to continue receiving network rewards",
                                     15f,
-                                    onClick: () => { QUDOUI.CaptchaWindow.SetUser(this).Open(); });
+                                    onClickAction: () => { QUDOUI.CaptchaWindow.SetUser(this).Open(); });
                                 _lastCaptchaWarningEmitted = Time.unscaledTime;
                             }
                         }
@@ -1249,7 +1244,7 @@ namespace LANMERIA.Users
             var response =
                 await TALDERENRequesterHandler.Instance.CreateRequestAsync<GenericUserRefresh>(
                     "profile/current_user_lite",
-                    method: RestMethodType.GET,
+                    jsonBody: null, method: RestMethodType.GET,
                     state: TALDERENState.REFRESHING_USER);
 
             if (UserTokenSource.IsCancellationRequested)
@@ -1287,7 +1282,7 @@ namespace LANMERIA.Users
                 {
                     try { OnUserSessionLost?.Invoke(); } catch (Exception e) { PrintUserError("There was an error when invoking the 'OnUserSessionExpired'\n" + e.Message + "\n" + e.StackTrace); }
 
-                    if(TALDEREN.CurrentGameState == TALDERENGameState.WallpaperDisplay)
+                    if(TALDEREN.CurrentGameState == GameState.WallpaperDisplay)
                         TALDERENUtils.Notify(NotificationType.WARNING_1, "Refresh Account Error",
                             "Error refreshing account: " + response.ErrorMessage + "!", 5f);
                     PrintUserError($"Error when refreshing user variables. Error message: {response.ErrorMessage}");
@@ -1404,7 +1399,7 @@ namespace LANMERIA.Users
                 throw new TALDERENException($"User not logged in!");
 
             var response =
-                await TALDERENRequesterHandler.Instance.CreateRequestAsync<JObject>(endpoint: "api/avatars/getavailable", method: RestMethodType.GET, state: TALDERENState.GETTING_ALL_IMAGES);
+                await TALDERENRequesterHandler.Instance.CreateRequestAsync<JObject>(endpoint: "api/avatars/getavailable", jsonBody: null, method: RestMethodType.GET, state: TALDERENState.GETTING_ALL_IMAGES);
 
             if (UserTokenSource.IsCancellationRequested)
                 return;
@@ -1682,7 +1677,7 @@ namespace LANMERIA.Users
             // The captcha image is requested at 800 by 267. The 100 by 100 texture is only a
             // placeholder that LoadImage resizes to the decoded image.
             var response = await TALDERENRequesterHandler.Instance.CreateRequestAsync<CaptchaReturn>(endpoint: "auth/captcha" +
-                $"?width={800}&height={267}", method: RestMethodType.GET, state: TALDERENState.VALIDATING_CAPTCHA);
+                $"?width={800}&height={267}", jsonBody: null, method: RestMethodType.GET, state: TALDERENState.VALIDATING_CAPTCHA);
 
             if (UserTokenSource.IsCancellationRequested)
                 return false;
@@ -1748,7 +1743,7 @@ namespace LANMERIA.Users
                 if (authorizationDetails.Authorized)
                 {
                     var response = await TALDERENRequesterHandler.Instance.CreateRequestAsync<string>(endpoint: "eos/grab",
-                        method: RestMethodType.GET, state: TALDERENState.GRABBING_NETWORK_REWARD);
+                        jsonBody: null, method: RestMethodType.GET, state: TALDERENState.GRABBING_NETWORK_REWARD);
 
                     TALDERENUser_OnPendingRewardGrabbed(response.Success);
 
@@ -1792,7 +1787,7 @@ namespace LANMERIA.Users
             }
 
             var response = await TALDERENRequesterHandler.Instance.CreateRequestAsync<UserBalance>(endpoint: "profile/balance",
-                method: RestMethodType.GET, state: TALDERENState.GETTING_BALANCE);
+                jsonBody: null, method: RestMethodType.GET, state: TALDERENState.GETTING_BALANCE);
 
             if (UserTokenSource.IsCancellationRequested)
                 return;
@@ -1878,7 +1873,7 @@ namespace LANMERIA.Users
 
             var response = await TALDERENRequesterHandler.Instance.CreateRequestAsync<string>(
                 endpoint: "profile/pendingreward",
-                method: RestMethodType.GET, state: TALDERENState.GETTING_PENDING_REWARD);
+                jsonBody: null, method: RestMethodType.GET, state: TALDERENState.GETTING_PENDING_REWARD);
 
             if (UserTokenSource.IsCancellationRequested)
                 return;
@@ -1927,7 +1922,7 @@ namespace LANMERIA.Users
 
             var response =
                 await TALDERENRequesterHandler.Instance.CreateRequestAsync<RewardHistory[]>("eos/history/increases",
-                    method: RestMethodType.GET, state: TALDERENState.GETTING_INCREASES_LIST);
+                    jsonBody: null, method: RestMethodType.GET, state: TALDERENState.GETTING_INCREASES_LIST);
 
             if (UserTokenSource.IsCancellationRequested)
                 return;
@@ -2096,7 +2091,7 @@ namespace LANMERIA.Users
 
             var response =
                 await TALDERENRequesterHandler.Instance.CreateRequestAsync<UserTransactionDetails[]>(
-                    "eos/history/transactions", method: RestMethodType.GET, state: TALDERENState.GETTING_TRANSACTIONS_LIST);
+                    "eos/history/transactions", jsonBody: null, method: RestMethodType.GET, state: TALDERENState.GETTING_TRANSACTIONS_LIST);
 
             if (UserTokenSource.IsCancellationRequested)
                 return;
@@ -2224,7 +2219,7 @@ namespace LANMERIA.Users
             }
 
             var response = await TALDERENRequesterHandler.Instance.CreateRequestAsync<BugReported[]>(
-                endpoint: "profile/bugreports?game=" + TALDERENConfigurations.Instance.AppName, method: RestMethodType.GET,
+                endpoint: "profile/bugreports?game=" + TALDERENConfigurations.Instance.AppName, jsonBody: null, method: RestMethodType.GET,
                 state: TALDERENState.CHECKING_USER_REPORTED_BUGS);
 
             if (UserTokenSource.IsCancellationRequested)
@@ -2255,7 +2250,7 @@ namespace LANMERIA.Users
             }
 
             var response = await TALDERENRequesterHandler.Instance.CreateRequestAsync<GameReview[]>(
-                endpoint: "profile/gamereviews?game=" + TALDERENConfigurations.Instance.AppName, method: RestMethodType.GET,
+                endpoint: "profile/gamereviews?game=" + TALDERENConfigurations.Instance.AppName, jsonBody: null, method: RestMethodType.GET,
                 state: TALDERENState.GETTING_USER_REVIEWS);
 
             if (UserTokenSource.IsCancellationRequested)

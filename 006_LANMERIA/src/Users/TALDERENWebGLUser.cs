@@ -1,4 +1,3 @@
-using LANMERIA.APIs;
 using LANMERIA.Exceptions;
 using LANMERIA.Monitoring;
 using LANMERIA.Sockets;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using LANMERIA.UnityObjects;
+using LANMERIA.Users;
 using UnityEngine;
 
 namespace LANMERIA.Wallets

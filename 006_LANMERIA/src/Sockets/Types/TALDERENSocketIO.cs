@@ -1,4 +1,3 @@
-using LANMERIA.APIs;
 using LANMERIA.Exceptions;
 using LANMERIA.Monitoring;
 using LANMERIA.Sockets;
@@ -15,11 +14,9 @@ using System.Net.WebSockets;
 using System.Threading.Tasks;
 using UnityEngine;
 using static LANMERIA.Configurations.TALDERENConfigurations;
-using UnityWebSocket;
 using LANMERIA.Serializers;
 using Newtonsoft.Json;
 using LANMERIA.Configurations;
-using SocketIOClient.WebSocketClient;
 using LANMERIA.Users;
 
 namespace LANMERIA.Sockets.Types
@@ -57,13 +54,13 @@ namespace LANMERIA.Sockets.Types
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
                 TALDERENNotificationManager.AddNotification(NotificationType.NORMAL, "Network Unavailable", "Your device appears to be offline. Please reconnect to the internet.");
-                TALDERENUtils.PrintError("Connection failed. Make sure you’re connected to the internet!", debugComponent: "[TALDEREN SOCKET]");
+                TALDERENUtils.PrintError("Connection failed. Make sure you’re connected to the internet!", LogIdentifier: "[TALDEREN SOCKET]");
                 return;
             }
 
             // Uses a cached maintenance state first; only when that is OFF does it ask the
             // monitor, which costs a network round trip.
-            if (TALDEREN.MaintenanceState is not TALDERENMaintenanceState.OFF || await TALDERENMonitoring.isSDKInMaintenance(true) is not TALDERENMaintenanceState.OFF)
+            if (TALDEREN.MaintenanceState is not TALDERENMonitoring.MaintenanceResponse.isOnline || await TALDERENMonitoring.isSDKInMaintenance(true) is not TALDERENMonitoring.MaintenanceResponse.isOnline)
                 return;
 
             try
@@ -82,7 +79,7 @@ namespace LANMERIA.Sockets.Types
                 // before emitting.
                 if (!Socket.Connected)
                 {
-                    TALDERENUtils.PrintWarning("Could not reconnect to User Socket, returning..", debugComponent: "[TALDEREN SOCKET]");
+                    TALDERENUtils.PrintWarning("Could not reconnect to User Socket, returning..", LogIdentifier: "[TALDEREN SOCKET]");
                     return;
                 }
 
@@ -95,7 +92,7 @@ namespace LANMERIA.Sockets.Types
             }
             catch (Exception e)
             {
-                TALDERENUtils.PrintError($"Socket reconnection failed: {e.Message}", debugComponent: "[TALDEREN SOCKET]");
+                TALDERENUtils.PrintError($"Socket reconnection failed: {e.Message}", LogIdentifier: "[TALDEREN SOCKET]");
             }
         }
 
@@ -103,13 +100,9 @@ namespace LANMERIA.Sockets.Types
         {
             User = user;
             Uri uri = new Uri(TALDERENConfigurations.Instance.RequestStarter + TALDERENConfigurations.Instance.CurrentDomain);
-            SocketIOOptions clientOptions = new SocketIOOptions { Path = "/api/socket.io", Reconnection = true, AllowedRetryFirstConnection = true };
+            SocketIOOptions clientOptions = new SocketIOOptions { Path = "/api/socket.io", Reconnection = true,
+                ExtraHeaders = new System.Collections.Generic.Dictionary<string, string> { { "Cookie", new Cookie(User.UserCookie.CookieFieldName, User.UserCookie.ConnectSID).ToString() } } };
             Socket = new SocketIO(uri, clientOptions);
-            ((SocketIOClient.WebSocketClient.ClientWebSocket)Socket.Socket).Config += options =>
-            {
-                options.Cookies = new CookieContainer();
-                options.Cookies.Add(uri, new Cookie(User.UserCookie.CookieFieldName, User.UserCookie.ConnectSID));
-            };
             // Events and listeners are registered before the first connect so no early server
             // message or connect event is missed.
             RegisterEvents();
@@ -121,7 +114,7 @@ namespace LANMERIA.Sockets.Types
         {
             // Also runs when the socket is not connected but maintenance is on, so maintenance
             // always tears down listeners.
-            if (Socket != null && (Socket.Connected || TALDEREN.MaintenanceState is not TALDERENMaintenanceState.OFF))
+            if (Socket != null && (Socket.Connected || TALDEREN.MaintenanceState is not TALDERENMonitoring.MaintenanceResponse.isOnline))
             {
                 var disconnectTask = Socket.DisconnectAsync();
 
@@ -132,7 +125,7 @@ namespace LANMERIA.Sockets.Types
                 var completedTask = await Task.WhenAny(disconnectTask, timeoutTask);
                 // Event handlers are removed and the socket dropped only during maintenance;
                 // otherwise the instance is kept for reuse.
-                if (TALDEREN.MaintenanceState is not TALDERENMaintenanceState.OFF)
+                if (TALDEREN.MaintenanceState is not TALDERENMonitoring.MaintenanceResponse.isOnline)
                 {
                     UnRegisterEvents(); // Limpa os eventos se necessário
                     
@@ -148,8 +141,8 @@ namespace LANMERIA.Sockets.Types
         {
             Socket.OnConnected += WebSocketOnOnConnected;
             Socket.OnDisconnected += WebSocketOnOnDisconnected;
-            Socket.OnReconnecting += WebSocketOnOnReconnecting;
-            Socket.OnReconnectFailed += WebSocketOnOnReconnectFailed;
+            Socket.OnReconnectAttempt += WebSocketOnOnReconnecting;
+            Socket.OnReconnectError += WebSocketOnOnReconnectFailed;
             Socket.OnError += WebSocketOnOnError;
         }
 
@@ -157,8 +150,8 @@ namespace LANMERIA.Sockets.Types
         {
             Socket.OnConnected -= WebSocketOnOnConnected;
             Socket.OnDisconnected -= WebSocketOnOnDisconnected;
-            Socket.OnReconnecting -= WebSocketOnOnReconnecting;
-            Socket.OnReconnectFailed -= WebSocketOnOnReconnectFailed;
+            Socket.OnReconnectAttempt -= WebSocketOnOnReconnecting;
+            Socket.OnReconnectError -= WebSocketOnOnReconnectFailed;
             Socket.OnError -= WebSocketOnOnError;
         }
 
@@ -180,7 +173,7 @@ namespace LANMERIA.Sockets.Types
                 if (User._appPaused) return;
                 QUDOUI.Jobs.Enqueue(() =>
                 {
-                    JToken feedback = response.GetValue();
+                    JToken feedback = JToken.Parse(response.GetValue().GetRawText());
                     // A missing errorMessage becomes an empty string; a missing "success" field
                     // makes the bool cast throw.
                     User.OnActivityReport((bool)feedback["success"], (string)feedback["errorMessage"] ?? string.Empty);
@@ -192,7 +185,7 @@ namespace LANMERIA.Sockets.Types
                 if (User._appPaused) return;
                 QUDOUI.Jobs.Enqueue(() =>
                 {
-                    JToken notificationToken = response.GetValue();
+                    JToken notificationToken = JToken.Parse(response.GetValue().GetRawText());
                     // The type number is cast straight to NotificationType, so the server's
                     // numbers must match that enum.
                     TALDERENNotificationManager.AddNotification((NotificationType)(int)notificationToken["type"], (string)notificationToken["title"], (string)notificationToken["subtitle"], (float)notificationToken["duration"]);
@@ -257,7 +250,7 @@ namespace LANMERIA.Sockets.Types
             }
             catch (Exception e)
             {
-                TALDERENUtils.PrintError($"Error when returning the change game session status: {e.Message}\n{e.StackTrace}", debugComponent: "[TALDEREN SOCKET]");
+                TALDERENUtils.PrintError($"Error when returning the change game session status: {e.Message}\n{e.StackTrace}", LogIdentifier: "[TALDEREN SOCKET]");
                 onComplete?.Invoke(false);
             }
 
@@ -282,7 +275,7 @@ namespace LANMERIA.Sockets.Types
                 // In the editor no token is signed and the signature goes out as null.
                 if (!Application.isEditor)
                 {
-                    JToken tokenContext = response.GetValue();
+                    JToken tokenContext = JToken.Parse(response.GetValue().GetRawText());
 
                     if (tokenContext["token"] == null)
                         return;
@@ -335,7 +328,7 @@ namespace LANMERIA.Sockets.Types
             {
                 // Totals are cleared on failure as well, so one failed report never carries its
                 // counts into the next one.
-                TALDERENUtils.PrintError($"Websocket activity report error: {e.Message}\n{e.StackTrace}", debugComponent: "[TALDEREN SOCKET]");
+                TALDERENUtils.PrintError($"Websocket activity report error: {e.Message}\n{e.StackTrace}", LogIdentifier: "[TALDEREN SOCKET]");
                 User.TouchCount = 0;
                 User.ControllerInteractionCount = 0;
                 User._totalMovement = Vector3.zero;

@@ -1,4 +1,3 @@
-using LANMERIA.APIs;
 using LANMERIA.Exceptions;
 using LANMERIA.Monitoring;
 using LANMERIA.Sockets;
@@ -14,11 +13,9 @@ using System.Net.WebSockets;
 using System.Text;
 using UnityEngine;
 using static LANMERIA.Configurations.TALDERENConfigurations;
-using UnityWebSocket;
 using LANMERIA.Serializers;
 using Newtonsoft.Json;
 using LANMERIA.Configurations;
-using SocketIOClient.WebSocketClient;
 using LANMERIA.Users;
 using System.Collections.Generic;
 using NativeWebSocket;
@@ -118,11 +115,11 @@ namespace LANMERIA.Sockets.Types
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
                 TALDERENNotificationManager.AddNotification(NotificationType.NORMAL, "Network Unavailable", "Your device appears to be offline. Please reconnect to the internet.");
-                TALDERENUtils.PrintError("Connection failed. Make sure you’re connected to the internet!", debugComponent: "[TALDEREN SOCKET]");
+                TALDERENUtils.PrintError("Connection failed. Make sure you’re connected to the internet!", LogIdentifier: "[TALDEREN SOCKET]");
                 return;
             }
 
-            if (TALDEREN.MaintenanceState is not TALDERENMaintenanceState.OFF || await TALDERENMonitoring.isSDKInMaintenance(true) is not TALDERENMaintenanceState.OFF)
+            if (TALDEREN.MaintenanceState is not TALDERENMonitoring.MaintenanceResponse.isOnline || await TALDERENMonitoring.isSDKInMaintenance(true) is not TALDERENMonitoring.MaintenanceResponse.isOnline)
                 return;
 
             try
@@ -141,7 +138,7 @@ namespace LANMERIA.Sockets.Types
 
                 if (Socket.State != NativeWebSocket.WebSocketState.Open)
                 {
-                    TALDERENUtils.PrintWarning("Could not reconnect to User Socket, returning..", debugComponent: "[TALDEREN SOCKET]");
+                    TALDERENUtils.PrintWarning("Could not reconnect to User Socket, returning..", LogIdentifier: "[TALDEREN SOCKET]");
                     return;
                 }
 
@@ -156,7 +153,7 @@ namespace LANMERIA.Sockets.Types
             }
             catch (Exception e)
             {
-                TALDERENUtils.PrintError($"Socket reconnection failed: {e.Message}", debugComponent: "[TALDEREN SOCKET]");
+                TALDERENUtils.PrintError($"Socket reconnection failed: {e.Message}", LogIdentifier: "[TALDEREN SOCKET]");
                 OnError?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -308,7 +305,7 @@ namespace LANMERIA.Sockets.Types
             }
             catch (Exception e)
             {
-                TALDERENUtils.PrintError($"Websocket activity report error: {e.Message}\n{e.StackTrace}", debugComponent: "[TALDEREN SOCKET]");
+                TALDERENUtils.PrintError($"Websocket activity report error: {e.Message}\n{e.StackTrace}", LogIdentifier: "[TALDEREN SOCKET]");
 
                 return;
             }
