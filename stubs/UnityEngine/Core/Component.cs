@@ -70,6 +70,8 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal bool done;
         internal object waiting;
+        internal int steppedFrame;
+        internal bool started;
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; }
     }
 

@@ -179,8 +179,10 @@ namespace UnityEngine
         // Runs a coroutine until its next yield; returns whether it moved on.
         private static void Step(Coroutine co)
         {
-            if (co.done) return;
+            if (co.done || co.steppedFrame == Time.frameCount && co.started) return;
             if (!Ready(co.waiting)) return;
+            co.started = true;
+            co.steppedFrame = Time.frameCount;
             co.waiting = null;
             try
             {

@@ -197,9 +197,11 @@ namespace UnityEngine
             if (destroyed) return;
             if (activeInHierarchy) Engine.HierarchyActivationChanged(this, false);
             foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
-            foreach (Component c in components.ToArray()) Engine.DestroyComponent(c);
-            transform.SetParent(null, false);
+            foreach (Component c in components.ToArray())
+                if (!(c is Transform)) Engine.DestroyComponent(c);
             destroyed = true;
+            transform.destroyed = true;
+            transform.SetParent(null, false);
             All.Remove(this);
         }
     }

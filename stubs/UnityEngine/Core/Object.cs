@@ -126,7 +126,7 @@ namespace UnityEngine
                 }
                 else t.SetParent(parent, false);
             }
-            foreach (var pair in map)
+            foreach (var pair in map.ToArray())
                 if (pair.Value is Component c && !(c is Transform)) CopyFields(pair.Key, c, map);
             clone.OnCreated();
             return original is Component ? (Object)map[original] : clone;
@@ -172,7 +172,7 @@ namespace UnityEngine
                 foreach (object item in list) copy.Add(CloneValue(item, map));
                 return copy;
             }
-            if (type.IsValueType || !type.IsSerializable && type.GetCustomAttribute<SerializableAttribute>() == null) return value;
+            if (type.IsValueType || type.GetCustomAttribute<SerializableAttribute>() == null) return value;
             object clone = RuntimeHelpers.GetUninitializedObject(type);
             map[value] = clone;
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
