@@ -1,0 +1,65 @@
+// Stand-in for UnityEngine.Animator and RuntimeAnimatorController (the Unity engine is not available here): the Animator keeps the triggers,
+// bools and floats set on it; no clip is played, but a trigger whose state turns the object on or off (a clip keying its active state,
+// as the controller asset tells) does so on the next frame, and is then consumed.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class RuntimeAnimatorController : Object
+    {
+        internal readonly Dictionary<int, bool> activeAfterTrigger = new Dictionary<int, bool>();
+
+        /// <summary>A controller whose states, entered by these triggers, leave the animated object active or not.</summary>
+        public RuntimeAnimatorController(params (string trigger, bool active)[] states)
+        {
+            foreach (var (trigger, active) in states) activeAfterTrigger[Animator.StringToHash(trigger)] = active;
+        }
+    }
+
+    public partial class Animator : Behaviour
+    {
+        private readonly HashSet<int> triggers = new HashSet<int>();
+        private readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
+        private readonly Dictionary<int, float> floats = new Dictionary<int, float>();
+        public float speed { get; set; } = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        public static int StringToHash(string name)
+        {
+            unchecked
+            {
+                int h = (int)2166136261;
+                foreach (char c in name) h = (h ^ c) * 16777619;
+                return h;
+            }
+        }
+
+        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
+
+        public void SetTrigger(int id)
+        {
+            triggers.Add(id);
+            if (runtimeAnimatorController != null && runtimeAnimatorController.activeAfterTrigger.TryGetValue(id, out bool active))
+                Engine.NextFrame(() =>
+                {
+                    if (this && triggers.Remove(id)) gameObject.SetActive(active);
+                });
+        }
+
+        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
+        public void ResetTrigger(int id) => triggers.Remove(id);
+        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
+        public void SetBool(int id, bool value) => bools[id] = value;
+        public bool GetBool(string name) => GetBool(StringToHash(name));
+        public bool GetBool(int id) => bools.TryGetValue(id, out bool v) && v;
+        public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
+        public void SetFloat(int id, float value) => floats[id] = value;
+    }
+
+    public static partial class Engine
+    {
+        /// <summary>Runs the work at the start of the next frame, with the other work posted to the main thread.</summary>
+        internal static void NextFrame(Action work) => posted.Enqueue((_ => work(), null));
+    }
+}
