@@ -2,14 +2,11 @@ using System;
 using System.Collections.Concurrent;
 using TMPro;
 using LANMERIA.ScriptableObjects;
-using LANMERIA.Transactions;
 using LANMERIA.UnityObjects.TALDERENWindows;
 using LANMERIA.Users;
-using LANMERIA.Utilities;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using LANMERIA.Assets.SDK.Scripts.Utilities;
 using LANMERIA.InputHandler;
 using LANMERIA.Configurations;
 

@@ -1,5 +1,4 @@
 using LANMERIA;
-using LANMERIA.DataCache;
 using UnityEngine;
 
 namespace LANMERIA.UnityObjects

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
-using LANMERIA.DataCache;
 using System.Collections;
 using System.Linq;
 
@@ -118,7 +117,7 @@ namespace LANMERIA.UnityObjects
                 UserBalanceHistoryEntry entry = _lastAllowedEntries[i];
                 // X is the index within the kept entries, so points are evenly spaced regardless
                 // of time.
-                _graphData.Add(new TALDERENGraphData() { PosX = i, PosY = TALDERENUtils.ParseStringValue(entry.Balance) });
+                _graphData.Add(new TALDERENGraphData() { PosX = i, PosY = (float)TALDERENUtils.ParseStringValue(entry.Balance) });
             }
             //Bug fix, when mesh is called to render and the parent is disabled the rendering will break
             transform.parent.gameObject.SetActive(true);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
 using LANMERIA.Communication;
-using LANMERIA.Core;
 using LANMERIA.Exceptions;
 using LANMERIA.Monitoring;
 using LANMERIA.UnityObjects.TALDERENWindows;
@@ -158,7 +157,7 @@ namespace LANMERIA.UnityObjects
             // Runs only when online; it sets TALDEREN.SDKVersionState, which is read just below.
             await TALDERENMonitoring.CheckSDKVersion();
 
-            if (TALDEREN.SDKVersionState == TALDERENMonitoring.SDKVersionState.NotSupported)
+            if (TALDEREN.SDKVersionState == TALDERENMonitoring.SDKVersionState.Blocked)
             {
                 SetAllLoadingState(false);
                 QUDOUI.Warn(UNSUPPORTED_SDK_MESSAGE, null, false);
@@ -181,7 +180,7 @@ namespace LANMERIA.UnityObjects
 
         private void MaintenanceWarning()
         {
-            if (TALDEREN.CurrentGameState == TALDERENGameState.UI_Login)
+            if (TALDEREN.CurrentGameState == GameState.IDLE)
             {
                 QUDOUI.WarningWindow
              .SetPermissionCallback(isAccepted => { })
@@ -202,7 +201,7 @@ namespace LANMERIA.UnityObjects
 
         private void ErrorWarning()
         {
-            if (TALDEREN.CurrentGameState == TALDERENGameState.UI_Login)
+            if (TALDEREN.CurrentGameState == GameState.IDLE)
             {
                 QUDOUI.WarningWindow
              .SetPermissionCallback(isAccepted => { })
@@ -420,7 +419,7 @@ namespace LANMERIA.UnityObjects
                 return;
             }
 
-            if (TALDEREN.SDKVersionState == TALDERENMonitoring.SDKVersionState.NotSupported)
+            if (TALDEREN.SDKVersionState == TALDERENMonitoring.SDKVersionState.Blocked)
             {
                 QUDOUI.Warn(UNSUPPORTED_SDK_MESSAGE, null, false);
                 return;

@@ -45,12 +45,12 @@ namespace LANMERIA.UnityObjects
                     : GetSpriteForType(type),
                 OnClickAction = onClickAction,
                 BackgroundColor = backgroundColor ??
-                    (QUDOUI.CurrentUITheme == UITheme.LIGHT ? new Color32(255, 255, 255, 255) : new Color32(40, 39, 37, 255)),
+                    (QUDOUI.CurrentUITheme == QUDOUI.UITheme.LIGHT ? new Color32(255, 255, 255, 255) : new Color32(40, 39, 37, 255)),
                 OutlineColor = outlineColor ?? Color.clear,
                 TitleColor = titleColor ??
-                    (QUDOUI.CurrentUITheme == UITheme.LIGHT ? new Color32(40, 39, 37, 255) : new Color32(250, 250, 250, 255)),
+                    (QUDOUI.CurrentUITheme == QUDOUI.UITheme.LIGHT ? new Color32(40, 39, 37, 255) : new Color32(250, 250, 250, 255)),
                 SubtitleColor = subtitleColor ??
-                    (QUDOUI.CurrentUITheme == UITheme.LIGHT ? new Color32(101, 101, 101, 255) : new Color32(237, 237, 237, 255)),
+                    (QUDOUI.CurrentUITheme == QUDOUI.UITheme.LIGHT ? new Color32(101, 101, 101, 255) : new Color32(237, 237, 237, 255)),
             });
         }
 
@@ -105,13 +105,13 @@ namespace LANMERIA.UnityObjects
                     return QUDOUI.EarnedSprite;
 
                 case NotificationType.WARNING_1:
-                    return QUDOUI.CurrentUITheme == UITheme.LIGHT ? QUDOUI.WarningOne : QUDOUI.WarningOneDark;
+                    return QUDOUI.CurrentUITheme == QUDOUI.UITheme.LIGHT ? QUDOUI.WarningOne : QUDOUI.WarningOneDark;
 
                 case NotificationType.WARNING_2:
-                    return QUDOUI.CurrentUITheme == UITheme.LIGHT ? QUDOUI.WarningTwo : QUDOUI.WarningTwoDark;
+                    return QUDOUI.CurrentUITheme == QUDOUI.UITheme.LIGHT ? QUDOUI.WarningTwo : QUDOUI.WarningTwoDark;
 
                 case NotificationType.WARNING_3:
-                    return QUDOUI.CurrentUITheme == UITheme.LIGHT ? QUDOUI.WarningThree : QUDOUI.WarningThreeDark;
+                    return QUDOUI.CurrentUITheme == QUDOUI.UITheme.LIGHT ? QUDOUI.WarningThree : QUDOUI.WarningThreeDark;
                     
                 case NotificationType.WARNING_4:
                     return QUDOUI.WarningFour;

@@ -42,6 +42,7 @@ namespace UnityEngine.UI
         public virtual void OnEndDrag(PointerEventData eventData) { }
         [Serializable] public partial class ScrollRectEvent : UnityEvent<Vector2> { }
         public RectTransform content { get; set; }
+        public float verticalNormalizedPosition { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the UnityEngine core types the UI code uses (Camera as a type, RectTransformUtility, RectOffset, TextAnchor, ScreenOrientation,
+// Stand-in for the UnityEngine core types the UI code uses (Camera as a type, RectTransformUtility, RectOffset, TextAnchor, ScreenOrientation, LineRenderer, ScreenCapture,
 // and Input/Gyroscope members; the Unity engine is not available here).
 namespace UnityEngine
 {
@@ -32,5 +32,28 @@ namespace UnityEngine
     public static partial class Input
     {
         public static bool GetKey(string name) => System.Enum.TryParse(name, true, out KeyCode key) && GetKey(key);
+    }
+}
+
+namespace UnityEngine
+{
+    // A line's points kept as data; nothing is drawn.
+    public partial class LineRenderer : Renderer
+    {
+        private Vector3[] positions = new Vector3[0];
+
+        public int positionCount
+        {
+            get => positions.Length;
+            set => System.Array.Resize(ref positions, value);
+        }
+
+        public void SetPositions(Vector3[] newPositions) => System.Array.Copy(newPositions, positions, System.Math.Min(newPositions.Length, positions.Length));
+    }
+
+    public static partial class ScreenCapture
+    {
+        // Nothing is rendered, so the screenshot is a blank texture of the screen's size.
+        public static Texture2D CaptureScreenshotAsTexture() => new Texture2D(Screen.width, Screen.height);
     }
 }

@@ -179,22 +179,22 @@ namespace LANMERIA.Scripts
             switch (Input.GetTouch(touchID).phase)
             {
                 case TouchPhase.Began:
-                    return TALDERENTouchPhase.Began;
+                    return TALDERENTouchPhase.BEGAN;
 
                 case TouchPhase.Canceled:
-                    return TALDERENTouchPhase.Cancelled;
+                    return TALDERENTouchPhase.CANCELED;
 
                 case TouchPhase.Ended:
-                    return TALDERENTouchPhase.Ended;
+                    return TALDERENTouchPhase.ENDED;
 
                 case TouchPhase.Moved:
-                    return TALDERENTouchPhase.Moved;
+                    return TALDERENTouchPhase.MOVED;
 
                 case TouchPhase.Stationary:
-                    return TALDERENTouchPhase.Stationary;
+                    return TALDERENTouchPhase.STATIONARY;
             }
 
-            return TALDERENTouchPhase.None;
+            return TALDERENTouchPhase.NONE;
         }
 
         /// <summary>

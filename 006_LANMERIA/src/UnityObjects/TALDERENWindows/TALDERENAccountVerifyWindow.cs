@@ -1,5 +1,4 @@
 using System;
-using AOT;
 using Cysharp.Threading.Tasks;
 using LANMERIA.Communication;
 using LANMERIA.Data;

@@ -12,13 +12,6 @@ namespace LANMERIA.UnityObjects.TALDERENWindows
     /// </summary>
     public class TALDERENSingleInputWindow : TALDERENPermissionWindow
     {
-        public enum TALDERENSingleInputType
-        {
-            NORMAL,
-            PASSWORD,
-            WALLET_SELECTION
-        }
-
 #region Variables
 
         [Header("------ TALDEREN Single Input Window ------")] [Space(10)] [SerializeField]

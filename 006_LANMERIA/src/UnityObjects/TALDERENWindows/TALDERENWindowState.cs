@@ -1,4 +1,3 @@
-using LANMERIA.LootBox;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -14,8 +14,8 @@ namespace LANMERIA.UnityObjects.UI
 
         public bool IsSatisfiedBy(IGAData item)
         {
-            // Items typed None never match, even when None is the requested type.
-            return item.IGAType == _type && item.IGAType != IGATypes.None;
+            // Items typed All never match, even when All is the requested type.
+            return item.IGAType == _type && item.IGAType != IGATypes.All;
         }
     }
 }

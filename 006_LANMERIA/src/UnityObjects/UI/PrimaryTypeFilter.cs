@@ -41,7 +41,7 @@ namespace LANMERIA.UnityObjects.UI
             // come from FillDropdownWithEnumOptions for the parse to match.
             var type = typeDropdown.options[typeDropdown.value].text.FromDescription<IGATypes>();
 
-            if (type == IGATypes.ANY)
+            if (type == IGATypes.All)
             {
                 return new TrueSpecification<IGAData>();
             }

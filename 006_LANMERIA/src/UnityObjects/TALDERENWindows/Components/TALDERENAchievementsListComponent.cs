@@ -106,7 +106,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.Components
                     if (applyColor)
                     {
                         container.TitleText.color = container.PointsText.color =
-                            QUDOUI.CurrentUITheme == QUDOUIThemeType.Light ? pointsColorLight : pointsColorDark;
+                            QUDOUI.CurrentUITheme == QUDOUI.UITheme.LIGHT ? pointsColorLight : pointsColorDark;
                         container.PointsLabelText.color = pointsLabelColor;
                     }
                 }

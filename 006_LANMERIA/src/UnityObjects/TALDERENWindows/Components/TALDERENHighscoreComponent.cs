@@ -121,7 +121,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.Components
 							container.DescriptionImage.gameObject.SetActive(false);
 						if (applyColors)
 						{
-							container.TitleText.color = QUDOUI.CurrentUITheme == TALDERENUtils.UITheme.Light ? titleTextLightThemeColor : titleTextDarkThemeColor;
+							container.TitleText.color = QUDOUI.CurrentUITheme == QUDOUI.UITheme.LIGHT ? titleTextLightThemeColor : titleTextDarkThemeColor;
 							container.PointsLabelText.color = pointsLabelColor;
 							container.PointsText.color = pointsTextColor;
 						}

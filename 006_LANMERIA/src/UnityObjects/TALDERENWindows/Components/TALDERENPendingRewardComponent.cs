@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
-using LANMERIA.Prompts;
 
 namespace LANMERIA.UnityObjects.TALDERENWindows.Components
 {

@@ -275,7 +275,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
 
         private void OnLogoutClicked()
         {
-            CurrentUser.Logout(reason: "User Log Out Manually");
+            CurrentUser.Logout(null, "User Log Out Manually");
         }
     }
 }

@@ -73,7 +73,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                 {
                     if (!component)
                     {
-                        TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, owner: "[TALDEREN UI]");
+                        TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, LogIdentifier: "[TALDEREN UI]");
                         continue;
                     }
                     try
@@ -82,7 +82,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                     }
                     catch (Exception e)
                     {
-                        TALDERENUtils.PrintError(message: "There was a problem when trying to open a component!\n" + e.Message + "\n" + e.StackTrace, owner: "[TALDEREN UI]");
+                        TALDERENUtils.PrintError(message: "There was a problem when trying to open a component!\n" + e.Message + "\n" + e.StackTrace, LogIdentifier: "[TALDEREN UI]");
                     }
                 }
                 User_OnUserSessionLost();
@@ -101,7 +101,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                 {
                     if (!component)
                     {
-                        TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, owner: "[TALDEREN UI]");
+                        TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, LogIdentifier: "[TALDEREN UI]");
                         continue;
                     }
                     try
@@ -110,7 +110,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                     }
                     catch (Exception e)
                     {
-                        TALDERENUtils.PrintError(message: "There was a problem when trying to open a component!\n" + e.Message + "\n" + e.StackTrace, owner: "[TALDEREN UI]");
+                        TALDERENUtils.PrintError(message: "There was a problem when trying to open a component!\n" + e.Message + "\n" + e.StackTrace, LogIdentifier: "[TALDEREN UI]");
                     }
                 }
                 User_OnUserSessionRegained();
@@ -140,7 +140,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
             {
                 if (!component)
                 {
-                    TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, owner: "[TALDEREN UI]");
+                    TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, LogIdentifier: "[TALDEREN UI]");
                     continue;
                 }
 
@@ -159,7 +159,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                 }
                 catch (Exception e)
                 {
-                    TALDERENUtils.PrintError(message: "There was a problem when trying to open a component!\n" + e.Message + "\n" + e.StackTrace, owner: "[TALDEREN UI]");
+                    TALDERENUtils.PrintError(message: "There was a problem when trying to open a component!\n" + e.Message + "\n" + e.StackTrace, LogIdentifier: "[TALDEREN UI]");
                 }
             }
                         
@@ -198,7 +198,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
             {
                 if (!component)
                 {
-                    TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, owner: "[TALDEREN UI]");
+                    TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, LogIdentifier: "[TALDEREN UI]");
                     continue;
                 }
                 
@@ -213,7 +213,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                 }
                 catch (Exception e)
                 {
-                    TALDERENUtils.PrintError(message: "There was a problem when trying to close a component!\n" + e.Message + "\n" + e.StackTrace, owner: "[TALDEREN UI]");
+                    TALDERENUtils.PrintError(message: "There was a problem when trying to close a component!\n" + e.Message + "\n" + e.StackTrace, LogIdentifier: "[TALDEREN UI]");
                 }
             }
             
@@ -255,7 +255,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                 {
                     if (!component)
                     {
-                        TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, owner: "[TALDEREN UI]");
+                        TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, LogIdentifier: "[TALDEREN UI]");
                         continue;
                     }
                     try
@@ -264,7 +264,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                     }
                     catch (Exception e)
                     {
-                        TALDERENUtils.PrintError(message: "There was a problem when refreshing a component!\n" + e.Message + "\n" + e.StackTrace, owner: "[TALDEREN UI]");
+                        TALDERENUtils.PrintError(message: "There was a problem when refreshing a component!\n" + e.Message + "\n" + e.StackTrace, LogIdentifier: "[TALDEREN UI]");
                     }
                 }
         }
@@ -275,7 +275,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
             {
                 if (!component)
                 {
-                    TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, owner: "[TALDEREN UI]");
+                    TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, LogIdentifier: "[TALDEREN UI]");
                     continue;
                 }
                 try
@@ -284,7 +284,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                 }
                 catch (Exception e)
                 {
-                    TALDERENUtils.PrintError(message: "There was a problem when enabling a component!\n" + e.Message + "\n" + e.StackTrace, owner: "[TALDEREN UI]");
+                    TALDERENUtils.PrintError(message: "There was a problem when enabling a component!\n" + e.Message + "\n" + e.StackTrace, LogIdentifier: "[TALDEREN UI]");
                 }
             }
         }
@@ -295,7 +295,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
             {
                 if (!component)
                 {
-                    TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, owner: "[TALDEREN UI]");
+                    TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, LogIdentifier: "[TALDEREN UI]");
                     continue;
                 }
                 try
@@ -304,7 +304,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                 }
                 catch (Exception e)
                 {
-                    TALDERENUtils.PrintError(message: "There was a problem when disabling a component!\n" + e.Message + "\n" + e.StackTrace, owner: "[TALDEREN UI]");
+                    TALDERENUtils.PrintError(message: "There was a problem when disabling a component!\n" + e.Message + "\n" + e.StackTrace, LogIdentifier: "[TALDEREN UI]");
                 }
             }
         }
@@ -333,7 +333,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
             {
                 if (!component)
                 {
-                    TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, owner: "[TALDEREN UI]");
+                    TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, LogIdentifier: "[TALDEREN UI]");
                     continue;
                 }
                 try
@@ -342,7 +342,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                 }
                 catch (Exception e)
                 {
-                    TALDERENUtils.PrintError(message: "There was a problem when adding listeners to a component!\n" + e.Message + "\n" + e.StackTrace, owner: "[TALDEREN UI]");
+                    TALDERENUtils.PrintError(message: "There was a problem when adding listeners to a component!\n" + e.Message + "\n" + e.StackTrace, LogIdentifier: "[TALDEREN UI]");
                 }
             }
         }
@@ -353,7 +353,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
             {
                 if (!component)
                 {
-                    TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, owner: "[TALDEREN UI]");
+                    TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, LogIdentifier: "[TALDEREN UI]");
                     continue;
                 }
                 try
@@ -362,7 +362,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                 }
                 catch (Exception e)
                 {
-                    TALDERENUtils.PrintError(message: "There was a problem when removing listeners to a component!\n" + e.Message + "\n" + e.StackTrace, owner: "[TALDEREN UI]");
+                    TALDERENUtils.PrintError(message: "There was a problem when removing listeners to a component!\n" + e.Message + "\n" + e.StackTrace, LogIdentifier: "[TALDEREN UI]");
                 }
             }
         }
@@ -373,7 +373,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
             {
                 if (!component)
                 {
-                    TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, owner: "[TALDEREN UI]");
+                    TALDERENUtils.PrintWarning(message: "Null component detected!", gameObject, LogIdentifier: "[TALDEREN UI]");
                     continue;
                 }
                 try
@@ -382,7 +382,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                 }
                 catch (Exception e)
                 {
-                    TALDERENUtils.PrintError(message: "There was a problem when updating a component!\n" + e.Message + "\n" + e.StackTrace, owner: "[TALDEREN UI]");
+                    TALDERENUtils.PrintError(message: "There was a problem when updating a component!\n" + e.Message + "\n" + e.StackTrace, LogIdentifier: "[TALDEREN UI]");
                 }
             }
         }
