@@ -80,7 +80,6 @@ namespace LANMERIA
         IDLE,
         PLAYING,
         WallpaperDisplay,
-        UI_Login,
         Development
     }
 

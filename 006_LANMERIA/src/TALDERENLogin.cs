@@ -195,9 +195,9 @@ namespace LANMERIA
             onAccountName?.Invoke(response.Success ? response.Data : null);
         }
 
-        internal static async void GetImageByID(string imageID, Action<Texture2D> onImage)
+        internal static async void GetImageByID(string imageID, Action<Texture2D> onImage, CancellationTokenSource tokenSource = null)
         {
-            onImage?.Invoke(await GetImageByIDAsync(imageID));
+            onImage?.Invoke(await GetImageByIDAsync(imageID, tokenSource));
         }
 
         /// <summary>
