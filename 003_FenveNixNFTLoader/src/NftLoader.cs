@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using FenveNix.NFTCommon.Data;
-using FenveNix.NFTCommon.Extensions;
 using FenveNix.NFTCommon.Interfaces;
 using FenveNix.NFTCommon.TemplateResolvers;
 using FenveNix.NFTCommon.Utils;

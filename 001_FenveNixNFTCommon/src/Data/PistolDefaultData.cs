@@ -1,5 +1,4 @@
 using FenveNix.NFTCommon.Interfaces;
-using FenveNix.NFTCommon.Loaders;
 using Cysharp.Threading.Tasks;
 using Newtonsoft.Json;
 using LANMERIA;

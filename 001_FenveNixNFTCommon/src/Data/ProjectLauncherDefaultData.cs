@@ -1,4 +1,3 @@
-using FenveNix.NFTCommon.Exports;
 using FenveNix.NFTCommon.Interfaces;
 using Cysharp.Threading.Tasks;
 using Newtonsoft.Json;

@@ -2,7 +2,6 @@ using System;
 using FenveNix.NFTCommon.Data;
 using FenveNix.NFTCommon;
 using FenveNix.NFTCommon.Puppets;
-using FenveNix.NFTCommon.Serializables;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -1,6 +1,5 @@
 using FenveNix.NFTCommon;
 using FenveNix.NFTCommon.Components;
-using FenveNix.NFTCommon.Importers;
 using Cysharp.Threading.Tasks;
 using System.Threading;
 using FenveNix.NFTCommon.Data;

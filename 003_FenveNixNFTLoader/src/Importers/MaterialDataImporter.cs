@@ -85,7 +85,8 @@ namespace FenveNix.NFTLoader.Importers
             {
                 // The converter is kept in a field, so the last import decides its value.
                 _materialChanger = GetConverter();
-                _materialChanger?.ChangeShaderOfTheMaterial(material);
+                if (_materialChanger != null)
+                    material.shader = Shader.Find(_materialChanger.GetConvertedShaderName(material.shader.name));
             }
 
             material.name = matName;

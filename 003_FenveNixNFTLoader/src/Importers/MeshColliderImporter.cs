@@ -2,7 +2,6 @@ using FenveNix.NFTCommon;
 using FenveNix.NFTCommon.Data;
 using Cysharp.Threading.Tasks;
 using System.Threading;
-using FenveNix.NFTCommon.Importers;
 using UnityEngine;
 
 

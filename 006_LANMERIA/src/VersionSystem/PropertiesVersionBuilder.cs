@@ -1,4 +1,3 @@
-using LANMERIA.Configurations;
 using LANMERIA.Data;
 using System.Collections.Generic;
 using UnityEngine;
