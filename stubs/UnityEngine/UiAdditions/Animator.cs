@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Animator and RuntimeAnimatorController (the Unity engine is not available here): the Animator keeps the triggers,
-// bools and floats set on it; no clip is played, but a trigger whose state turns the object on or off (a clip keying its active state,
-// as the controller asset tells) does so on the next frame, and is then consumed.
+// bools and floats set on it; no clip is played, but a trigger that leads to a state of the controller leaves the pose that state's clip
+// ends on (an object switched on or off, a panel moved) on the next frame, and is then consumed.
 using System;
 using System.Collections.Generic;
 
@@ -8,12 +8,12 @@ namespace UnityEngine
 {
     public partial class RuntimeAnimatorController : Object
     {
-        internal readonly Dictionary<int, bool> activeAfterTrigger = new Dictionary<int, bool>();
+        internal readonly Dictionary<int, Action<Animator>> clipEndByTrigger = new Dictionary<int, Action<Animator>>();
 
-        /// <summary>A controller whose states, entered by these triggers, leave the animated object active or not.</summary>
-        public RuntimeAnimatorController(params (string trigger, bool active)[] states)
+        /// <summary>A controller whose states, entered by these triggers, leave the animated object as their clip ends.</summary>
+        public RuntimeAnimatorController(params (string trigger, Action<Animator> clipEnd)[] states)
         {
-            foreach (var (trigger, active) in states) activeAfterTrigger[Animator.StringToHash(trigger)] = active;
+            foreach (var (trigger, clipEnd) in states) clipEndByTrigger[Animator.StringToHash(trigger)] = clipEnd;
         }
     }
 
@@ -40,10 +40,10 @@ namespace UnityEngine
         public void SetTrigger(int id)
         {
             triggers.Add(id);
-            if (runtimeAnimatorController != null && runtimeAnimatorController.activeAfterTrigger.TryGetValue(id, out bool active))
+            if (runtimeAnimatorController != null && runtimeAnimatorController.clipEndByTrigger.TryGetValue(id, out Action<Animator> clipEnd))
                 Engine.NextFrame(() =>
                 {
-                    if (this && triggers.Remove(id)) gameObject.SetActive(active);
+                    if (this && triggers.Remove(id)) clipEnd(this);
                 });
         }
 
