@@ -902,6 +902,7 @@ namespace LANMERIA
         /// </summary>
         internal static QUDOUI CreateUI(QUDOUI.UITheme theme = QUDOUI.UITheme.LIGHT)
         {
+            TALDERENPrefabs.Register();
             string path = null;
             switch (TALDERENConfigurations.Instance.CurrentLayout)
             {

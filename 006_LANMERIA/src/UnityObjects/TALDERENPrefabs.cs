@@ -1,0 +1,245 @@
+// Prefab builders: they stand for the SDK's Resources assets that are not in the repo (the UI prefabs, the graph canvas and the sprites), each in its plainest working form, registered with Resources.
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using LANMERIA.InputHandler;
+using LANMERIA.Scripts;
+using LANMERIA.UnityObjects.TALDERENWindows;
+using LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace LANMERIA.UnityObjects
+{
+    internal static class TALDERENPrefabs
+    {
+        private static readonly string[] UIPaths =
+        {
+            "LANMERIA/UI/TALDEREN_UI_DESKTOP", "LANMERIA/UI/TALDEREN_UI_DESKTOP_STEAM",
+            "LANMERIA/UI/TALDEREN_UI_MOBILE", "LANMERIA/UI/TALDEREN_UI_MOBILE_Dark",
+        };
+
+        private static readonly string[] GraphPaths =
+        {
+            "LANMERIA/UI/TALDERENGraphManagerRendererCanvas", "LANMERIA/UI/TALDERENGraphManagerRendererCanvas_MOBILE",
+        };
+
+        private static readonly string[] Sprites =
+        {
+            "TALDEREN_Icon", "trophy-gold-icon", "trophy-silver-icon", "trophy-copper-icon", "medal-icon", "Highscore_Icon",
+            "TALDEREN_Spent_Icon", "TALDEREN_Received_Icon", "Warning_1", "Warning_1_Dark", "Warning_2", "Warning_2_Dark",
+            "Warning_3", "Warning_3_Dark", "Warning_4",
+        };
+
+        /// <summary>
+        /// Profile tab names as TALDERENProfileWindow looks them up, with the tab each one is.
+        /// </summary>
+        private static readonly (string name, Type type)[] Tabs =
+        {
+            ("Profile", typeof(TALDERENProfileTab)), ("Products", typeof(TALDERENProductTab)),
+            ("Rewards", typeof(TALDERENRewardTab)), ("Wallet", typeof(TALDERENWalletTab)),
+            ("History", typeof(TALDERENHistoryTab)), ("BugReport", typeof(TALDERENBugTab)),
+            ("AboutGame", typeof(TALDERENTab)), ("Leaderboard", typeof(TALDERENTab)),
+            ("Highscores", typeof(TALDERENTab)), ("AssetWalllet", typeof(TALDERENTab)),
+        };
+
+        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        private static bool _registered;
+
+        internal static void Register()
+        {
+            if (_registered)
+                return;
+
+            _registered = true;
+            foreach (var path in UIPaths)
+                Resources.Register(path, BuildUI);
+            foreach (var path in GraphPaths)
+                Resources.Register(path, BuildGraphCanvas);
+            foreach (var sprite in Sprites)
+                Resources.Register("LANMERIA/Sprites/" + sprite, BlankSprite);
+        }
+
+        private static Object BlankSprite()
+        {
+            var texture = new Texture2D(4, 4);
+            return Sprite.Create(texture, new Rect(0f, 0f, 4f, 4f), Vector2.one * 0.5f);
+        }
+
+        /// <summary>
+        /// The QUDOUI root: canvas, canvas group, the input bridge as its input handler, and one
+        /// closed child per window, each with the children its code looks up.
+        /// </summary>
+        private static Object BuildUI()
+        {
+            var root = NewObject("TALDEREN_UI", null);
+            root.AddComponent<Canvas>();
+            var qudoui = root.AddComponent<QUDOUI>();
+            Set(qudoui, "canvasGroup", root.AddComponent<CanvasGroup>());
+            Set(qudoui, "inputHandler", root.AddComponent<TALDERENInputBridge>());
+
+            var windowFields = typeof(QUDOUI).GetFields(Fields).Where(f => typeof(TALDERENWindow).IsAssignableFrom(f.FieldType));
+            foreach (var field in windowFields)
+            {
+                var window = (TALDERENWindow)NewObject(field.Name, root.transform).AddComponent(field.FieldType);
+                window.gameObject.SetActive(false);
+                var animator = window.gameObject.AddComponent<Animator>();
+                animator.runtimeAnimatorController = window is TALDERENPopupWindow ? PopupSlide : WindowFade;
+                Set(window, "windowAnimator", animator);
+                field.SetValue(qudoui, window);
+            }
+
+            var popup = root.GetComponentInChildren<TALDERENPopupWindow>(true);
+            popup.popupTransform = (RectTransform)NewObject("Popup", popup.transform).transform;
+            popup.popupTransform.anchoredPosition = new Vector2(popup.popupTransform.rect.width, 0f);
+
+            var profile = root.GetComponentInChildren<TALDERENProfileWindow>(true);
+            Set(profile, "tabs", Tabs.Select(tab =>
+            {
+                var tabComponent = (TALDERENTab)NewObject(tab.name, profile.transform).AddComponent(tab.type);
+                tabComponent.TabName = tab.name;
+                return tabComponent;
+            }).ToArray());
+
+            foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true))
+                Fill(component, root, 0);
+
+            return root;
+        }
+
+        /// <summary>
+        /// The graph canvas: the graph manager under it, with a point and a Y label to copy.
+        /// </summary>
+        private static Object BuildGraphCanvas()
+        {
+            var root = NewObject("TALDERENGraphManagerRendererCanvas", null);
+            root.AddComponent<Canvas>();
+            var graph = NewObject("Graph", root.transform);
+            graph.AddComponent<MeshFilter>();
+            var manager = graph.AddComponent<TALDERENGraphManager>();
+            var yLabel = NewObject("_yLabelObject", graph.transform);
+            NewObject("Text", yLabel.transform).AddComponent<TextMeshProUGUI>();
+            yLabel.SetActive(false);
+            Set(manager, "_yLabelObject", yLabel);
+            Set(manager, "_meshFilter", graph.GetComponent<MeshFilter>());
+            Fill(manager, root, 0);
+            return root;
+        }
+
+        /// <summary>
+        /// A window's enter clip shows it and its exit clip hides it.
+        /// </summary>
+        private static readonly RuntimeAnimatorController WindowFade = new RuntimeAnimatorController(
+            ("enter", animator => animator.gameObject.SetActive(true)),
+            ("exit", animator => animator.gameObject.SetActive(false)));
+
+        /// <summary>
+        /// The popup slides in to the screen edge and back out by its own width; it stays active.
+        /// </summary>
+        private static readonly RuntimeAnimatorController PopupSlide = new RuntimeAnimatorController(
+            ("enter", animator => animator.GetComponent<TALDERENPopupWindow>().popupTransform.anchoredPosition = Vector2.zero),
+            ("exit", animator =>
+            {
+                var popupTransform = animator.GetComponent<TALDERENPopupWindow>().popupTransform;
+                popupTransform.anchoredPosition = new Vector2(popupTransform.rect.width, 0f);
+            }));
+
+        /// <summary>
+        /// Fills each serialized field left empty as the prefab would: an object of that type
+        /// already under the root, else a child named after the field, an empty array or list, a
+        /// blank asset.
+        /// </summary>
+        private static void Fill(Component component, GameObject root, int depth)
+        {
+            for (var type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(Fields))
+                {
+                    if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute)) ||
+                        !field.IsPublic && !field.IsDefined(typeof(SerializeField)))
+                        continue;
+
+                    var value = field.GetValue(component);
+                    if (value is Object unityObject ? unityObject : value != null)
+                        continue;
+
+                    var filled = NewValue(field, component.transform, root, depth);
+                    if (filled != null)
+                        field.SetValue(component, filled);
+                }
+            }
+        }
+
+        private static object NewValue(FieldInfo field, Transform parent, GameObject root, int depth)
+        {
+            var type = field.FieldType;
+            if (type == typeof(string))
+                return "";
+            if (type.IsArray)
+                return Array.CreateInstance(type.GetElementType(), 0);
+            if (type == typeof(GameObject))
+                return NewObject(field.Name, parent);
+            if (type == typeof(Sprite))
+                return BlankSprite();
+            if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+                return ScriptableObject.CreateInstance(type);
+
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                var isProjectType = type.Assembly == typeof(QUDOUI).Assembly;
+                if (isProjectType)
+                {
+                    var existing = root.GetComponentInChildren(type, true);
+                    if (existing || depth >= 2)
+                        return existing ? existing : null;
+                }
+
+                if (type == typeof(Graphic))
+                    type = typeof(Image);
+                if (type == typeof(TMP_Text))
+                    type = typeof(TextMeshProUGUI);
+                if (type.IsAbstract)
+                    return null;
+
+                var child = NewObject(field.Name, parent);
+                var created = type == typeof(RectTransform) || type == typeof(Transform) ? child.transform : child.AddComponent(type);
+                if (isProjectType)
+                    Fill(created, root, depth + 1);
+                return created;
+            }
+
+            if (!typeof(Object).IsAssignableFrom(type) && type.IsClass && (type.IsSerializable || typeof(IList).IsAssignableFrom(type)) &&
+                type.GetConstructor(Type.EmptyTypes) != null)
+                return Activator.CreateInstance(type);
+
+            return null;
+        }
+
+        private static GameObject NewObject(string name, Transform parent)
+        {
+            var gameObject = new GameObject(name, typeof(RectTransform));
+            if (parent)
+                gameObject.transform.SetParent(parent, false);
+            return gameObject;
+        }
+
+        private static void Set(object target, string fieldName, object value)
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(fieldName, Fields);
+                if (field == null)
+                    continue;
+
+                field.SetValue(target, value);
+                return;
+            }
+
+            throw new MissingFieldException(target.GetType().Name, fieldName);
+        }
+    }
+}
