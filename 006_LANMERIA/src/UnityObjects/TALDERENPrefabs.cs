@@ -7,6 +7,7 @@ using LANMERIA.InputHandler;
 using LANMERIA.Scripts;
 using LANMERIA.UnityObjects.TALDERENWindows;
 using LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs;
+using LANMERIA.UnityObjects.TALDERENWindows.UIElements;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,6 +46,11 @@ namespace LANMERIA.UnityObjects
             ("AboutGame", typeof(TALDERENTab)), ("Leaderboard", typeof(TALDERENTab)),
             ("Highscores", typeof(TALDERENTab)), ("AssetWalllet", typeof(TALDERENTab)),
         };
+
+        /// <summary>
+        /// Parts of the mobile layout that the desktop prefab has none of.
+        /// </summary>
+        private static readonly string[] MobileOnly = { "navigatorMenu" };
 
         private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -104,6 +110,15 @@ namespace LANMERIA.UnityObjects
                 tabComponent.TabName = tab.name;
                 return tabComponent;
             }).ToArray());
+            var navigation = NewObject("Navigation", profile.transform).AddComponent<ToggleGroup>();
+            Set(profile, "navigationButtons", Tabs.Select(tab =>
+            {
+                var button = (TALDERENNavigationButton)NewControl(tab.name + "Button", navigation.transform, typeof(TALDERENNavigationButton));
+                button.TabToOpen = tab.name;
+                button.Toggle = (Toggle)NewControl("Toggle", button.transform, typeof(Toggle));
+                button.Toggle.group = navigation;
+                return button;
+            }).ToArray());
 
             foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true))
                 Fill(component, root, 0);
@@ -159,7 +174,7 @@ namespace LANMERIA.UnityObjects
             {
                 foreach (var field in type.GetFields(Fields))
                 {
-                    if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute)) ||
+                    if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute)) || MobileOnly.Contains(field.Name) ||
                         !field.IsPublic && !field.IsDefined(typeof(SerializeField)))
                         continue;
 
@@ -205,8 +220,7 @@ namespace LANMERIA.UnityObjects
                 if (type.IsAbstract)
                     return null;
 
-                var child = NewObject(field.Name, parent);
-                var created = type == typeof(RectTransform) || type == typeof(Transform) ? child.transform : child.AddComponent(type);
+                var created = type == typeof(RectTransform) || type == typeof(Transform) ? NewObject(field.Name, parent).transform : NewControl(field.Name, parent, type);
                 if (isProjectType)
                     Fill(created, root, depth + 1);
                 return created;
@@ -217,6 +231,21 @@ namespace LANMERIA.UnityObjects
                 return Activator.CreateInstance(type);
 
             return null;
+        }
+
+        /// <summary>
+        /// A child with the component, as Unity's default controls come: a selectable with an
+        /// image to tint, an input field with its placeholder text.
+        /// </summary>
+        private static Component NewControl(string name, Transform parent, Type type)
+        {
+            var child = NewObject(name, parent);
+            var component = child.AddComponent(type);
+            if (component is Selectable selectable)
+                selectable.targetGraphic = child.AddComponent<Image>();
+            if (component is TMP_InputField inputField)
+                inputField.placeholder = NewObject("Placeholder", child.transform).AddComponent<TextMeshProUGUI>();
+            return component;
         }
 
         private static GameObject NewObject(string name, Transform parent)
