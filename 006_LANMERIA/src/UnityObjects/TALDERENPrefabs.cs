@@ -226,7 +226,7 @@ namespace LANMERIA.UnityObjects
                 return created;
             }
 
-            if (!typeof(Object).IsAssignableFrom(type) && type.IsClass && (type.IsSerializable || typeof(IList).IsAssignableFrom(type)) &&
+            if (!typeof(Object).IsAssignableFrom(type) && type.IsClass && (type.IsDefined(typeof(SerializableAttribute), false) || typeof(IList).IsAssignableFrom(type)) &&
                 type.GetConstructor(Type.EmptyTypes) != null)
                 return Activator.CreateInstance(type);
 

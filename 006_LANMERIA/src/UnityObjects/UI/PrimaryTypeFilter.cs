@@ -7,7 +7,7 @@ using UnityEngine.Events;
 namespace LANMERIA.UnityObjects.UI
 {
     /// <summary>
-    /// Filters by primary asset type. The ANY option disables filtering by returning a
+    /// Filters by primary asset type. The All option disables filtering by returning a
     /// specification that is always true.
     /// </summary>
     public class PrimaryTypeFilter : IGAFilter
