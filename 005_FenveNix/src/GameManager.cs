@@ -41,7 +41,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public async Task SetIGAInformation()
     {
-        IGAList = await igaFactory.GetALLIGAsInformation(TALDERENManager.instance.getCurrentTalderenUser());
+        IGAList = await igaFactory.GetALLIGAsInformation(LoginController.instance.getCurrentTalderenUser());
     }
 
     public void isInGame(bool state)

@@ -31,7 +31,7 @@ public class IGAEsencial : MonoBehaviour
     {
         "Reference.Slider" => IGAWeaponPartType.Slider,
         "Reference.Magazine" => IGAWeaponPartType.Magazine,
-        "Reference.DamageObject" => IGAWeaponPartType.Bullet,
+        "Reference.DamageObject" => IGAWeaponPartType.DamageObject,
         _ => throw new ArgumentException($"Chave desconhecida: {partKey}"),
     };
 

@@ -410,7 +410,7 @@ public class IGAWeaponManager : WeaponManager
             case IGAWeaponPartType.Slider when puppet is PistolPuppet pistolPuppet:
                 pistolPuppet.SlideTransform = part;
                 break;
-            case IGAWeaponPartType.DamagePoint when puppet is MeleePuppet meleePuppet:
+            case IGAWeaponPartType.DamageObject when puppet is MeleePuppet meleePuppet:
                 meleePuppet.DamageTransform = part;
                 break;
         }
@@ -424,7 +424,7 @@ public class IGAWeaponManager : WeaponManager
     {
         switch (type)
         {
-            case DefaultModelsType.Aim when puppet is PistolPuppet pistolPuppet:
+            case DefaultModelsType.AimPoint when puppet is PistolPuppet pistolPuppet:
                 pistolPuppet.AimPointTransform = part;
                 break;
             case DefaultModelsType.BulletExit when puppet is PistolPuppet pistolPuppet:

@@ -2,10 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
-using ScriptableObjects.NftObjectDetails;
+using static ScriptableObjects.NftObjectDetails;
 using UnityEngine;
 using Siccity.GLTFUtility;
-using NftData;
+using static NftData;
 
 
 /// <summary>
@@ -165,7 +165,7 @@ public class ObjectPickerComponent : MonoBehaviour
             {
                 FilePicker.RequestFilePathAsync("Pick Sound", "Pick",
                     false, pickMode: SimpleFileBrowser.FileBrowser.PickMode.Files,
-                    extensions: new[] { ".ogg", ".mp3", ".wav" }, ".mp3").ContinueWith((path) =>
+                    filesFilter: new[] { ".ogg", ".mp3", ".wav" }, ".mp3").ContinueWith((path) =>
                     {
                         _currentSelectedPicker.selectedObject = path;
                         _currentSelectedPicker.PickObject(path);
@@ -175,7 +175,7 @@ public class ObjectPickerComponent : MonoBehaviour
             else if(typeInfo == NftObjectType.Model)
             {
                 FilePicker.RequestFilePathAsync("Pick Model", "Pick", false, pickMode: SimpleFileBrowser.FileBrowser.PickMode.Files,
-                    extensions: new[] { ".qnft", ".fbx", ".glb" }, ".glb").ContinueWith((path) =>
+                    filesFilter: new[] { ".qnft", ".fbx", ".glb" }, ".glb").ContinueWith((path) =>
                     {
                         _currentSelectedPicker.selectedObject = path;
                         _currentSelectedPicker.PickObject(path);

@@ -1,5 +1,5 @@
 using System;
-using ScriptableObjects.NftObjectDetails;
+using static ScriptableObjects.NftObjectDetails;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -249,7 +249,7 @@ public class ReviewView : ValidatableView
         );
 
         // Uses the staging client type.
-        var client = new QUDONFTClient(QUDONFTClient.EClientType.Staging);
+        var client = new QUDONFTClient(QUDONFTClient.EClientType.stage);
 
         var uploadedNFT = await client.CreateUserNftAsync(
             LoginController.instance.getCurrentTalderenUser().Username,

@@ -218,11 +218,11 @@ public class Save_Load : MonoBehaviour
 
     private void SetSensitiveContent()
     {
-        if (pointsView._createdSensitiveContentToggles != null && pointsView._createdSensitiveContentToggles.Count != 0)
+        if (pointsView.sensitiveManager._createdSensitiveContentToggles != null && pointsView.sensitiveManager._createdSensitiveContentToggles.Count != 0)
         {
             List<NftData.NFT_SensitiveContent> listSensitiveContent = new List<NftData.NFT_SensitiveContent>();
 
-            foreach (var contentInfo in pointsView._createdSensitiveContentToggles)
+            foreach (var contentInfo in pointsView.sensitiveManager._createdSensitiveContentToggles)
             {
                 // Only toggles that are switched on are saved, and each is stored by its label
                 // text.
@@ -366,8 +366,8 @@ public class Save_Load : MonoBehaviour
     }
     private void SetNftTypeInformation()
     {
-        currentData.primaryType = new NftData.NFT_Type(GarageStorageData.Instance.GetCurrentNFT().IGASelectedPrimaryType.IGA_Label_Name, GarageStorageData.Instance.GetCurrentNFT().IGASelectedPrimaryType.IGATypeName, GarageStorageData.Instance.GetCurrentNFT().IGASelectedPrimaryType.IGA_ID);
-        currentData.secondaryType = new NftData.NFT_Type(GarageStorageData.Instance.GetCurrentNFT().IGASelectedSecondaryType.IGA_Label_Name, GarageStorageData.Instance.GetCurrentNFT().IGASelectedSecondaryType.IGATypeName, GarageStorageData.Instance.GetCurrentNFT().IGASelectedSecondaryType.IGA_ID);
+        currentData.primaryType = new NftData.NFT_Type(GarageStorageData.Instance.GetCurrentNFT().IGASelectedPrimaryType.IGA_ID, GarageStorageData.Instance.GetCurrentNFT().IGASelectedPrimaryType.IGATypeName, GarageStorageData.Instance.GetCurrentNFT().IGASelectedPrimaryType.IGA_ID);
+        currentData.secondaryType = new NftData.NFT_Type(GarageStorageData.Instance.GetCurrentNFT().IGASelectedSecondaryType.IGA_ID, GarageStorageData.Instance.GetCurrentNFT().IGASelectedSecondaryType.IGATypeName, GarageStorageData.Instance.GetCurrentNFT().IGASelectedSecondaryType.IGA_ID);
     }
 
     private List<NftData.NFT_GuideModelInfo> SaveGuideModelInformation()

@@ -30,7 +30,7 @@ public class SliderCard : PropritieCard
     /// </summary>
     public void LoadCard(float points)
     {
-        if (sliderType ==  SliderProperty.SliderType.IncreasingSlider)
+        if (sliderType ==  SliderProperty.SliderType.Increase)
         {
             CurrentPoints = points;
             // Increasing slider: cost grows with the value. For example, 3 × 2 points per value
@@ -102,7 +102,7 @@ public class SliderCard : PropritieCard
         PointsSlider.onValueChanged.AddListener((float x) =>
         {
             
-            if (type == SliderProperty.SliderType.IncreasingSlider)
+            if (type == SliderProperty.SliderType.Increase)
             {
                 CurrentPoints = x;
                 TotalPointsWithoutModifier = CurrentPoints * ModifierPointsPerValue;
@@ -124,7 +124,7 @@ public class SliderCard : PropritieCard
 
             // Refreshes the screen total after every drag step, so the total tracks the slider
             // live.
-            GarageManager.instance.UpdatePropertiesScreenPoints();
+            GarageManager.instance.UpdatePropertiesScreenPoints.Invoke();
         });
     }
 

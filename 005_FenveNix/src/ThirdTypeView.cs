@@ -190,7 +190,7 @@ public class ThirdTypeView : MonoBehaviour
         {
             foreach(IGASecondaryInformation igaSecondaryItem in item.IGASecondaryInformation)
             {
-                for (int j = 0; j < igaSecondaryItem.ThirdTypeList.Length; j++)
+                for (int j = 0; j < igaSecondaryItem.ThirdTypeList.Count; j++)
                 {
                     if (igaSecondaryItem.ThirdTypeList[j].ThirdTypeName == ID)
                     {

@@ -61,7 +61,7 @@ public class ToggleCard : PropritieCard
             {
                 TotalPointsWithoutModifier = 0;
             }
-            GarageManager.instance.UpdatePropertiesScreenPoints();
+            GarageManager.instance.UpdatePropertiesScreenPoints.Invoke();
         });
     }
 
