@@ -1,4 +1,3 @@
-using Cinemachine;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

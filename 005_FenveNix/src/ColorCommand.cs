@@ -1,4 +1,3 @@
-using FenveNix.UI.Dialogs;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,4 @@
-using FenveNix.UI.Dialogs;
 using UnityEngine;
-using static UnityEngine.GraphicsBuffer;
 
 /// <summary>
 /// Undoable creation. A hidden copy is kept so the model can be rebuilt after Undo has removed it.

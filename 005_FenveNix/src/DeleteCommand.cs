@@ -1,7 +1,5 @@
-using FenveNix.UI.Dialogs;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UIElements;
 
 /// <summary>
 /// Undoable deletion of several models, each cached as a hidden copy under the command cache.

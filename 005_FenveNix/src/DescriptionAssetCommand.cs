@@ -1,5 +1,4 @@
 using FenveNix.UI;
-using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,7 +4,6 @@ using TMPro;
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.Events;
-using static Utilities.Constans;
 
 /// <summary>
 /// Card whose reported value is the selected option text; it adds no points of its own.

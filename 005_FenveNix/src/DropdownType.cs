@@ -1,4 +1,3 @@
-using Script.TriggerSystem;
 using TMPro;
 using UnityEngine;
 

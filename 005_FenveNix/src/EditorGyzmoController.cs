@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MagicalAvatar;
 using SimpleFileBrowser;
 using UnityEngine;
 using UnityEngine.Events;

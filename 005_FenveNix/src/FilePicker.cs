@@ -4,7 +4,6 @@ using System.IO;
 using Cysharp.Threading.Tasks;
 using SimpleFileBrowser;
 using UnityEngine;
-using UnityEngine.Windows;
 using Object = UnityEngine.Object;
 using Directory = System.IO.Directory;
 using Image = UnityEngine.UI.Image;

@@ -1,9 +1,5 @@
-using FenveNix.AssetCommon;
-using FenveNix.Core;
 using FenveNix.NFTCommon;
-using FenveNix.SceneManagement;
 using FenveNix.UI;
-using FenveNix.UI.Components;
 using SimpleFileBrowser;
 using DG.Tweening;
 using Newtonsoft.Json;

@@ -1,14 +1,9 @@
-using FenveNix.EventManager;
-using FenveNix.NFT;
 using Newtonsoft.Json;
-using RuntimePreviewGenerator.Example;
 using System;
 using System.Collections.Generic;
 using TMPro;
-using Unity.IO.LowLevel.Unsafe;
 using UnityEngine;
 using UnityEngine.UI;
-using static SaveSystem;
 using Siccity.GLTFUtility;
 
 public class MeleeWeaponController : MonoBehaviour

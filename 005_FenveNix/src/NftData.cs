@@ -1,4 +1,3 @@
-using NFTFactory;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using LANMERIA;
 using System;
 using LANMERIA.Users;
-using NftData;
 using TMPro;
 using UnityEngine.UI;
 

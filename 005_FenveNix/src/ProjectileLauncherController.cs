@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using NftData;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UIElements;
 
 /// <summary>
 /// Weapon preview controller for the "Rocket Launcher" and "Grenade Launcher" types. Type strings

@@ -1,9 +1,7 @@
 using Cysharp.Threading.Tasks;
 using UnityEngine;
-using FenveNix.InputSystem;
 using FenveNix.UI;
 using TMPro;
-using UnityEngine.Android;
 using UnityEngine.UI;
 
 /// <summary>

@@ -8,15 +8,11 @@ using SimpleFileBrowser;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
 using FenveNix.UI;
-using FenveNix.QuDOSSDK.Unity;
 using FenveNix.NFTFactory;
 using FenveNix.NFTCommon;
 using UnityEngine.Serialization;
 using ComponentExporter = FenveNix.NFTFactory.ComponentExporter;
 using static ScriptableObjects.NftObjectDetails;
-using FenveNix.QuDOSSDK.Internal.Core;
-using Cysharp.Threading.Tasks.Triggers;
-using UnityEngine.TextCore;
 using Newtonsoft.Json.Bson;
 
 /// <summary>

@@ -3,7 +3,6 @@ using FenveNix.NFTCommon.Puppets;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using static Movement_Controller;
 
 /// <summary>
 /// Shotgun firearm; one trigger pull fires BulletsPerTrigger pellets but spends one round from the

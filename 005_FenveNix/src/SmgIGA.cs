@@ -1,7 +1,6 @@
 using FenveNix.NFTCommon.Data;
 using FenveNix.NFTCommon.Puppets;
 using UnityEngine;
-using UnityEngine.UIElements;
 
 /// <summary>
 /// SMG firearm; both firing modes call ApplyRecoil every frame, unlike the shotgun's semi-auto

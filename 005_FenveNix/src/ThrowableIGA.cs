@@ -1,7 +1,6 @@
 using FenveNix.NFTCommon.Data;
 using FenveNix.NFTCommon.Puppets;
 using UnityEngine;
-using static Movement_Controller;
 
 /// <summary>
 /// Held throwable; holding fire charges the throw and shows its arc, and releasing fire launches a

@@ -1,4 +1,3 @@
-using MarchingBytes;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using MarchingBytes;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

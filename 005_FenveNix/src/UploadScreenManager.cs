@@ -1,4 +1,3 @@
-using Cinemachine.Utility;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

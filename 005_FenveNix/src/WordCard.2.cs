@@ -1,6 +1,5 @@
 using System;
 using FenveNix.UI;
-using NFTCommon;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
