@@ -90,7 +90,7 @@ public class HierarchyController : EntryBase, IPointerEnterHandler, IPointerExit
             InitializeEntry(addedObject, true, father);
         }
         else {
-            InitializeEntry(addedObject);
+            InitializeEntry(addedObject, false);
         }
     }
 

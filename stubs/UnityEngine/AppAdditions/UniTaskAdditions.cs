@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Threading;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -58,6 +59,27 @@ namespace Cysharp.Threading.Tasks
         {
             await task;
             return AsyncUnit.Default;
+        }
+    }
+}
+
+namespace Cysharp.Threading.Tasks
+{
+    public static partial class UniTaskExtensions
+    {
+        /// <summary>An engine operation (a scene load...) awaited until it completes.</summary>
+        public static TaskAwaiter GetAwaiter(this AsyncOperation operation)
+        {
+            var done = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            operation.completed += _ => done.TrySetResult(true);
+            return ((Task)done.Task).GetAwaiter();
+        }
+
+        /// <summary>A coroutine that waits for the task; a failed task throws in the coroutine.</summary>
+        public static IEnumerator ToCoroutine<T>(this UniTask<T> task)
+        {
+            while (!task.Task.IsCompleted) yield return null;
+            task.Task.GetAwaiter().GetResult();
         }
     }
 }
