@@ -117,6 +117,12 @@ namespace FenveNix.NFTCommon
                 {
                     var obj = await resolver.ImportData(this, externalRef.Value, cancellationToken);
                     
+                    // An importer that found no data gives null, which is returned as it is.
+                    if (obj == null)
+                    {
+                        return null;
+                    }
+
                     ((Object)obj).name = externalAsset.Replace($"-{externalRef.AssetType}", string.Empty);
 
                     try

@@ -62,18 +62,20 @@ namespace FenveNix.NFTCommon
         public async UniTask<NftDetail> CreateUserNftAsync(string username, string name, byte[] assetBytes, Texture2D thumbnail,
             int maxSupply, string authToken, string version, CancellationToken cancellationToken = default)
         {
+            // Part names are quoted by hand: HttpClient writes them bare, which not every form parser
+            // reads. The asset type is read from the package itself.
             using var content = new MultipartFormDataContent
             {
-                { new StringContent(username ?? string.Empty), "username" },
-                { new StringContent(name ?? string.Empty), "name" },
-                { new StringContent(maxSupply.ToString()), "maxSupply" },
-                { new StringContent(version ?? string.Empty), "version" },
-                { new StringContent(JsonConvert.DeserializeObject<AssetStorage>(Encoding.UTF8.GetString(assetBytes))?.AssetType ?? string.Empty), "assetType" },
-                { new ByteArrayContent(assetBytes), "asset", name + ".qnft" }
+                { new StringContent(username ?? string.Empty), "\"username\"" },
+                { new StringContent(name ?? string.Empty), "\"name\"" },
+                { new StringContent(maxSupply.ToString()), "\"maxSupply\"" },
+                { new StringContent(version ?? string.Empty), "\"version\"" },
+                { new StringContent(JsonConvert.DeserializeObject<AssetStorage>(Encoding.UTF8.GetString(assetBytes))?.AssetType ?? string.Empty), "\"assetType\"" },
+                { new ByteArrayContent(assetBytes), "\"asset\"", "\"" + name + ".qnft\"" }
             };
             if (thumbnail != null)
             {
-                content.Add(new ByteArrayContent(thumbnail.EncodeToPNG()), "thumbnail", name + ".png");
+                content.Add(new ByteArrayContent(thumbnail.EncodeToPNG()), "\"thumbnail\"", "\"" + name + ".png\"");
             }
 
             using var request = new HttpRequestMessage(HttpMethod.Post, _host + "nft") { Content = content };

@@ -206,9 +206,12 @@ namespace FenveNix.NFTFactory
         /// <returns>The result of the method.</returns>
         public bool SaveAssetLocally(Asset asset, string path)
         {
-            // PackageAsset returns null on failure, and that null is serialized as the JSON text
-            // "null" and still reported as a success.
+            // PackageAsset returns null on failure, which is reported as a failed save.
             var package = PackageAsset(asset);
+            if (package == null)
+            {
+                return false;
+            }
 
             try
             {
@@ -230,6 +233,10 @@ namespace FenveNix.NFTFactory
         public async UniTask<bool> SaveAssetLocallyAsync(Asset asset, string path)
         {
             var package = PackageAsset(asset);
+            if (package == null)
+            {
+                return false;
+            }
 
             try
             {

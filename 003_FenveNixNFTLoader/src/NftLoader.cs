@@ -244,9 +244,12 @@ namespace FenveNix.NFTLoader
                 }
                 else
                 {
-                    // A cached object is returned without the tracked added objects, and its
-                    // components are not re-imported.
+                    // A cached object's components are not re-imported; its added objects are
+                    // found again along the object tree.
                     createdAssetObject = new AssetObject(asset, cachedObject, this, null);
+                    var cachedAddedObjects = new List<(int, Object)>();
+                    CollectAddedObjects(asset.ObjectTree, cachedObject, cachedAddedObjects);
+                    createdAssetObject.SetAddedObjects(cachedAddedObjects);
                 }
             }
 
@@ -550,6 +553,31 @@ namespace FenveNix.NFTLoader
             }
 
             return gameObject;
+        }
+
+        /// <summary>
+        /// Pairs the ids in the object tree with the objects of a tree that was built from it, as
+        /// CreateAssetGameObject pairs them while building.
+        /// </summary>
+        /// <param name="objectTree">The tree of data present in the asset JSON</param>
+        /// <param name="gameObject">The object built for this node of the tree</param>
+        /// <param name="addedObjects">The list the pairs are added to</param>
+        private void CollectAddedObjects(ObjectTree objectTree, GameObject gameObject, List<(int, Object)> addedObjects)
+        {
+            addedObjects.Add((objectTree.ObjectId, gameObject));
+            foreach (var componentDescription in objectTree.Components.Where(x => x.ComponentData != null))
+            {
+                var type = ResolveType(componentDescription.ComponentType) ?? TypeResolver.ResolveType(componentDescription.ComponentType);
+                if (type != null && gameObject.TryGetComponent(type, out var component))
+                {
+                    addedObjects.Add((componentDescription.ComponentData.InstanceId, component));
+                }
+            }
+
+            for (var i = 0; i < objectTree.ChildObject.Count; i++)
+            {
+                CollectAddedObjects(objectTree.ChildObject[i], gameObject.transform.GetChild(i).gameObject, addedObjects);
+            }
         }
 
         /// <summary>

@@ -83,8 +83,9 @@ namespace FenveNix.NFTCommon.Data
         /// <returns>True on Succesful store, false on something wrong happening.</returns>
         public bool StoreData(string key, object value)
         {
-            // Existing keys are never overwritten, and a duplicate key returns false.
-            if (AttachedAssetObject.Asset != null && AttachedAssetObject.Asset.CustomData != null && !AttachedAssetObject.Asset.CustomData.ContainsKey(key))
+            // Existing keys are never overwritten, and a duplicate key returns false, as does a null
+            // key (a property the asset's version does not name).
+            if (!string.IsNullOrEmpty(key) && AttachedAssetObject.Asset != null && AttachedAssetObject.Asset.CustomData != null && !AttachedAssetObject.Asset.CustomData.ContainsKey(key))
             {
                 AttachedAssetObject.Asset.CustomData.Add(key, value);
                 return true;

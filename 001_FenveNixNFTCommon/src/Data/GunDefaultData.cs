@@ -64,7 +64,7 @@ namespace FenveNix.NFTCommon.Data
             BulletsPerTrigger = assetData.GetData<int>(DefaultProperties.GetPropertyName("BulletsPerTrigger"));
             Mechanism = assetData.GetData<string>(DefaultProperties.GetPropertyName("Mechanism"));
             IsScoped = assetData.GetData<bool>(DefaultProperties.GetPropertyName("IsScoped"));
-            RecoilIntensity = assetData.GetData<float>(DefaultProperties.GetPropertyName("Recoil"));
+            RecoilIntensity = assetData.GetData<float>(DefaultProperties.GetPropertyName("RecoilIntensity"));
             DamageAreaRadius = assetData.GetData<float>(DefaultProperties.GetPropertyName("DamageAreaRadius"));
             BulletSpread = assetData.GetData<float>(DefaultProperties.GetPropertyName("BULLET_SPREAD"));
             Range = assetData.GetData<float>(DefaultProperties.GetPropertyName("MaxRange"));

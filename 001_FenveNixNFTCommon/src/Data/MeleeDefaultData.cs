@@ -33,9 +33,7 @@ namespace FenveNix.NFTCommon.Data
         {
             await base.OnDataIsReceived(assetData);
 
-            // AttackRate is read from "FireRate", while OnDataIsRequested writes it under
-            // "AttackRate".
-            AttackRate = assetData.GetData<float>(DefaultProperties.GetPropertyName("FireRate"));
+            AttackRate = assetData.GetData<float>(DefaultProperties.GetPropertyName("AttackRate"));
             DamageAreaRadius = assetData.GetData<float>(DefaultProperties.GetPropertyName("DamageAreaRadius"));
             
             // The sound keys here are "SlashSound" and "HitSound", without the "Name" suffix the

@@ -1,6 +1,7 @@
 using System;
 using FenveNix.NFTCommon.Simplifiers;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace FenveNix.NFTCommon.Serializers
@@ -45,10 +46,10 @@ namespace FenveNix.NFTCommon.Serializers
             bool hasExistingValue,
             JsonSerializer serializer)
         {
-            if (reader.Value != null)
+            if (reader.TokenType != JsonToken.Null)
             {
-                // The reader value is parsed as a JSON string holding the simplified material.
-                SimpleMaterial simplifiedMat = JsonConvert.DeserializeObject<SimpleMaterial>((string)reader.Value);
+                // The simplified material is read back from the nested object WriteJson wrote.
+                SimpleMaterial simplifiedMat = JObject.Load(reader).ToObject<SimpleMaterial>();
                 // The texture itself is not restored; only the shader, color, scale and offset are
                 // set on the new material.
                 return new Material(Shader.Find(simplifiedMat.ShaderName))

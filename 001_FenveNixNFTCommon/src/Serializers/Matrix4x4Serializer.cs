@@ -1,6 +1,7 @@
 using System;
 using FenveNix.NFTCommon.Simplifiers;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace FenveNix.NFTCommon.Serializers
@@ -19,11 +20,9 @@ namespace FenveNix.NFTCommon.Serializers
         public override Matrix4x4 ReadJson(JsonReader reader, Type objectType, Matrix4x4 existingValue, bool hasExistingValue,
             JsonSerializer serializer)
         {
-            if (reader.Value != null)
+            if (reader.TokenType != JsonToken.Null)
             {
-                // The reader value is cast straight to SimpleMatrix4x4 rather than parsed as JSON
-                // text.
-                SimpleMatrix4x4 mat = (SimpleMatrix4x4)reader.Value;
+                SimpleMatrix4x4 mat = JObject.Load(reader).ToObject<SimpleMatrix4x4>();
                 return mat;
             }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using FenveNix.NFTCommon.Simplifiers;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -28,10 +29,9 @@ namespace FenveNix.NFTCommon.Serializers
                     .Replace(")", string.Empty)
                     .Split(',');
                 
-                // float.Parse uses the current culture, so the decimal separator must match the
-                // one used when the text was written.
-                return new Quaternion(float.Parse(input[0]), float.Parse(input[1]), float.Parse(input[2]),
-                    float.Parse(input[3]));
+                // SimpleVector4 writes invariant decimals, so they are parsed the same way.
+                return new Quaternion(float.Parse(input[0], CultureInfo.InvariantCulture), float.Parse(input[1], CultureInfo.InvariantCulture),
+                    float.Parse(input[2], CultureInfo.InvariantCulture), float.Parse(input[3], CultureInfo.InvariantCulture));
             }
 
             // A missing value yields an all-zero quaternion, not the identity rotation.

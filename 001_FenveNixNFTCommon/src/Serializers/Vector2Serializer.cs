@@ -1,12 +1,13 @@
 using System;
 using FenveNix.NFTCommon.Simplifiers;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace FenveNix.NFTCommon.Serializers
 {
     /// <summary>
-    /// Writes a Vector2 as a raw JSON object and reads it from a JSON string through SimpleVector2.
+    /// Writes a Vector2 as a raw JSON object and reads that object back through SimpleVector2.
     /// </summary>
     public class Vector2Serializer : JsonConverter<Vector2>
     {
@@ -19,9 +20,9 @@ namespace FenveNix.NFTCommon.Serializers
         public override Vector2 ReadJson(JsonReader reader, Type objectType, Vector2 existingValue, bool hasExistingValue,
             JsonSerializer serializer)
         {
-            if (reader.Value != null)
+            if (reader.TokenType != JsonToken.Null)
             {
-                SimpleVector2 vec = JsonConvert.DeserializeObject<SimpleVector2>((string)reader.Value);
+                SimpleVector2 vec = JObject.Load(reader).ToObject<SimpleVector2>();
                 return vec;
             }
 

@@ -1,12 +1,13 @@
 using System;
 using FenveNix.NFTCommon.Simplifiers;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace FenveNix.NFTCommon.Serializers
 {
     /// <summary>
-    /// Writes a Vector3 as a raw JSON object and reads it from a JSON string through SimpleVector3.
+    /// Writes a Vector3 as a raw JSON object and reads that object back through SimpleVector3.
     /// </summary>
     public class Vector3Serializer : JsonConverter<Vector3>
     {
@@ -19,9 +20,9 @@ namespace FenveNix.NFTCommon.Serializers
         public override Vector3 ReadJson(JsonReader reader, Type objectType, Vector3 existingValue, bool hasExistingValue,
             JsonSerializer serializer)
         {
-            if (reader.Value != null)
+            if (reader.TokenType != JsonToken.Null)
             {
-                SimpleVector3 vec = JsonConvert.DeserializeObject<SimpleVector3>((string)reader.Value);
+                SimpleVector3 vec = JObject.Load(reader).ToObject<SimpleVector3>();
                 return vec;
             }
 

@@ -1,12 +1,13 @@
 using System;
 using FenveNix.NFTCommon.Simplifiers;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace FenveNix.NFTCommon.Serializers
 {
     /// <summary>
-    /// Writes a Vector4 as a raw JSON object and reads it from a JSON string through SimpleVector4.
+    /// Writes a Vector4 as a raw JSON object and reads that object back through SimpleVector4.
     /// </summary>
     public class Vector4Serializer : JsonConverter<Vector4>
     {
@@ -19,9 +20,9 @@ namespace FenveNix.NFTCommon.Serializers
         public override Vector4 ReadJson(JsonReader reader, Type objectType, Vector4 existingValue, bool hasExistingValue,
             JsonSerializer serializer)
         {
-            if (reader.Value != null)
+            if (reader.TokenType != JsonToken.Null)
             {
-                SimpleVector4 vec = JsonConvert.DeserializeObject<SimpleVector4>((string)reader.Value);
+                SimpleVector4 vec = JObject.Load(reader).ToObject<SimpleVector4>();
                 return vec;
             }
 

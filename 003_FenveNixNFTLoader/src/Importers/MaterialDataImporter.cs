@@ -5,14 +5,15 @@ using FenveNix.NFTCommon;
 using FenveNix.NFTCommon.Interfaces;
 using FenveNix.NFTLoader.Runtime.MaterialChangers;
 using Cysharp.Threading.Tasks;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Rendering;
 
 namespace FenveNix.NFTLoader.Importers
 {
     /// <summary>
-    /// Builds a Material from a stored dictionary of texture names and 0-255 colour channels,
-    /// picking a shader for the active render pipeline.
+    /// Builds a Material from the stored shader name and properties (RGBA hex colours, floats,
+    /// texture names, render queue and keywords), converting them for the active render pipeline.
     /// </summary>
     public class MaterialDataImporter : DataImporter<Material>
     {
@@ -57,28 +58,12 @@ namespace FenveNix.NFTLoader.Importers
             var text = System.Text.Encoding.ASCII.GetString(data);
             var matDataDic = AssetSerializer.DeserializeObject<Dictionary<string, object>>(text);
 
-            var matName = (string)matDataDic["matName"];
-            var texColor = (string)matDataDic["texColor"];
-            var texParameter = (string)matDataDic["texParameter"];
-            var normalMap = (string)matDataDic["normalMap"];
-            var emissionMap = (string)matDataDic["emissionMap"];
-            var metallicMap = (string)matDataDic["metallicMap"];
-
-            // Stored channels are 0-255 and Unity colours are 0-1, so 255 becomes 1.0 and 128
-            // about 0.502.
-            var colorR = (float)matDataDic["colorR"] / 255;
-            var colorG = (float)matDataDic["colorG"] / 255;
-            var colorB = (float)matDataDic["colorB"] / 255;
-            var colorA = (float)matDataDic["colorA"] / 255;
-
-            var emissiveColorR = (float)matDataDic["emissionR"] / 255;
-            var emissiveColorG = (float)matDataDic["emissionG"] / 255;
-            var emissiveColorB = (float)matDataDic["emissionB"] / 255;
-            var emissiveColorA = (float)matDataDic["emissionA"] / 255;
-
-            // The shader name depends on the pipeline: "Standard" for built-in, "HDRP/Lit" for
-            // HDRP, null otherwise.
-            var material = new Material(Shader.Find(GetDefaultShaderName()));
+            // The exporter writes the shader name and its properties; besides the shader's own
+            // values, the properties carry the render queue and the enabled keywords.
+            var shaderName = (string)matDataDic["ShaderName"];
+            IDictionary<string, object> properties = ((JObject)matDataDic["MaterialProperties"]).ToObject<Dictionary<string, object>>();
+            var enabledKeywords = ((JArray)properties["EnabledKeywords"]).ToObject<List<string>>();
+            var renderQueue = Convert.ToInt32(properties["RenderQueue"]);
 
             // A converter is only looked up when a pipeline asset is set in graphics settings.
             if ((bool)GraphicsSettings.renderPipelineAsset)
@@ -86,45 +71,45 @@ namespace FenveNix.NFTLoader.Importers
                 // The converter is kept in a field, so the last import decides its value.
                 _materialChanger = GetConverter();
                 if (_materialChanger != null)
-                    material.shader = Shader.Find(_materialChanger.GetConvertedShaderName(material.shader.name));
+                {
+                    shaderName = _materialChanger.GetConvertedShaderName(shaderName);
+                    properties = _materialChanger.ConvertMaterialProperties(shaderName, properties, enabledKeywords, out renderQueue);
+                }
             }
 
-            material.name = matName;
-            // Each map is optional; an empty name leaves that slot unset rather than fetching
-            // anything.
-            if (!string.IsNullOrEmpty(texColor))
+            // A shader missing from this build falls back to the pipeline's default one.
+            var material = new Material(Shader.Find(shaderName) ?? Shader.Find(GetDefaultShaderName()));
+            // Properties the shader doesn't declare (the queue and keywords among them) are
+            // skipped; the shader's property type tells how a value is stored.
+            foreach (var property in properties)
             {
-                // Texture fetches here do not pass the cancellation token, so they run to
-                // completion even after cancellation.
-                var texture = await assetObject.RetrieveDataAsync<Texture2D>(texColor);
-                material.SetTexture(Runtime.Utils.MainTextureName, texture);
+                var index = material.shader.FindPropertyIndex(property.Key);
+                if (index < 0)
+                    continue;
+
+                switch (material.shader.GetPropertyType(index))
+                {
+                    case ShaderPropertyType.Color:
+                        // Colours are RGBA hex without the '#'.
+                        ColorUtility.TryParseHtmlString("#" + property.Value, out var color);
+                        material.SetColor(property.Key, color);
+                        break;
+                    case ShaderPropertyType.Float:
+                    case ShaderPropertyType.Range:
+                        // Json.NET reads numbers as double or long, so they are converted, not
+                        // unboxed.
+                        material.SetFloat(property.Key, Convert.ToSingle(property.Value));
+                        break;
+                    case ShaderPropertyType.Texture:
+                        // Texture fetches here do not pass the cancellation token, so they run to
+                        // completion even after cancellation.
+                        material.SetTexture(property.Key, await assetObject.RetrieveDataAsync<Texture2D>((string)property.Value));
+                        break;
+                }
             }
 
-            if (!string.IsNullOrEmpty(texParameter))
-            {
-                var texture = await assetObject.RetrieveDataAsync<Texture2D>(texParameter);
-                material.SetTexture(Runtime.Utils.SurfaceMetallicMapName, texture);
-            }
-            if (!string.IsNullOrEmpty(normalMap))
-            {
-                var texture = await assetObject.RetrieveDataAsync<Texture2D>(normalMap);
-                material.SetTexture(Runtime.Utils.NormalMapName, texture);
-            }
-            if (!string.IsNullOrEmpty(emissionMap))
-            {
-                var texture = await assetObject.RetrieveDataAsync<Texture2D>(emissionMap);
-                material.SetTexture(Runtime.Utils.EmissionMapName, texture);
-            }
-            if (!string.IsNullOrEmpty(metallicMap))
-            {
-                var texture = await assetObject.RetrieveDataAsync<Texture2D>(metallicMap);
-                material.SetTexture(Runtime.Utils.MetallicMapName, texture);
-            }
-
-
-            // Colours are set after the shader change so the converter cannot overwrite them.
-            material.SetColor(Runtime.Utils.BaseColorName, new Color(colorR, colorG, colorB, colorA));
-            material.SetColor(Runtime.Utils.EmissiveColorName, new Color(emissiveColorR, emissiveColorG, emissiveColorB, emissiveColorA));
+            material.shaderKeywords = enabledKeywords.ToArray();
+            material.renderQueue = renderQueue;
 
             return material;
         }

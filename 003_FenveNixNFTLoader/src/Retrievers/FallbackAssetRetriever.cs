@@ -66,9 +66,13 @@ namespace FenveNix.NFTLoader.Retrievers
                 }
             }
 
+            // No retriever claims the id.
+            if (validRetriever == null)
+            {
+                return null;
+            }
+
             var attempt = 0;
-            // If no retriever claims the id, validRetriever is null and the attempt call fails on
-            // it.
             return await AttemptRetrieveAssetAsync(attempt, retrieverList, validRetriever, id, cancellationToken);
         }
 
@@ -89,6 +93,11 @@ namespace FenveNix.NFTLoader.Retrievers
                     validRetriever = retriever;
                     break;
                 }
+            }
+
+            if (validRetriever == null)
+            {
+                return null;
             }
 
             var attempt = 0;
