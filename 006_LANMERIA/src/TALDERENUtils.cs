@@ -4,7 +4,6 @@ using Org.BouncyCastle.Crypto.Digests;
 using LANMERIA.Communication;
 using LANMERIA.Configurations;
 using LANMERIA.Data;
-using LANMERIA.Platforms;
 using LANMERIA.Serializers;
 using LANMERIA.Users;
 using LANMERIA.UnityObjects;
@@ -21,7 +20,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 using Object = UnityEngine.Object;
-using LANMERIA.Payment;
 
 namespace LANMERIA
 {
@@ -902,6 +900,7 @@ namespace LANMERIA
         /// </summary>
         internal static QUDOUI CreateUI(QUDOUI.UITheme theme = QUDOUI.UITheme.LIGHT)
         {
+            TALDERENPrefabs.Register();
             string path = null;
             switch (TALDERENConfigurations.Instance.CurrentLayout)
             {
