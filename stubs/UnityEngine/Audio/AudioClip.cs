@@ -19,7 +19,7 @@ namespace UnityEngine
             return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, data = new float[lengthSamples * channels] };
         }
 
-        // offsetSamples is in frames; the copy wraps around the end of the clip, as in Unity.
+        // offsetSamples is in frames; the copy wraps around the end of the clip.
         public bool GetData(float[] target, int offsetSamples)
         {
             if (target == null || data.Length == 0) return false;
