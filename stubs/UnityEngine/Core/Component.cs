@@ -11,6 +11,7 @@ namespace UnityEngine
         internal bool awoken, enabledCalled, started;
 
         public GameObject gameObject => gameObjectValue;
+        public override string name { get => gameObjectValue != null ? gameObjectValue.name : base.name; set { if (gameObjectValue != null) gameObjectValue.name = value; else base.name = value; } }
         public Transform transform => gameObjectValue?.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag(string tag) => gameObject.tag == tag;

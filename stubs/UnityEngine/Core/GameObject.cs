@@ -70,7 +70,6 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(componentType)) return transform;
             var c = (Component)Activator.CreateInstance(componentType, true);
             AttachComponent(c);
-            c.name = name;
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (t != null && GetComponent(t) == null) AddComponent(t);
@@ -176,7 +175,7 @@ namespace UnityEngine
             {
                 if (c.destroyed) continue;
                 var cc = (Component)Activator.CreateInstance(c.GetType(), true);
-                cc.name = name;
+
                 copy.AttachComponent(cc);
                 map[c] = cc;
             }

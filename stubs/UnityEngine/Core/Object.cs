@@ -18,7 +18,7 @@ namespace UnityEngine
         private int instanceId = System.Threading.Interlocked.Increment(ref nextId);
         internal bool destroyed;
 
-        public string name { get; set; } = "";
+        public virtual string name { get; set; } = "";
         public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => instanceId;

@@ -99,7 +99,8 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static bool isFocused => true;
         public static bool isMobilePlatform => false;
-        public static string version => "1.0";
+        // The project's player version: the newest asset data version the code knows.
+        public static string version => "0.6.1.1";
         public static string unityVersion => "2021.3.0f1";
         public static string absoluteURL => "";
         public static bool genuineCheckAvailable => true;
