@@ -198,6 +198,7 @@ namespace LANMERIA
         /// <param name="onLoggin">An `Action` that will be invoked with the logged user is in</param>
         public static void OpenLoginWindow(Action<TALDERENUser?>? onLoggin)
         {
+            TALDERENRequesterHandler.InitializeRequester();
             CheckForNeededInjections();
 
             TALDERENUtils.OpenTALDERENLoginWindow(onLoggin);

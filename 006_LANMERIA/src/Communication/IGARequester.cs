@@ -76,7 +76,7 @@ namespace LANMERIA.Communication {
                 case TALDERENBackend.QA:
                     return QAHost;
                 case TALDERENBackend.CUSTOM:
-                    return DevHost;
+                    return TALDERENConfigurations.Instance.RequestStarter + TALDERENConfigurations.Instance.CurrentDomain + "/";
                 default:
                     return string.Empty;
             }

@@ -22,9 +22,8 @@ namespace LANMERIA.Encryptation.Types
 
         internal static Dictionary<string, string> RetrieveUserCookiePrefs()
         {
-            // Reads with a null default when the entry is missing. The result is whatever the
-            // deserializer returns for that.
-            return TALDERENJson.Deserialize<Dictionary<string, string>>(PlayerPrefs.GetString(TALDEREN_COOKIE_SAVE_LOCATION, null));
+            // A missing entry reads as empty text, which deserializes to null.
+            return TALDERENJson.Deserialize<Dictionary<string, string>>(PlayerPrefs.GetString(TALDEREN_COOKIE_SAVE_LOCATION, ""));
         }
 
         internal static SessionCookie DecryptUserCookie(SessionCookie usercookie)
@@ -89,7 +88,7 @@ namespace LANMERIA.Encryptation.Types
                 
                 // If deserialization yields null, a new dictionary is used, so the first save
                 // starts the store.
-                Dictionary<string, string> cookies = TALDERENJson.Deserialize<Dictionary<string, string>>(PlayerPrefs.GetString(TALDEREN_COOKIE_SAVE_LOCATION, null)) ?? new Dictionary<string, string>();
+                Dictionary<string, string> cookies = TALDERENJson.Deserialize<Dictionary<string, string>>(PlayerPrefs.GetString(TALDEREN_COOKIE_SAVE_LOCATION, "")) ?? new Dictionary<string, string>();
 
                 try
                 {

@@ -34,6 +34,12 @@ namespace LANMERIA.Sockets.Types
         /// attempts throw.
         /// </summary>
         private int socketRefreshCounter;
+        /// <summary>
+        /// The connect under way: SocketIOClient 3 disposes the websocket of a connect that a
+        /// second ConnectAsync overlaps, so overlapping callers share the one connect.
+        /// </summary>
+        private Task _connecting;
+        private Task ConnectAsync() => _connecting is { IsCompleted: false } ? _connecting : _connecting = Socket.ConnectAsync();
         public override bool IsConnected()
         {
             return Socket.Connected;
@@ -41,7 +47,7 @@ namespace LANMERIA.Sockets.Types
 
         public override async UniTask ConnectSocket()
         {
-            await Socket.ConnectAsync();
+            await ConnectAsync();
         }
 
         /// <summary>
@@ -72,7 +78,7 @@ namespace LANMERIA.Sockets.Types
                         TALDERENNotificationManager.AddNotification(NotificationType.NORMAL, "Activity Report Offline", "Please contact TALDEREN Support team!");
                     }
 
-                    await Socket.ConnectAsync();
+                    await ConnectAsync();
                 }
 
                 // ConnectAsync can return without a live connection, so the state is checked again
@@ -220,7 +226,7 @@ namespace LANMERIA.Sockets.Types
                 }
 
                 socketRefreshCounter++;
-                await Socket.ConnectAsync();
+                await ConnectAsync();
             }
 
             // Reached after a successful attempt or when already connected, so the counter starts
