@@ -409,6 +409,7 @@ const R = {
   'POST api/history/balance': [A, (ctx) => ok({ _id: idOf(ctx.user.username), username: ctx.user.username, type: ctx.user.type, balances: ctx.user.balances })],
   // IGA / NFT service (plain JSON, no envelope); the gateway itself is GET /ipfs/<cid>
   'GET ipfs/gateways': [P, () => jsonRaw([`${BASE}/ipfs/`])],
+  'GET ipfs': [P, () => raw('IPFS gateway stand-in', 'text/plain')],
   'GET nfts': [P, (ctx) => {
     const u = users.get(String(ctx.query.accountName || '').toLowerCase()) || byAccount(String(ctx.query.accountName || ''));
     if (!u) return jsonRaw({ error: 'Account not found' }, 404);
