@@ -33,23 +33,27 @@ namespace FenveNix.Tests
 
         /// <summary>
         /// Makes the test's thread the main thread (set inside the test, where xunit's own context would otherwise
-        /// catch the SDK's async calls), ends a session a failed test left and registers the two users once.
+        /// catch the SDK's async calls), ends a session a failed test left, registers the two users once and
+        /// starts the test's log.
         /// </summary>
         private static void Start()
         {
             Engine.InstallMainThread();
             foreach (TALDERENUser left in TALDEREN.ActiveSessions?.ToArray() ?? Array.Empty<TALDERENUser>())
                 Logout(left);
-            if (_registered) return;
-            Application.logMessageReceived += (text, stack, type) => { lock (Logs) Logs.Add(text); };
-            foreach (string name in new[] { A, B })
+            if (!_registered)
             {
-                bool? done = null;
-                TALDERENLogin.Register(name, Password, name + "@example.com", null, "", true, true, false, false, (ok, e) => done = ok);
-                Until(() => done.HasValue);
-                Assert.True(done);
+                Application.logMessageReceived += (text, stack, type) => { lock (Logs) Logs.Add(text); };
+                foreach (string name in new[] { A, B })
+                {
+                    bool? done = null;
+                    TALDERENLogin.Register(name, Password, name + "@example.com", null, "", true, true, false, false, (ok, e) => done = ok);
+                    Until(() => done.HasValue);
+                    Assert.True(done);
+                }
+                _registered = true;
             }
-            _registered = true;
+            lock (Logs) Logs.Clear();
         }
 
         /// <summary>Runs frames (the SDK continues on the main thread) until the condition holds.</summary>
