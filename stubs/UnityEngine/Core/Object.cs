@@ -18,7 +18,14 @@ namespace UnityEngine
         private int instanceId = System.Threading.Interlocked.Increment(ref nextId);
         internal bool destroyed;
 
-        public string name { get; set; } = "";
+        private string nameValue = "";
+
+        // As in Unity, a component's name is its GameObject's name.
+        public string name
+        {
+            get => this is Component c && !ReferenceEquals(c.gameObjectValue, null) ? c.gameObjectValue.name : nameValue;
+            set { if (this is Component c && !ReferenceEquals(c.gameObjectValue, null)) c.gameObjectValue.name = value; else nameValue = value; }
+        }
         public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => instanceId;
