@@ -92,7 +92,11 @@ namespace UnityEngine.SceneManagement
             if (!loaded.Contains(scene.handle)) loaded.Add(scene.handle);
             building = scene;
             Engine.Suspended++;
-            try { build(); }
+            try
+            {
+                build();
+                SerializedFill.Fill(scene.GetRootGameObjects());
+            }
             finally { building = default; Engine.Suspended--; }
             if (mode == LoadSceneMode.Single || active == 0) active = scene.handle;
             foreach (GameObject root in scene.GetRootGameObjects()) root.OnCreated();
