@@ -1,9 +1,7 @@
 // Prefab builders: they stand for the SDK's Resources assets that are not in the repo (the UI prefabs, the graph canvas and the sprites), each in its plainest working form, registered with Resources.
 using System;
-using System.Collections;
 using System.Linq;
 using System.Reflection;
-using LANMERIA.InputHandler;
 using LANMERIA.Scripts;
 using LANMERIA.UnityObjects.TALDERENWindows;
 using LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs;
@@ -46,11 +44,6 @@ namespace LANMERIA.UnityObjects
             ("AboutGame", typeof(TALDERENTab)), ("Leaderboard", typeof(TALDERENTab)),
             ("Highscores", typeof(TALDERENTab)), ("AssetWalllet", typeof(TALDERENTab)),
         };
-
-        /// <summary>
-        /// Parts of the mobile layout that the desktop prefab has none of.
-        /// </summary>
-        private static readonly string[] MobileOnly = { "navigatorMenu" };
 
         private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -113,16 +106,20 @@ namespace LANMERIA.UnityObjects
             var navigation = NewObject("Navigation", profile.transform).AddComponent<ToggleGroup>();
             Set(profile, "navigationButtons", Tabs.Select(tab =>
             {
-                var button = (TALDERENNavigationButton)NewControl(tab.name + "Button", navigation.transform, typeof(TALDERENNavigationButton));
-                button.TabToOpen = tab.name;
-                button.Toggle = (Toggle)NewControl("Toggle", button.transform, typeof(Toggle));
-                button.Toggle.group = navigation;
-                return button;
+                var button = NewObject(tab.name + "Button", navigation.transform);
+                var toggle = button.AddComponent<Toggle>();
+                toggle.group = navigation;
+                var navigationButton = button.AddComponent<TALDERENNavigationButton>();
+                navigationButton.TabToOpen = tab.name;
+                navigationButton.Toggle = toggle;
+                return navigationButton;
             }).ToArray());
+            var menu = NewObject("navigatorMenu", profile.transform);
+            menu.AddComponent<Button>();
+            menu.AddComponent<Animator>();
+            Set(profile, "navigatorMenu", menu.AddComponent<TALDERENHamburguerMenu>());
 
-            foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true))
-                Fill(component, root, 0);
-
+            SerializedFill.Fill(root);
             return root;
         }
 
@@ -141,7 +138,7 @@ namespace LANMERIA.UnityObjects
             yLabel.SetActive(false);
             Set(manager, "_yLabelObject", yLabel);
             Set(manager, "_meshFilter", graph.GetComponent<MeshFilter>());
-            Fill(manager, root, 0);
+            SerializedFill.Fill(root);
             return root;
         }
 
@@ -162,91 +159,6 @@ namespace LANMERIA.UnityObjects
                 var popupTransform = animator.GetComponent<TALDERENPopupWindow>().popupTransform;
                 popupTransform.anchoredPosition = new Vector2(popupTransform.rect.width, 0f);
             }));
-
-        /// <summary>
-        /// Fills each serialized field left empty as the prefab would: an object of that type
-        /// already under the root, else a child named after the field, an empty array or list, a
-        /// blank asset.
-        /// </summary>
-        private static void Fill(Component component, GameObject root, int depth)
-        {
-            for (var type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
-            {
-                foreach (var field in type.GetFields(Fields))
-                {
-                    if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute)) || MobileOnly.Contains(field.Name) ||
-                        !field.IsPublic && !field.IsDefined(typeof(SerializeField)))
-                        continue;
-
-                    var value = field.GetValue(component);
-                    if (value is Object unityObject ? unityObject : value != null)
-                        continue;
-
-                    var filled = NewValue(field, component.transform, root, depth);
-                    if (filled != null)
-                        field.SetValue(component, filled);
-                }
-            }
-        }
-
-        private static object NewValue(FieldInfo field, Transform parent, GameObject root, int depth)
-        {
-            var type = field.FieldType;
-            if (type == typeof(string))
-                return "";
-            if (type.IsArray)
-                return Array.CreateInstance(type.GetElementType(), 0);
-            if (type == typeof(GameObject))
-                return NewObject(field.Name, parent);
-            if (type == typeof(Sprite))
-                return BlankSprite();
-            if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
-                return ScriptableObject.CreateInstance(type);
-
-            if (typeof(Component).IsAssignableFrom(type))
-            {
-                var isProjectType = type.Assembly == typeof(QUDOUI).Assembly;
-                if (isProjectType)
-                {
-                    var existing = root.GetComponentInChildren(type, true);
-                    if (existing || depth >= 2)
-                        return existing ? existing : null;
-                }
-
-                if (type == typeof(Graphic))
-                    type = typeof(Image);
-                if (type == typeof(TMP_Text))
-                    type = typeof(TextMeshProUGUI);
-                if (type.IsAbstract)
-                    return null;
-
-                var created = type == typeof(RectTransform) || type == typeof(Transform) ? NewObject(field.Name, parent).transform : NewControl(field.Name, parent, type);
-                if (isProjectType)
-                    Fill(created, root, depth + 1);
-                return created;
-            }
-
-            if (!typeof(Object).IsAssignableFrom(type) && type.IsClass && (type.IsDefined(typeof(SerializableAttribute), false) || typeof(IList).IsAssignableFrom(type)) &&
-                type.GetConstructor(Type.EmptyTypes) != null)
-                return Activator.CreateInstance(type);
-
-            return null;
-        }
-
-        /// <summary>
-        /// A child with the component, as Unity's default controls come: a selectable with an
-        /// image to tint, an input field with its placeholder text.
-        /// </summary>
-        private static Component NewControl(string name, Transform parent, Type type)
-        {
-            var child = NewObject(name, parent);
-            var component = child.AddComponent(type);
-            if (component is Selectable selectable)
-                selectable.targetGraphic = child.AddComponent<Image>();
-            if (component is TMP_InputField inputField)
-                inputField.placeholder = NewObject("Placeholder", child.transform).AddComponent<TextMeshProUGUI>();
-            return component;
-        }
 
         private static GameObject NewObject(string name, Transform parent)
         {
