@@ -34,13 +34,11 @@ namespace UnityEngine.InputSystem
 
 namespace UnityEngine.InputSystem.Controls
 {
+    // The key a control stands for; the code only hands controls around.
     public partial class KeyControl
     {
-        private readonly KeyCode key;
+        internal readonly KeyCode key;
         internal KeyControl(KeyCode key) { this.key = key; }
-        public bool isPressed => Input.GetKey(key);
-        public bool wasPressedThisFrame => Input.GetKeyDown(key);
-        public bool wasReleasedThisFrame => Input.GetKeyUp(key);
     }
 }
 

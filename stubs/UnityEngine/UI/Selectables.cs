@@ -145,7 +145,6 @@ namespace UnityEngine.UI
         }
 
         public bool AnyTogglesOn() => toggles.Any(t => t.isOn);
-        public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t.isOn);
     }
 
     public partial class Slider : Selectable
@@ -160,12 +159,6 @@ namespace UnityEngine.UI
         public float maxValue { get => maxValueValue; set { maxValueValue = value; Set(valueValue, true); } }
         public bool wholeNumbers { get => wholeNumbersValue; set { wholeNumbersValue = value; Set(valueValue, true); } }
         public virtual float value { get => wholeNumbersValue ? Mathf.Round(valueValue) : valueValue; set => Set(value, true); }
-
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value);
-            set => this.value = Mathf.Lerp(minValue, maxValue, value);
-        }
 
         public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
