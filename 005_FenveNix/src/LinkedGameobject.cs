@@ -88,9 +88,9 @@ public class LinkedGameObject : MonoBehaviour
         // Unity's overloaded bool check also treats an already destroyed linked object as absent.
         if (destroyLinkedObject && LinkedObject)
         {
-            Destroy(LinkedObject);
+            Object.Destroy(LinkedObject);
         }
-        Destroy(gameObject);
+        Object.Destroy(gameObject);
     }
 
     // Adding the ParentConstraint & ScaleConstraint components to this GameObject
