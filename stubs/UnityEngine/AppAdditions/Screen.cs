@@ -4,11 +4,6 @@ namespace UnityEngine
 {
     public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
 
-    public partial struct Resolution
-    {
-        public int refreshRate;
-    }
-
     public static partial class Screen
     {
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;

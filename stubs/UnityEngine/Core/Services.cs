@@ -147,7 +147,7 @@ namespace UnityEngine
 
     public partial struct Resolution
     {
-        public int width, height;
+        public int width, height, refreshRate;
         public override string ToString() => $"{width} x {height}";
     }
 
