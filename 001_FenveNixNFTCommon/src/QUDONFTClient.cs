@@ -18,8 +18,7 @@ namespace FenveNix.NFTCommon
     {
         public enum EClientType
         {
-            stage,
-            Staging = stage
+            stage
         }
 
         /// <summary>
