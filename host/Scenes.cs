@@ -1,16 +1,179 @@
 // The scenes the code loads by name, in their plainest working form: builders that create each scene's root objects
-// (scenes are engine assets, not in the repo). The first scene is the garage.
+// and set the links the stand-in's fill cannot make (scenes are engine assets, not in the repo). The first scene is the garage.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using FenveNix.UI;
+using ScriptableObjects;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace FenveNix.Host
 {
-    internal static class Scenes
+    internal static partial class Scenes
     {
         internal const string First = "Garage";
 
         internal static void Register()
         {
-            SceneManager.RegisterScene(First, () => { });
+            SceneManager.RegisterScene(First, Garage);
+            // The editor lives in a scene of its own: the garage's links to it are made when it loads.
+            SerializedFill.LeaveNone(typeof(HierarchyManager), "_editor");
+            SerializedFill.LeaveNone(typeof(HierarchyController), "editor");
+            SerializedFill.LeaveNone(typeof(Save_Load), "editorNft");
         }
+
+        private static void Garage()
+        {
+            New("EventSystem", null, typeof(EventSystem));
+            Transform canvas = New("Canvas", null, typeof(RectTransform), typeof(Canvas), typeof(ViewController)).transform;
+            New("HoverControllerLock", canvas, typeof(RectTransform), typeof(CanvasGroup), typeof(HoverControllerLock));
+            New("HoverController", canvas, typeof(RectTransform), typeof(HoverController));
+            var tooltip = New("TooltipController", canvas, typeof(RectTransform), typeof(CanvasGroup), typeof(TooltipController));
+            New("Text", tooltip.transform, typeof(RectTransform), typeof(TextMeshProUGUI));
+            var header = New("Header", canvas, typeof(RectTransform)).AddComponent<HeaderComponent>();
+            Set(header, "quitButton", NewButton("quitButton", header.transform, false));
+            var main = New("MainView", canvas, typeof(RectTransform)).AddComponent<MainView>();
+            var garage = New("GarageContent", canvas, typeof(RectTransform)).AddComponent<GarageManager>();
+            var preview = New("PreviewNftView", canvas, typeof(RectTransform)).AddComponent<PreviewNftView>();
+
+            // The creation steps in the order the wizard walks them (GarageManager.TextToVerify: 0 primary type, 1 secondary
+            // type, 2 name, 3 puppet, 4 mesh; then the editor, the guides, the reference objects, the properties, the review).
+            // The primary type step's own view is not among the scripts: a plain ValidatableView holds its place.
+            Transform steps = New("Steps", garage.transform, typeof(RectTransform)).transform;
+            garage.nftCreationSteps = new List<ValidatableView>
+            {
+                Step<ValidatableView>("ChoosePrimaryType", steps), Step<ChooseSecondaryTypeView>("ChooseSecondaryType", steps),
+                Step<NamingNftView>("NamingNft", steps), Step<ChoosePuppetView>("ChoosePuppet", steps), Step<MeshImportView>("MeshImport", steps),
+                Step<EditorView>("EditorContent", steps), Step<GuideSetupView>("GuideSetup", steps), Step<NftObjectsView>("NftObjects", steps),
+                Step<PropertyPointsView>("PropertyPoints", steps), Step<ReviewView>("Review", steps),
+            };
+
+            // One coach mark screen for the main view and one per step.
+            var coachMarks = New("CoachMarkController", canvas, typeof(RectTransform)).AddComponent<CoachMarkController>();
+            Set(coachMarks, "CoachMarkScreens", Enumerable.Range(0, garage.nftCreationSteps.Count + 1)
+                .Select(i => New("CoachMarkScreen" + i, coachMarks.transform, typeof(RectTransform)).AddComponent<CoachMarkScreen>()).ToList());
+
+            // The hamburger menu: its buttons under the menu root, the preferences on their own screen.
+            var menu = New("Menu", canvas, typeof(RectTransform), typeof(MenuSaveController)).AddComponent<MenuController>();
+            menu.MenuRoot = New("MenuRoot", menu.transform, typeof(RectTransform));
+            Set(menu, "preferenceButton", NewButton("preferenceButton", menu.MenuRoot.transform));
+            Set(menu, "TutorialButton", NewButton("TutorialButton", menu.MenuRoot.transform));
+            var preferences = New("PreferenceScreen", menu.transform, typeof(RectTransform));
+            preferences.SetActive(false);
+            Set(menu, "PreferenceScreen", preferences);
+            New("PreferenceController", preferences.transform, typeof(RectTransform), typeof(PreferenceController));
+
+            // Last under the canvas, so the views and the header have woken when its Awake shows the main view.
+            var window = New("GarageWindow", canvas, typeof(RectTransform)).AddComponent<GarageWindow>();
+            window.appSettings = ScriptableObject.CreateInstance<TALDERENAppSettings>();
+            window.appSettings.QuickLinks = new List<SimpleFileBrowserQuickLink>();
+            window.mainContentObject = main;
+            window.GarageContentObject = garage;
+            window.previewNFTContentObject = preview;
+            window.alertWindow = Prefab("FenveNix/AlertWindow", AlertWindow).GetComponent<AlertWindow>();
+            Set(window, "CreateInspector", New("Inspector", garage.nftCreationSteps[5].transform, typeof(RectTransform)).AddComponent<InspectorElement>());
+
+            New("LoginController", null, typeof(LoginController));
+            New("Save_Load", null, typeof(Save_Load));
+
+            // The prefabs the steps instantiate.
+            var typeToggle = Prefab("FenveNix/NftTypeToggle", NftTypeToggle).GetComponent<NftTypeToggle>();
+            var secondary = (ChooseSecondaryTypeView)garage.nftCreationSteps[1];
+            secondary.nftTypeToggleBase = typeToggle;
+            secondary.thirdTypeView = New("thirdTypeView", secondary.transform, typeof(RectTransform)).AddComponent<ThirdTypeView>();
+            secondary.thirdTypeView.nftTypeToggleBase = typeToggle;
+            secondary.thirdTypeView.gameObject.SetActive(false);
+            var points = (PropertyPointsView)garage.nftCreationSteps[8];
+            points.sensitiveManager = New("sensitiveManager", points.transform, typeof(RectTransform)).AddComponent<SensitiveContentManager>();
+            points.sensitiveManager.sensitiveContentTag = Prefab("FenveNix/SensitiveContentTag", SensitiveContentTag);
+            LinkAssets(Resources.Load<IGADataInformations>("FenveNix/IGA Data"), Resources.Load<PuppetDataInformation>("FenveNix/IGA Puppets"),
+                Resources.Load<TagsData>("IGA_Tags_Sensitive"), Resources.Load<PropertiesSettings>("IGAPropertysSettings"));
+        }
+
+        /// <summary>A type choice: a toggle with its tooltip, label and "coming soon" label.</summary>
+        private static GameObject NftTypeToggle()
+        {
+            var toggle = New("NftTypeToggle", null, typeof(RectTransform), typeof(Image), typeof(Toggle), typeof(TooltipElement)).AddComponent<NftTypeToggle>();
+            toggle.comingSoonLabel = New("comingSoonLabel", toggle.transform, typeof(RectTransform), typeof(TextMeshProUGUI));
+            return toggle.gameObject;
+        }
+
+        private static GameObject SensitiveContentTag()
+        {
+            var tag = New("SensitiveContentTag", null, typeof(RectTransform), typeof(Image), typeof(Toggle)).AddComponent<SensitiveContentInfo>();
+            tag.sensitiveToggle = tag.GetComponent<Toggle>();
+            tag.text = New("text", tag.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            return tag.gameObject;
+        }
+
+        private static T Step<T>(string name, Transform parent) where T : ValidatableView
+        {
+            return New(name, parent, typeof(RectTransform)).AddComponent<T>();
+        }
+
+        /// <summary>The alert: title, subtitle, and its two buttons with their labels under them.</summary>
+        private static GameObject AlertWindow()
+        {
+            var alert = New("AlertWindow", null, typeof(RectTransform)).AddComponent<AlertWindow>();
+            alert.title = New("title", alert.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            alert.subtitle = New("subtitle", alert.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            alert.positiveButton = New("positiveButton", alert.transform, typeof(RectTransform), typeof(Image)).AddComponent<Button>();
+            alert.positiveMessage = New("label", alert.positiveButton.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            alert.negativeButton = New("negativeButton", alert.transform, typeof(RectTransform), typeof(Image)).AddComponent<Button>();
+            alert.negativeMessage = New("label", alert.negativeButton.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            alert.positiveButton.targetGraphic = alert.positiveButton.GetComponent<Image>();
+            alert.negativeButton.targetGraphic = alert.negativeButton.GetComponent<Image>();
+            alert.alertColors = Enum.GetValues(typeof(GarageWindow.DisplayMessageType)).Cast<GarageWindow.DisplayMessageType>()
+                .Select(type => new AlertWindow.AlertWindowColors { MessageType = type, acceptButtonColor = Color.white, declineButtonColor = Color.white, outlineColor = Color.white, titleColor = Color.white })
+                .ToList();
+            return alert.gameObject;
+        }
+
+        /// <summary>
+        /// The scene's links to the project's data assets: every serialized field typed with one of them gets it. The
+        /// stand-in's fill runs first here, so the fields of the objects it makes are linked too; the scene's own fill
+        /// then finds nothing left to fill.
+        /// </summary>
+        private static void LinkAssets(params ScriptableObject[] assets)
+        {
+            GameObject[] roots = SceneManager.GetActiveScene().GetRootGameObjects();
+            SerializedFill.Fill(roots);
+            foreach (MonoBehaviour component in roots.SelectMany(root => root.GetComponentsInChildren<MonoBehaviour>(true)))
+                for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+                    foreach (var field in type.GetFields(Fields))
+                        if (assets.FirstOrDefault(field.FieldType.IsInstanceOfType) is ScriptableObject asset)
+                            field.SetValue(component, asset);
+        }
+
+        /// <summary>A prefab: built once, as an asset, by its registered builder.</summary>
+        private static GameObject Prefab(string path, Func<GameObject> build)
+        {
+            Resources.Register(path, () => { GameObject prefab = build(); SerializedFill.Fill(prefab); return prefab; });
+            return Resources.Load<GameObject>(path);
+        }
+
+        private static Button NewButton(string name, Transform parent, bool active = true)
+        {
+            var button = New(name, parent, typeof(RectTransform), typeof(Image), typeof(Button));
+            button.SetActive(active);
+            return button.GetComponent<Button>();
+        }
+
+        private static GameObject New(string name, Transform parent, params Type[] components)
+        {
+            var go = new GameObject(name, components);
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        /// <summary>Sets a private serialized field, as the scene file would.</summary>
+        private static void Set(object target, string field, object value) => target.GetType().GetField(field, Fields).SetValue(target, value);
+
+        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
     }
 }

@@ -27,21 +27,29 @@ namespace FenveNix.Host
                 for (Transform t = g.transform.parent; t != null; t = t.parent) depth++;
                 sb.Append(' ', depth).AppendLine(line);
             }
+            if (SimpleFileBrowser.FileBrowser.Pending is SimpleFileBrowser.FileBrowser.Dialog d)
+                sb.AppendLine($"<file browser> \"{d.Title}\" [{d.LoadButtonText}] pick {d.PickMode}" + (d.Filters?.Length > 0 ? " (" + string.Join(" ", d.Filters) + ")" : "") + ": answer with 'pick PATH' or 'pick cancel'");
             return sb.ToString();
         }
 
         private static string Describe(GameObject g)
         {
+            if (g.GetComponent<FenveNix.UI.View>() != null || g.GetComponent<LANMERIA.UnityObjects.TALDERENWindows.TALDERENWindow>() != null || g.GetComponent<AlertWindow>() != null)
+                return "<" + g.name + ">";
             if (g.GetComponent<TMP_InputField>() is TMP_InputField input)
-                return $"[input {g.name}] \"{input.text}\"" + (input.placeholder is TMP_Text p ? $" ({p.text})" : "");
+                return $"[input {g.name}] \"{input.text}\"" + (input.placeholder is TMP_Text p && p.text != "" ? $" ({p.text})" : "");
             if (g.GetComponent<TMP_Dropdown>() is TMP_Dropdown dd)
                 return $"[dropdown {g.name}] {(dd.options.Count > dd.value ? dd.options[dd.value].text : "")} of {string.Join(" | ", dd.options.Select(o => o.text))}";
-            if (g.GetComponent<Toggle>() is Toggle toggle) return $"[toggle {g.name}] {(toggle.isOn ? "on" : "off")}";
-            if (g.GetComponent<Button>() is Button button) return $"[button {g.name}]" + (button.interactable ? "" : " (disabled)");
-            if (g.GetComponent<TMP_Text>() is TMP_Text text && !string.IsNullOrWhiteSpace(text.text) && g.GetComponentInParent<TMP_InputField>() == null)
+            if (g.GetComponent<Toggle>() is Toggle toggle) return $"[toggle {g.name}] {(toggle.isOn ? "on" : "off")}" + Label(g);
+            if (g.GetComponent<Button>() is Button button) return $"[button {g.name}]" + Label(g) + (button.interactable ? "" : " (disabled)");
+            if (g.GetComponent<TMP_Text>() is TMP_Text text && !string.IsNullOrWhiteSpace(text.text) && g.GetComponentInParent<Selectable>() == null)
                 return "\"" + text.text.Replace("\n", " / ") + "\"";
             return null;
         }
+
+        // The text on a button or toggle.
+        private static string Label(GameObject g) =>
+            g.GetComponentsInChildren<TMP_Text>().FirstOrDefault(t => !string.IsNullOrWhiteSpace(t.text)) is TMP_Text label ? " \"" + label.text + "\"" : "";
 
         internal static string Tree()
         {

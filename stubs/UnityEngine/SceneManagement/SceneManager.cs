@@ -19,7 +19,7 @@ namespace UnityEngine.SceneManagement
         public GameObject[] GetRootGameObjects()
         {
             int h = handle;
-            return GameObject.All.Where(g => g.transform.parent == null && g.sceneValue.handle == h).ToArray();
+            return GameObject.All.Where(g => g.transform.parent == null && !g.isAsset && g.sceneValue.handle == h).ToArray();
         }
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
