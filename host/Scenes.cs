@@ -21,10 +21,17 @@ namespace FenveNix.Host
         internal static void Register()
         {
             SceneManager.RegisterScene(First, Garage);
+            SceneManager.RegisterScene("NFTEditorScene", Editor);
+            SceneManager.RegisterScene("IGAPreview", Preview);
+            foreach (string world in new[] { "Preview3DWorld", "PreviewTopDownWorld", "PreviewSideWorld" })
+                SceneManager.RegisterScene(world, () => World(world));
             // The editor lives in a scene of its own: the garage's links to it are made when it loads.
             SerializedFill.LeaveNone(typeof(HierarchyManager), "_editor");
             SerializedFill.LeaveNone(typeof(HierarchyController), "editor");
             SerializedFill.LeaveNone(typeof(Save_Load), "editorNft");
+            // and the editor's links to the garage's views are made by those views.
+            SerializedFill.LeaveNone(typeof(NftEditor), "Inspector", "hierarchyManager", "objectSelector", "toggleManager", "defaultModelsController", "ToolManager");
+            SerializedFill.LeaveNone(typeof(DefaultModelHandler), "guideInspector", "guideHierarchy");
         }
 
         private static void Garage()
@@ -37,7 +44,7 @@ namespace FenveNix.Host
             New("Text", tooltip.transform, typeof(RectTransform), typeof(TextMeshProUGUI));
             var header = New("Header", canvas, typeof(RectTransform)).AddComponent<HeaderComponent>();
             Set(header, "quitButton", NewButton("quitButton", header.transform, false));
-            var main = New("MainView", canvas, typeof(RectTransform)).AddComponent<MainView>();
+            var main = New("MainContent", canvas, typeof(RectTransform)).AddComponent<MainView>();
             var garage = New("GarageContent", canvas, typeof(RectTransform)).AddComponent<GarageManager>();
             var preview = New("PreviewNftView", canvas, typeof(RectTransform)).AddComponent<PreviewNftView>();
 
@@ -76,10 +83,15 @@ namespace FenveNix.Host
             window.GarageContentObject = garage;
             window.previewNFTContentObject = preview;
             window.alertWindow = Prefab("FenveNix/AlertWindow", AlertWindow).GetComponent<AlertWindow>();
-            Set(window, "CreateInspector", New("Inspector", garage.nftCreationSteps[5].transform, typeof(RectTransform)).AddComponent<InspectorElement>());
+            var inspector = New("Inspector", garage.nftCreationSteps[5].transform, typeof(RectTransform)).AddComponent<InspectorElement>();
+            inspector.colorPicker = New("colorPicker", inspector.transform, typeof(RectTransform), typeof(TS.ColorPicker.ColorPicker));
+            inspector.colorPicker.SetActive(false);
+            Set(window, "CreateInspector", inspector);
 
             New("LoginController", null, typeof(LoginController));
             New("Save_Load", null, typeof(Save_Load));
+            New("InteractionManager", null, typeof(InteractionManager));
+            New("MemoryUsageManager", null, typeof(MemoryUsageManager));
 
             // The prefabs the steps instantiate.
             var typeToggle = Prefab("FenveNix/NftTypeToggle", NftTypeToggle).GetComponent<NftTypeToggle>();
@@ -91,8 +103,69 @@ namespace FenveNix.Host
             var points = (PropertyPointsView)garage.nftCreationSteps[8];
             points.sensitiveManager = New("sensitiveManager", points.transform, typeof(RectTransform)).AddComponent<SensitiveContentManager>();
             points.sensitiveManager.sensitiveContentTag = Prefab("FenveNix/SensitiveContentTag", SensitiveContentTag);
-            LinkAssets(Resources.Load<IGADataInformations>("FenveNix/IGA Data"), Resources.Load<PuppetDataInformation>("FenveNix/IGA Puppets"),
-                Resources.Load<TagsData>("IGA_Tags_Sensitive"), Resources.Load<PropertiesSettings>("IGAPropertysSettings"));
+            LinkAssets(Resources.Load<IGADataInformations>("FenveNix/IGA Data"), Puppets(), Resources.Load<TagsData>("IGA_Tags_Sensitive"),
+                Resources.Load<PropertiesSettings>("IGAPropertysSettings"));
+        }
+
+        /// <summary>The puppets the garage offers, each with the blank puppet as its prefab.</summary>
+        private static PuppetDataInformation Puppets()
+        {
+            var puppets = Resources.Load<PuppetDataInformation>("FenveNix/IGA Puppets");
+            foreach (PuppetType puppet in puppets.PuppetsData.SelectMany(category => category.puppets)) puppet.puppetPrefab = PuppetPrefab();
+            return puppets;
+        }
+
+        /// <summary>The puppet the garage shows and the preview places: a blank character (art is not in the repo).</summary>
+        private static GameObject PuppetPrefab() => Prefab("FenveNix/Puppet", () => New("Shooter", null));
+
+        /// <summary>The editor: NftEditor on a root (EditorSceneController looks for it there), its managers, the grid.</summary>
+        private static void Editor()
+        {
+            var editor = New("NftEditor", null).AddComponent<NftEditor>();
+            editor.modelViewer = New("modelViewer", editor.transform, typeof(Camera)).AddComponent<ModelViewerCameraController>();
+            editor.cameraManager = New("cameraManager", editor.transform).AddComponent<CameraManager>();
+            editor.cameraManager.UsedCamera = editor.modelViewer.GetComponent<Camera>();
+            New("Grid", null, typeof(GridController));
+            LinkAssets(Puppets());
+        }
+
+        /// <summary>
+        /// The preview game: its manager (an IGAPreviewManager, with the weapon manager as its manager), the player with its
+        /// character controller and cameras, the menus, the puppet manager, and the blank puppet they place.
+        /// </summary>
+        private static void Preview()
+        {
+            var game = New("IGAPreviewManager", null).AddComponent<IGAPreviewManager>();
+            game.manager = New("WeaponManager", null).AddComponent<IGAWeaponManager>();
+            var player = New("Player", null, typeof(Rigidbody), typeof(Animator));
+            game.characterController = player.AddComponent<CharacterController>();
+            var camera = New("Camera", player.transform, typeof(Camera));
+            Set(game.characterController, "Camera", camera.transform);
+            ((WeaponManager)game.manager).MainCamera = camera.GetComponent<Camera>();
+            New("UI", null, typeof(RectTransform), typeof(Canvas), typeof(UIManager));
+            game.puppetManager = New("PuppetManager", null).AddComponent<PuppetManager>();
+            New("NFTPreviewManager", null, typeof(NFTPreviewManager));
+            Set(New("CamerasController", null).AddComponent<CamerasController>(), "FpsCharacter", player);
+            New("FadeInOutCam", null, typeof(FadeInOutCam));
+
+            var puppets = ScriptableObject.CreateInstance<PuppetInformation>();
+            puppets.PuppetList = new List<PuppetInformation.PuppetCategory>
+            {
+                new PuppetInformation.PuppetCategory
+                {
+                    PuppetTypeID = "Puppet.Weapon",
+                    ListPuppets = new List<Puppet> { new Puppet { PuppetID = "Puppet.Shooter", PuppetPrefab = PuppetPrefab() } },
+                },
+            };
+            LinkAssets(Resources.Load<IGAInformations>("FenveNix/IGA Informations"), puppets);
+        }
+
+        /// <summary>A preview world: the ground and the parent of bullet holes (WeaponController finds it by name).</summary>
+        private static void World(string name)
+        {
+            GameObject ground = GameObject.CreatePrimitive(PrimitiveType.Plane);
+            ground.name = name + " Ground";
+            New("BulletHole", null);
         }
 
         /// <summary>A type choice: a toggle with its tooltip, label and "coming soon" label.</summary>
