@@ -14,7 +14,7 @@ using UnityEngine.UI;
 
 namespace FenveNix.Host
 {
-    internal static partial class Scenes
+    internal static class Scenes
     {
         internal const string First = "Garage";
 
@@ -32,6 +32,8 @@ namespace FenveNix.Host
             // and the editor's links to the garage's views are made by those views.
             SerializedFill.LeaveNone(typeof(NftEditor), "Inspector", "hierarchyManager", "objectSelector", "toggleManager", "defaultModelsController", "ToolManager");
             SerializedFill.LeaveNone(typeof(DefaultModelHandler), "guideInspector", "guideHierarchy");
+            // A breadcrumb step is linked to its breadcrumb and view by the breadcrumb.
+            SerializedFill.LeaveNone(typeof(RoudToggleInfo), "_currentView", "breadcrumbController");
         }
 
         private static void Garage()
@@ -82,7 +84,7 @@ namespace FenveNix.Host
             window.mainContentObject = main;
             window.GarageContentObject = garage;
             window.previewNFTContentObject = preview;
-            window.alertWindow = Prefab("FenveNix/AlertWindow", AlertWindow).GetComponent<AlertWindow>();
+            window.alertWindow = Prefab("FenveNix/AlertWindow", AlertPrefab).GetComponent<AlertWindow>();
             var inspector = New("Inspector", garage.nftCreationSteps[5].transform, typeof(RectTransform)).AddComponent<InspectorElement>();
             inspector.colorPicker = New("colorPicker", inspector.transform, typeof(RectTransform), typeof(TS.ColorPicker.ColorPicker));
             inspector.colorPicker.SetActive(false);
@@ -93,8 +95,10 @@ namespace FenveNix.Host
             New("InteractionManager", null, typeof(InteractionManager));
             New("MemoryUsageManager", null, typeof(MemoryUsageManager));
 
-            // The prefabs the steps instantiate.
-            var typeToggle = Prefab("FenveNix/NftTypeToggle", NftTypeToggle).GetComponent<NftTypeToggle>();
+            // The prefabs the wizard instantiates.
+            garage.nftCreationBreadcrumb = New("Breadcrumb", garage.transform, typeof(RectTransform)).AddComponent<BreadcrumbController>();
+            garage.nftCreationBreadcrumb.breadCrumbToggleBase = Prefab("FenveNix/BreadcrumbToggle", BreadcrumbTogglePrefab).GetComponent<Toggle>();
+            var typeToggle = Prefab("FenveNix/NftTypeToggle", TypeTogglePrefab).GetComponent<NftTypeToggle>();
             var secondary = (ChooseSecondaryTypeView)garage.nftCreationSteps[1];
             secondary.nftTypeToggleBase = typeToggle;
             secondary.thirdTypeView = New("thirdTypeView", secondary.transform, typeof(RectTransform)).AddComponent<ThirdTypeView>();
@@ -102,7 +106,7 @@ namespace FenveNix.Host
             secondary.thirdTypeView.gameObject.SetActive(false);
             var points = (PropertyPointsView)garage.nftCreationSteps[8];
             points.sensitiveManager = New("sensitiveManager", points.transform, typeof(RectTransform)).AddComponent<SensitiveContentManager>();
-            points.sensitiveManager.sensitiveContentTag = Prefab("FenveNix/SensitiveContentTag", SensitiveContentTag);
+            points.sensitiveManager.sensitiveContentTag = Prefab("FenveNix/SensitiveContentTag", SensitiveTagPrefab);
             LinkAssets(Resources.Load<IGADataInformations>("FenveNix/IGA Data"), Puppets(), Resources.Load<TagsData>("IGA_Tags_Sensitive"),
                 Resources.Load<PropertiesSettings>("IGAPropertysSettings"));
         }
@@ -169,14 +173,26 @@ namespace FenveNix.Host
         }
 
         /// <summary>A type choice: a toggle with its tooltip, label and "coming soon" label.</summary>
-        private static GameObject NftTypeToggle()
+        private static GameObject TypeTogglePrefab()
         {
             var toggle = New("NftTypeToggle", null, typeof(RectTransform), typeof(Image), typeof(Toggle), typeof(TooltipElement)).AddComponent<NftTypeToggle>();
             toggle.comingSoonLabel = New("comingSoonLabel", toggle.transform, typeof(RectTransform), typeof(TextMeshProUGUI));
             return toggle.gameObject;
         }
 
-        private static GameObject SensitiveContentTag()
+        /// <summary>A step of the breadcrumb: a toggle that is also the button jumping to its step, its background and mark.</summary>
+        private static GameObject BreadcrumbTogglePrefab()
+        {
+            var step = New("BreadcrumbToggle", null, typeof(RectTransform), typeof(Toggle), typeof(Button)).AddComponent<RoudToggleInfo>();
+            step.background = New("background", step.transform, typeof(RectTransform)).AddComponent<Image>();
+            step.toggle = New("toggle", step.transform, typeof(RectTransform)).AddComponent<Image>();
+            step.GetComponent<Toggle>().targetGraphic = step.GetComponent<Button>().targetGraphic = step.background;
+            step._button = step.GetComponent<Button>();
+            return step.gameObject;
+        }
+
+        /// <summary>A sensitive content choice: a toggle with its label.</summary>
+        private static GameObject SensitiveTagPrefab()
         {
             var tag = New("SensitiveContentTag", null, typeof(RectTransform), typeof(Image), typeof(Toggle)).AddComponent<SensitiveContentInfo>();
             tag.sensitiveToggle = tag.GetComponent<Toggle>();
@@ -184,13 +200,10 @@ namespace FenveNix.Host
             return tag.gameObject;
         }
 
-        private static T Step<T>(string name, Transform parent) where T : ValidatableView
-        {
-            return New(name, parent, typeof(RectTransform)).AddComponent<T>();
-        }
+        private static T Step<T>(string name, Transform parent) where T : ValidatableView => New(name, parent, typeof(RectTransform)).AddComponent<T>();
 
         /// <summary>The alert: title, subtitle, and its two buttons with their labels under them.</summary>
-        private static GameObject AlertWindow()
+        private static GameObject AlertPrefab()
         {
             var alert = New("AlertWindow", null, typeof(RectTransform)).AddComponent<AlertWindow>();
             alert.title = New("title", alert.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
