@@ -54,7 +54,9 @@ namespace FenveNix.Host
                 else if (commands.IsCompleted) { Frames(30); break; }
                 Engine.RunFrame();
             }
-            Engine.Quit();
+            if (!Application.QuitRequested) Engine.Quit();
+            // As Unity does when the player quits.
+            PlayerPrefs.Save();
             return 0;
         }
 
