@@ -24,7 +24,8 @@ namespace FenveNix.Host
   key KEY             press and release a key (UnityEngine.KeyCode name)
   hold KEY / release KEY
   pick PATH...        answer the open file browser (pick cancel: cancel it)
-  ui                  print what a person sees: active views, texts, buttons, inputs
+  ui                  print what a person sees: open views and windows (<name>), texts, buttons, toggles, inputs, dropdowns,
+                      and the file browser when it is open
   tree                print the scene tree
   help / quit";
 
