@@ -14,16 +14,12 @@ using Xunit;
 
 namespace FenveNix.Tests
 {
-    [CollectionDefinition("SDK", DisableParallelization = true)]
-    public class SdkCollection { }
-
     /// <summary>
     /// The SDK's jobs, from its own calls, against the server stand-in (stubs/server, started by tests/run on
     /// LANMERIA_PORT; the shipped settings name the same port). The game has no "identifier" key, so the
     /// calls that need the game's signature stop at "game not registered".
     /// </summary>
-    [Collection("SDK")]
-    public class SdkJobTests
+    public class SdkJobTests : IDisposable
     {
         private const string Password = "Passw0rd";
         private static readonly string A = "a" + Guid.NewGuid().ToString("N").Substring(0, 10);
@@ -55,6 +51,8 @@ namespace FenveNix.Tests
             }
             lock (Logs) Logs.Clear();
         }
+
+        public void Dispose() => Engine.UninstallMainThread();
 
         /// <summary>Runs frames (the SDK continues on the main thread) until the condition holds.</summary>
         private static void Until(Func<bool> done, int seconds = 30)
