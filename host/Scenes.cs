@@ -21,6 +21,8 @@ namespace FenveNix.Host
         internal static void Register()
         {
             SceneManager.RegisterScene(First, Garage);
+            // A guide part the type data places in the editor (its art is not in the repo): a small marker.
+            Resources.Register("FenveNix/GuidePart", () => GameObject.CreatePrimitive(PrimitiveType.Sphere));
             SceneManager.RegisterScene("NFTEditorScene", Editor);
             SceneManager.RegisterScene("IGAPreview", Preview);
             foreach (string world in new[] { "Preview3DWorld", "PreviewTopDownWorld", "PreviewSideWorld" })

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
@@ -29,9 +30,36 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// A field that holds an asset, as a data asset names it: a string is the asset's Resources path; an object is the
+        /// asset written in place, its "m_Script" naming its class where the field's type is a base class.
+        /// </summary>
+        private sealed class AssetReferenceConverter : JsonConverter
+        {
+            public override bool CanWrite => false;
+            public override bool CanConvert(Type objectType) => typeof(Object).IsAssignableFrom(objectType);
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                if (reader.TokenType == JsonToken.Null) return null;
+                if (reader.TokenType == JsonToken.String) return Resources.Load((string)reader.Value, objectType);
+                JObject json = JObject.Load(reader);
+                Type type = objectType;
+                if (json["m_Script"] is JToken script)
+                    type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType((string)script)).FirstOrDefault(t => t != null && objectType.IsAssignableFrom(t))
+                           ?? throw new JsonSerializationException("no class " + script + " for " + objectType.Name);
+                object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : existingValue ?? Activator.CreateInstance(type, true);
+                using (JsonReader fields = json.CreateReader()) serializer.Populate(fields, asset);
+                return asset;
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
+        }
+
         private static readonly JsonSerializerSettings settings = new JsonSerializerSettings
         {
             ContractResolver = new FieldsResolver(),
+            Converters = { new AssetReferenceConverter() },
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
             ObjectCreationHandling = ObjectCreationHandling.Replace,
         };
