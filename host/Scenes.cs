@@ -122,7 +122,7 @@ namespace FenveNix.Host
         }
 
         /// <summary>The puppet the garage shows and the preview places: a blank character (art is not in the repo).</summary>
-        private static GameObject PuppetPrefab() => Prefab("FenveNix/Puppet", () => New("Shooter", null));
+        private static GameObject PuppetPrefab() => Prefab("FenveNix/Puppet", () => New("Shooter", null, typeof(Animator), typeof(WeaponPuppetParts)));
 
         /// <summary>The editor: NftEditor on a root (EditorSceneController looks for it there), its managers, the grid.</summary>
         private static void Editor()

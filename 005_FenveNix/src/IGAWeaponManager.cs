@@ -286,6 +286,7 @@ public class IGAWeaponManager : WeaponManager
             // stripping below changes that object.
             case HeaderComponent.HeaderState.isInMain when PreviewNftView.instance.baseWeaponImported != null:
                 CurrentWeapon = PreviewNftView.instance.baseWeaponImported;
+                CurrentWeapon.SetActive(true);
                 break;
             case HeaderComponent.HeaderState.isInGarageFlow:
             {

@@ -55,7 +55,9 @@ public class PreviewNftView : View
         {
             Destroy(baseWeaponImported);
         }
-        baseWeaponImported = await modelLoader.ImportModel(CurrentNft.SelectedMeshPaths[0]);
+        // The loader lifts the imported root's parts into its parent object and destroys the root:
+        // that parent holds the weapon.
+        baseWeaponImported = await modelLoader.ImportModel(CurrentNft.SelectedMeshPaths[0]) != null ? modelLoader.parentObject : null;
         if (baseWeaponImported == null)
         {
             GarageWindow.SetLoading(false, "");

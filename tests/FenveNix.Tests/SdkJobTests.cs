@@ -55,7 +55,7 @@ namespace FenveNix.Tests
         public void Dispose() => Engine.UninstallMainThread();
 
         /// <summary>Runs frames (the SDK continues on the main thread) until the condition holds.</summary>
-        private static void Until(Func<bool> done, int seconds = 30)
+        internal static void Until(Func<bool> done, int seconds = 30)
         {
             var end = DateTime.UtcNow.AddSeconds(seconds);
             while (!done() && DateTime.UtcNow < end)

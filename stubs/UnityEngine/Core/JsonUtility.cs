@@ -28,6 +28,15 @@ namespace UnityEngine
                 p.Readable = p.Writable = true;
                 return p;
             }
+
+            // Unity fills a serializable class's fields without calling a constructor that takes arguments.
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                JsonObjectContract contract = base.CreateObjectContract(objectType);
+                if (!objectType.IsAbstract && !objectType.IsValueType && objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                    contract.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+                return contract;
+            }
         }
 
         /// <summary>

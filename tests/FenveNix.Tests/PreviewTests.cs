@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FenveNix.Host;
+using FenveNix.NFTCommon.Components;
+using FenveNix.NFTCommon.Data;
+using FenveNix.NFTCommon.Puppets;
+using FenveNix.NFTFactory;
+using SimpleFileBrowser;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace FenveNix.Tests
+{
+    /// <summary>The preview from the main view: a saved project (.garage and .qnft) is picked, and its weapon is tried.</summary>
+    public class PreviewTests : IDisposable
+    {
+        private readonly string _dir = Directory.CreateTempSubdirectory("preview-").FullName;
+
+        public void Dispose()
+        {
+            Engine.UninstallMainThread();
+            Directory.Delete(_dir, true);
+        }
+
+        [Fact]
+        public void PistolIsBuiltWithItsStatsAndFires()
+        {
+            string garage = Project("Weapon.Pistol");
+            Engine.InstallMainThread();
+            Scenes.Register();
+            SceneManager.LoadScene(Scenes.First, LoadSceneMode.Additive);
+            Engine.RunFrame(0.1f);
+
+            PreviewNftView.instance.LoadPreviewContent();
+            SdkJobTests.Until(() => FileBrowser.IsOpen);
+            FileBrowser.Answer(new[] { garage });
+            SdkJobTests.Until(() => UnityEngine.Object.FindObjectOfType<PistolIGA>() != null);
+            Engine.RunFrame(0.1f);
+
+            // The weapon is on the puppet, with its type's parts and the saved stats.
+            GameObject weapon = UnityEngine.Object.FindObjectOfType<IGAWeaponManager>().CurrentWeapon;
+            Assert.Same(UnityEngine.Object.FindObjectOfType<PuppetManager>().currentInstantiatePuppet.transform, weapon.transform.parent);
+            Assert.NotNull(weapon.GetComponent<PistolPuppet>().BulletExitTransform);
+            var stats = weapon.GetComponent<PistolDefaultData>();
+            Assert.Equal(40f, stats.Damage);
+            Assert.Equal(7, stats.AmmoOnWeapon);
+            TMP_Text ammo = GameObject.Find("UI/weaponUIManager/bulletAmmoCount").GetComponent<TMP_Text>();
+            Assert.StartsWith("7 /", ammo.text);
+
+            // The mouse button fires one shot (semi-automatic), R reloads.
+            Input.SetKey(KeyCode.Mouse0, true);
+            Engine.RunFrame(0.1f);
+            Input.SetKey(KeyCode.Mouse0, false);
+            Engine.RunFrame(0.1f);
+            Assert.StartsWith("6 /", ammo.text);
+            Input.SetKey(KeyCode.R, true);
+            Engine.RunFrame(0.1f);
+            Input.SetKey(KeyCode.R, false);
+            Engine.RunFrame(0.1f);
+            Assert.StartsWith("7 /", ammo.text);
+        }
+
+        /// <summary>A weapon as the editor holds it (a body, a magazine, the type's guide parts), saved as the save path writes it.</summary>
+        private string Project(string type)
+        {
+            IGASecondaryInformation info = Resources.Load<IGADataInformations>("FenveNix/IGA Data").GetSecondaryType(type);
+            var root = new GameObject("EditorRoot");
+            GameObject magazine = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            magazine.transform.SetParent(root.transform, false);
+            magazine.AddComponent<WeaponPart>().WeaponPartType = IGAWeaponPartType.Magazine;
+            foreach (DefaultModelsInfo guide in info.DefaultReferences)
+            {
+                GameObject part = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+                part.name = guide.DefaultModel_Name;
+                part.transform.SetParent(root.transform, false);
+                part.AddComponent<DefaultModel>().modelType = guide.DefaultModelsType;
+            }
+            var factory = new NftFactory();
+            string qnft = Path.Combine(_dir, "gun.qnft");
+            Assert.True(factory.SaveAssetLocallyAsync(factory.CreateAssetFromGameObject(root).Asset, qnft).GetAwaiter().GetResult());
+            UnityEngine.Object.Destroy(root);
+
+            var data = new NftData
+            {
+                nft_naming = new NftData.NFT_Naming("gun", ""),
+                primaryType = new NftData.NFT_Type("IGA.Weapons", "Weapons", "IGA.Weapons"),
+                secondaryType = new NftData.NFT_Type(type, info.IGAName, type),
+                puppetInfo = new NftData.NFT_PuppetInformation("Puppet.Shooter"),
+                modelPositions = new List<NftData.NFT_ModelPosition>(),
+                listOfObjs = new List<NftData.NFT_Objects>(),
+                listOfProperties = new List<NftData.NFT_Property> { new NftData.NFT_Property("Property.Damage", 40f), new NftData.NFT_Property("Property.AmmoOnWeapon", 7), new NftData.NFT_Property("Property.BulletsPerTrigger", 1),
+                    new NftData.NFT_Property("Property.FireRate", 5f), new NftData.NFT_Property("Property.Range", 50f), new NftData.NFT_Property("Property.Mechanism", "Semi-Auto") },
+                QNFTFilePaths = new List<string> { qnft },
+            };
+            string garage = Path.Combine(_dir, "gun.garage");
+            File.WriteAllText(garage, JsonUtility.ToJson(data));
+            return garage;
+        }
+    }
+}
