@@ -148,6 +148,7 @@ namespace FenveNix.Host
             var camera = New("Camera", player.transform, typeof(Camera));
             Set(game.characterController, "Camera", camera.transform);
             ((WeaponManager)game.manager).MainCamera = camera.GetComponent<Camera>();
+            PreviewPrefabs((WeaponManager)game.manager);
             New("UI", null, typeof(RectTransform), typeof(Canvas), typeof(UIManager));
             game.puppetManager = New("PuppetManager", null).AddComponent<PuppetManager>();
             New("NFTPreviewManager", null, typeof(NFTPreviewManager));
@@ -166,12 +167,25 @@ namespace FenveNix.Host
             LinkAssets(Resources.Load<IGAInformations>("FenveNix/IGA Informations"), puppets);
         }
 
-        /// <summary>A preview world: the ground and the parent of bullet holes (WeaponController finds it by name).</summary>
+        /// <summary>A preview world: the ground, the parent of bullet holes (WeaponController finds it by name) and a target ahead.</summary>
         private static void World(string name)
         {
             GameObject ground = GameObject.CreatePrimitive(PrimitiveType.Plane);
             ground.name = name + " Ground";
             New("BulletHole", null);
+            GameObject target = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            target.name = "Target";
+            target.AddComponent<Target>();
+            target.transform.position = new Vector3(0f, 0f, 10f);
+        }
+
+        /// <summary>What the sample game's weapons instantiate: the damage popup, the explosion, the flame and the launcher's bullet.</summary>
+        private static void PreviewPrefabs(WeaponManager weapons)
+        {
+            weapons.DamagePopupPrefab = Prefab("FenveNix/DamagePopup", () => New("DamagePopup", null, typeof(DamagePopup)));
+            weapons.ExplosionPrefab = Prefab("FenveNix/Explosion", () => New("Explosion", null, typeof(ParticleSystem)));
+            weapons.FlamePrefab = Prefab("FenveNix/Flame", () => New("Flame", null, typeof(MeshFilter), typeof(MeshRenderer), typeof(MeshCollider), typeof(ParticleSystem), typeof(Flames)));
+            weapons.ProjectileLauncherBulletPrefab = Prefab("FenveNix/LauncherBullet", () => New("LauncherBullet", null));
         }
 
         /// <summary>A type choice: a toggle with its tooltip, label and "coming soon" label.</summary>
