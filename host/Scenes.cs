@@ -48,6 +48,7 @@ namespace FenveNix.Host
             New("Text", tooltip.transform, typeof(RectTransform), typeof(TextMeshProUGUI));
             var header = New("Header", canvas, typeof(RectTransform)).AddComponent<HeaderComponent>();
             Set(header, "quitButton", NewButton("quitButton", header.transform, false));
+            SaveButton(header);
             var main = New("MainContent", canvas, typeof(RectTransform)).AddComponent<MainView>();
             var garage = New("GarageContent", canvas, typeof(RectTransform)).AddComponent<GarageManager>();
             var preview = New("PreviewNftView", canvas, typeof(RectTransform)).AddComponent<PreviewNftView>();
@@ -111,6 +112,17 @@ namespace FenveNix.Host
             points.sensitiveManager.sensitiveContentTag = Prefab("FenveNix/SensitiveContentTag", SensitiveTagPrefab);
             LinkAssets(Resources.Load<IGADataInformations>("FenveNix/IGA Data"), Puppets(), Resources.Load<TagsData>("IGA_Tags_Sensitive"),
                 Resources.Load<PropertiesSettings>("IGAPropertysSettings"));
+        }
+
+        /// <summary>
+        /// The editor's part of the header (shown while the editor view is open) holds the save button: it saves the project
+        /// being built (Save_Load.EnableOverriteMsg, which asks before saving over the last save).
+        /// </summary>
+        private static void SaveButton(HeaderComponent header)
+        {
+            header.EditorContent = New("EditorContent", header.transform, typeof(RectTransform));
+            header.EditorContent.SetActive(false);
+            NewButton("saveButton", header.EditorContent.transform).onClick.AddListener(() => Save_Load.instance.EnableOverriteMsg());
         }
 
         /// <summary>The puppets the garage offers, each with the blank puppet as its prefab.</summary>

@@ -277,7 +277,7 @@ public class Save_Load : MonoBehaviour
         GameObjectToSave(ref SaveCurrentSavedObj);
         // Create the asset to be saved
         AssetObject gameObject = factory.CreateAssetFromGameObject(NftEditor.instance.editorRoot.gameObject);
-        string qnftPath = pathName + @"\" + nftName + NFT_ENDING;
+        string qnftPath = Path.Combine(pathName, nftName + NFT_ENDING);
         
         // When overriding, pathName is already the full .qnft path taken from the loaded data, so
         // no name or extension is added.
