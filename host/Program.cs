@@ -56,7 +56,9 @@ namespace FenveNix.Host
                 Engine.RunFrame();
             }
             if (!Application.QuitRequested) Engine.Quit();
-            // As Unity does when the player quits.
+            // As Unity does when the player quits: every object is destroyed (OnDisable, OnDestroy), the preferences written.
+            foreach (GameObject root in Enumerable.Range(0, SceneManager.sceneCount).Select(SceneManager.GetSceneAt).SelectMany(s => s.GetRootGameObjects()).ToArray())
+                UnityEngine.Object.DestroyImmediate(root);
             PlayerPrefs.Save();
             return 0;
         }

@@ -64,18 +64,18 @@ namespace FenveNix.Host
 
             // One coach mark screen for the main view and one per step.
             var coachMarks = New("CoachMarkController", canvas, typeof(RectTransform)).AddComponent<CoachMarkController>();
-            Set(coachMarks, "CoachMarkScreens", Enumerable.Range(0, garage.nftCreationSteps.Count + 1)
-                .Select(i => New("CoachMarkScreen" + i, coachMarks.transform, typeof(RectTransform)).AddComponent<CoachMarkScreen>()).ToList());
+            Set(coachMarks, "CoachMarkScreens", Enumerable.Range(0, garage.nftCreationSteps.Count + 1).Select(i => CoachMarks(i, coachMarks)).ToList());
 
             // The hamburger menu: its buttons under the menu root, the preferences on their own screen.
             var menu = New("Menu", canvas, typeof(RectTransform), typeof(MenuSaveController)).AddComponent<MenuController>();
-            menu.MenuRoot = New("MenuRoot", menu.transform, typeof(RectTransform));
+            menu.MenuRoot = New("MenuRoot", menu.transform, typeof(RectTransform), typeof(MouseChecker));
             Set(menu, "preferenceButton", NewButton("preferenceButton", menu.MenuRoot.transform));
             Set(menu, "TutorialButton", NewButton("TutorialButton", menu.MenuRoot.transform));
             var preferences = New("PreferenceScreen", menu.transform, typeof(RectTransform));
             preferences.SetActive(false);
             Set(menu, "PreferenceScreen", preferences);
             New("PreferenceController", preferences.transform, typeof(RectTransform), typeof(PreferenceController));
+            MenuWires(menu, main, garage, preferences);
 
             // Last under the canvas, so the views and the header have woken when its Awake shows the main view.
             var window = New("GarageWindow", canvas, typeof(RectTransform)).AddComponent<GarageWindow>();
@@ -109,6 +109,63 @@ namespace FenveNix.Host
             points.sensitiveManager.sensitiveContentTag = Prefab("FenveNix/SensitiveContentTag", SensitiveTagPrefab);
             LinkAssets(Resources.Load<IGADataInformations>("FenveNix/IGA Data"), Puppets(), Resources.Load<TagsData>("IGA_Tags_Sensitive"),
                 Resources.Load<PropertiesSettings>("IGAPropertysSettings"));
+        }
+
+        /// <summary>
+        /// A coach mark screen, hidden until the controller opens it: two marks, each with its name as its text and a close
+        /// button that closes it (showing the next) and tells, the first time, where coach marks are switched off.
+        /// </summary>
+        private static CoachMarkScreen CoachMarks(int index, CoachMarkController controller)
+        {
+            var screen = New("CoachMarkScreen" + index, controller.transform, typeof(RectTransform)).AddComponent<CoachMarkScreen>();
+            screen.CoachMarkList = new List<GameObject>();
+            for (int i = 1; i <= 2; i++)
+            {
+                var mark = New($"CoachMark{index}.{i}", screen.transform, typeof(RectTransform)).AddComponent<ChoachMark>();
+                mark.gameObject.AddComponent<TextMeshProUGUI>().text = mark.name;
+                Button close = NewButton("closeCoachMarkButton", mark.transform);
+                close.onClick.AddListener(mark.CloseCoach);
+                close.onClick.AddListener(controller.CheckIfIsFristTime);
+                screen.CoachMarkList.Add(mark.gameObject);
+            }
+            screen.gameObject.SetActive(false);
+            return screen;
+        }
+
+        /// <summary>
+        /// The menu's scene wires: the hamburger button opens and closes it; the preference screen's OK and Cancel, and the
+        /// saved resolution applied at load; the tutorial card of the main view (the video, "don't show again", close) and the
+        /// menu's show/hide tutorial button, kept in the menu's save file; the TALDEREN and support links of the main view and
+        /// of the garage view. The tutorial card comes after the menu, so the menu has loaded its flag when the card starts.
+        /// </summary>
+        private static void MenuWires(MenuController menu, MainView main, GarageManager garage, GameObject preferences)
+        {
+            menu.HamburguerMenuButton = NewButton("HamburguerMenuButton", menu.transform);
+            menu.HamburguerMenuButton.onClick.AddListener(menu.canShowHideMenu);
+            var controller = preferences.GetComponentInChildren<PreferenceController>(true);
+            NewButton("acceptPreferencesButton", preferences.transform).onClick.AddListener(() => controller.ExitPreferenceMenu(false));
+            NewButton("cancelPreferencesButton", preferences.transform).onClick.AddListener(() => controller.ExitPreferenceMenu(true));
+            menu.gameObject.AddComponent<ResolutionEnforcer>().preferenceController = controller;
+
+            var tutorial = New("Tutorial", main.transform, typeof(RectTransform)).AddComponent<TutorialController>();
+            tutorial.TutorialRoot = New("TutorialRoot", tutorial.transform, typeof(RectTransform));
+            menu.tutorialUI = tutorial.gameObject.AddComponent<Tutorial_UI>();
+            Set(menu.tutorialUI, "OnMainMenuTutorialButton", NewButton("OnMainMenuTutorialButton", tutorial.TutorialRoot.transform));
+            tutorial.Toggles = new List<Toggle> { New("dontShowTutorialToggle", tutorial.TutorialRoot.transform, typeof(RectTransform), typeof(Image)).AddComponent<Toggle>() };
+            NewButton("closeTutorialButton", tutorial.TutorialRoot.transform).onClick.AddListener(tutorial.ConfirmHideTutorial);
+            Button showTutorial = NewButton("showTutorialButton", menu.MenuRoot.transform);
+            showTutorial.onClick.AddListener(tutorial.ChangeTutorialStatusUI);
+            tutorial.showUITxt = New("label", showTutorial.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            var menuSave = menu.GetComponent<MenuSaveController>();
+            menuSave.useFiles = true;
+            menuSave.ListOfMenuContent = new List<MenuBase> { tutorial };
+
+            var links = New("TalderenLinks", main.transform, typeof(RectTransform)).AddComponent<TalderenLinks>();
+            Set(links, "TALDEREN_Button", NewButton("TALDEREN_Button", links.transform));
+            Set(links, "SUPPORT_Button", NewButton("SUPPORT_Button", links.transform));
+            var garageView = garage.gameObject.AddComponent<MainGarageView>();
+            Set(garageView, "talderenButton", NewButton("talderenButton", garage.transform));
+            Set(garageView, "supportButton", NewButton("supportButton", garage.transform));
         }
 
         /// <summary>The puppets the garage offers, each with the blank puppet as its prefab.</summary>

@@ -46,7 +46,8 @@ public class CoachMarkController : MonoBehaviour
             item.DisableCoachMarks(disableAllCoachMarks);
         }
 
-        // Then open the current screen to display them
+        // Then open the current screen to display them (closed first, so that opening it shows its marks in order)
+        CoachMarkScreens[currentScreenIndex].gameObject.SetActive(false);
         CoachMarkScreens[currentScreenIndex].gameObject.SetActive(!disableAllCoachMarks);
 
     }

@@ -138,7 +138,7 @@ public class PreferenceController : MonoBehaviour
     }
 
     /// <summary>
-    /// Input that fails to parse is replaced by the grid's current scale; parsed values are clamped
+    /// Input that fails to parse is replaced by the grid's current scale (the last value while no editor is open); parsed values are clamped
     /// to 1..20, e.g. "0.5" becomes 1 and "35" becomes 20.
     /// </summary>
     public void UpdateGridSizeValue(string value)
@@ -167,8 +167,7 @@ public class PreferenceController : MonoBehaviour
         }
         else
         {
-            // Unlike the branch above, this path has no check on GridController.Instance.
-            textMeshInput.text = GridController.Instance.CurrentGridScaleValue().ToString();
+            textMeshInput.text = (GridController.Instance != null ? GridController.Instance.CurrentGridScaleValue() : gridSizeValue).ToString();
         }
     }
     

@@ -195,9 +195,10 @@ namespace UnityEngine
         {
             if (destroyed) return;
             if (activeInHierarchy) Engine.HierarchyActivationChanged(this, false);
-            foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
+            // As in Unity, an object's OnDestroy runs before its children's, so it still finds their components.
             foreach (Component c in components.ToArray())
                 if (!(c is Transform)) Engine.DestroyComponent(c);
+            foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
             destroyed = true;
             transform.destroyed = true;
             transform.SetParent(null, false);
