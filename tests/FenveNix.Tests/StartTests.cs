@@ -28,5 +28,36 @@ namespace FenveNix.Tests
                 Assert.Null(Object.FindObjectOfType<AlertWindow>());
             }
         }
+
+        [Fact]
+        public void APreferenceSetOnThePreferenceScreenIsThereAfterTheGarageIsBuiltAgain()
+        {
+            Scenes.Register();
+            SceneManager.LoadScene(Scenes.First);
+            Engine.RunFrame(0.1f);
+            Toggle coachMarks = OpenPreferences();
+            bool wanted = !coachMarks.isOn;
+            coachMarks.isOn = wanted;
+            Click("Canvas/Menu/PreferenceScreen/acceptPreferencesButton");
+
+            // The garage again: the first one is destroyed, and keeps what it holds as it goes.
+            SceneManager.LoadScene(Scenes.First);
+            Engine.RunFrame(0.1f);
+            Assert.Equal(wanted, OpenPreferences().isOn);
+            SceneManager.UnloadSceneAsync(Scenes.First);
+        }
+
+        private static Toggle OpenPreferences()
+        {
+            Click("Canvas/Menu/HamburguerMenuButton");
+            Click("Canvas/Menu/MenuRoot/preferenceButton");
+            return GameObject.Find("Canvas/Menu/PreferenceScreen/PreferenceController/coachMarkToogle").GetComponent<Toggle>();
+        }
+
+        private static void Click(string path)
+        {
+            GameObject.Find(path).GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+            Engine.RunFrame(0.1f);
+        }
     }
 }
