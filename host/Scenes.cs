@@ -136,7 +136,7 @@ namespace FenveNix.Host
 
         /// <summary>
         /// The menu's scene wires: the hamburger button opens and closes it; the preference screen's OK and Cancel, and the
-        /// saved resolution applied at load; the tutorial card of the main view (the video, "don't show again", close) and the
+        /// resolution enforcer (the preference controller applies the saved resolution when it wakes); the tutorial card of the main view (the video, "don't show again", close) and the
         /// menu's show/hide tutorial button, kept in the menu's save file; the TALDEREN and support links of the main view and
         /// of the garage view. The tutorial card comes after the menu, so the menu has loaded its flag when the card starts.
         /// </summary>
