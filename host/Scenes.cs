@@ -34,6 +34,8 @@ namespace FenveNix.Host
             SerializedFill.LeaveNone(typeof(DefaultModelHandler), "guideInspector", "guideHierarchy");
             // A breadcrumb step is linked to its breadcrumb and view by the breadcrumb.
             SerializedFill.LeaveNone(typeof(RoudToggleInfo), "_currentView", "breadcrumbController");
+            // The chosen puppet's model is made when a puppet is chosen.
+            SerializedFill.LeaveNone(typeof(ChoosePuppetView), "currentPuppetGameobject");
         }
 
         private static void Garage()
@@ -52,11 +54,10 @@ namespace FenveNix.Host
 
             // The creation steps in the order the wizard walks them (GarageManager.TextToVerify: 0 primary type, 1 secondary
             // type, 2 name, 3 puppet, 4 mesh; then the editor, the guides, the reference objects, the properties, the review).
-            // The primary type step's own view is not among the scripts: a plain ValidatableView holds its place.
             Transform steps = New("Steps", garage.transform, typeof(RectTransform)).transform;
             garage.nftCreationSteps = new List<ValidatableView>
             {
-                Step<ValidatableView>("ChoosePrimaryType", steps), Step<ChooseSecondaryTypeView>("ChooseSecondaryType", steps),
+                Step<ChoosePrimaryTypeView>("ChoosePrimaryType", steps), Step<ChooseSecondaryTypeView>("ChooseSecondaryType", steps),
                 Step<NamingNftView>("NamingNft", steps), Step<ChoosePuppetView>("ChoosePuppet", steps), Step<MeshImportView>("MeshImport", steps),
                 Step<EditorView>("EditorContent", steps), Step<GuideSetupView>("GuideSetup", steps), Step<NftObjectsView>("NftObjects", steps),
                 Step<PropertyPointsView>("PropertyPoints", steps), Step<ReviewView>("Review", steps),
@@ -105,10 +106,78 @@ namespace FenveNix.Host
             secondary.thirdTypeView.nftTypeToggleBase = typeToggle;
             secondary.thirdTypeView.gameObject.SetActive(false);
             var points = (PropertyPointsView)garage.nftCreationSteps[8];
+            CreationWizard(garage, typeToggle);
             points.sensitiveManager = New("sensitiveManager", points.transform, typeof(RectTransform)).AddComponent<SensitiveContentManager>();
             points.sensitiveManager.sensitiveContentTag = Prefab("FenveNix/SensitiveContentTag", SensitiveTagPrefab);
             LinkAssets(Resources.Load<IGADataInformations>("FenveNix/IGA Data"), Puppets(), Resources.Load<TagsData>("IGA_Tags_Sensitive"),
                 Resources.Load<PropertiesSettings>("IGAPropertysSettings"));
+        }
+
+        /// <summary>The wizard's Next and Back buttons, and the choices of the type steps (toggles in a group a person can click).</summary>
+        private static void CreationWizard(GarageManager garage, NftTypeToggle typeToggle)
+        {
+            var primary = (ChoosePrimaryTypeView)garage.nftCreationSteps[0];
+            primary.nftTypeToggleBase = typeToggle;
+            primary.primaryNftTypeSelector = Choices("primaryNftTypeSelector", primary.transform);
+            var secondary = (ChooseSecondaryTypeView)garage.nftCreationSteps[1];
+            secondary.secondaryNftTypeSelector = Choices("secondaryNftTypeSelector", secondary.transform);
+            secondary.thirdTypeView.thirdNftTypeSelector = Choices("thirdNftTypeSelector", secondary.thirdTypeView.transform);
+
+            // A puppet and a library model are tiles: a button labelled with the name, over the picture.
+            var puppet = (ChoosePuppetView)garage.nftCreationSteps[3];
+            var puppets = New("PuppetLibrary", puppet.transform, typeof(RectTransform)).AddComponent<PuppetLibraryElement>();
+            puppets.baseElement = Prefab("FenveNix/PuppetDisplayElement", PuppetTilePrefab).GetComponent<PuppetDispalElement>();
+            Set(puppet, "PuppetLibrary", puppets);
+
+            // The mesh step's library opens from its upload screen; the editor has a library of its own.
+            var import = (MeshImportView)garage.nftCreationSteps[4];
+            import.uploadManager = New("uploadManager", import.transform, typeof(RectTransform)).AddComponent<UploadScreenManager>();
+            import.uploadManager.OurLibraryContentRoot = New("OurLibraryContentRoot", import.uploadManager.transform, typeof(RectTransform));
+            import.uploadManager.OurLibraryContentRoot.SetActive(false);
+            import.modelLibrary = NewModelLibrary(import.uploadManager.OurLibraryContentRoot.transform);
+            import.modelLibrary.SearchAll = true;
+            ((EditorView)garage.nftCreationSteps[5]).modelLibrary = NewModelLibrary(garage.nftCreationSteps[5].transform);
+
+            Labelled(NewButton("nextButton", garage.transform), "Next").onClick.AddListener(garage.NextStep);
+            Labelled(NewButton("backButton", garage.transform), "Back").onClick.AddListener(garage.PreviousStep);
+        }
+
+        private static ModelLibraryElement NewModelLibrary(Transform parent)
+        {
+            var library = New("modelLibrary", parent, typeof(RectTransform)).AddComponent<ModelLibraryElement>();
+            library.baseElement = Prefab("FenveNix/ModelDisplayElement", ModelTilePrefab).GetComponent<ModelDisplayElement>();
+            return library;
+        }
+
+        private static GameObject PuppetTilePrefab()
+        {
+            var tile = New("PuppetTile", null, typeof(RectTransform), typeof(Image), typeof(Button)).AddComponent<PuppetDispalElement>();
+            tile.button = tile.GetComponent<Button>();
+            tile.puppetName = New("puppetName", tile.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            return tile.gameObject;
+        }
+
+        private static GameObject ModelTilePrefab()
+        {
+            var tile = New("ModelTile", null, typeof(RectTransform), typeof(Image), typeof(Button)).AddComponent<ModelDisplayElement>();
+            tile.button = tile.GetComponent<Button>();
+            tile.nameLabel = New("nameLabel", tile.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            tile.BorderRef = New("BorderRef", tile.transform, typeof(RectTransform));
+            tile.BorderRef.SetActive(false);
+            return tile.gameObject;
+        }
+
+        private static MultiToggleElement Choices(string name, Transform parent)
+        {
+            var choices = New(name, parent, typeof(RectTransform), typeof(ToggleGroup)).AddComponent<MultiToggleElement>();
+            Set(choices, "interactable", true);
+            return choices;
+        }
+
+        private static Button Labelled(Button button, string label)
+        {
+            New("label", button.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>().text = label;
+            return button;
         }
 
         /// <summary>The puppets the garage offers, each with the blank puppet as its prefab.</summary>

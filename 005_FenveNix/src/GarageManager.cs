@@ -188,7 +188,7 @@ public class GarageManager : View
             currentStepValid = (_currentStep == -1) || CurrentStepValid(out validationErrorMessage);
         }
 
-        if (currentStepValid || stepNumber == 0 || _currentStep > stepNumber)
+        if (currentStepValid || stepNumber == 0 || _currentStep != stepNumber)
         {
             // Shows an error only when validation ran and failed; backward jumps with validation
             // off pass straight through.

@@ -109,7 +109,8 @@ namespace UnityEngine.SceneManagement
         {
             var op = new AsyncOperation();
             LoadScene(sceneName, mode);
-            op.Complete();
+            // As in Unity, the load completes in a later frame: the scene's objects have started by then.
+            Engine.NextFrame(op.Complete);
             return op;
         }
 
