@@ -17,7 +17,7 @@ namespace FenveNix.Host
     {
         private const string Help = @"commands:
   frames N            run N frames          wait S        run frames for S seconds
-  click NAME          click a button, toggle, dropdown or any clickable object (by name or label)
+  click NAME          click a button, toggle, dropdown or any clickable object (by name or label; NAME#N: the Nth of that name)
   type NAME TEXT      type TEXT into an input field (by name or placeholder), then leave it
   choose NAME OPTION  choose a dropdown option (by text or index)
   toggle NAME on|off  set a toggle
@@ -126,6 +126,11 @@ namespace FenveNix.Host
         private static GameObject Find(string name, bool clickable)
         {
             GameObject[] live = Show.Visible().ToArray();
+            // NAME#N: the Nth (from 1) of the visible objects that share a name (the breadcrumb's steps).
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int nth))
+                return live.Where(g => g.name.Equals(name.Substring(0, hash), StringComparison.OrdinalIgnoreCase)).ElementAtOrDefault(nth - 1)
+                       ?? throw new ArgumentException("nothing visible is named '" + name + "'");
             GameObject byName = live.FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase) && (!clickable || g.GetComponent<IPointerClickHandler>() != null))
                                 ?? live.FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase));
             if (byName != null) return byName;
