@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using System.Threading;
+using FenveNix.Host;
+using SimpleFileBrowser;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace FenveNix.Tests
+{
+    /// <summary>The creation wizard, steps 0-4, through the garage's own views: from Create to the editor with the picked mesh.</summary>
+    public class CreationWizardTests : IDisposable
+    {
+        public void Dispose() => Engine.UninstallMainThread();
+
+        [Fact]
+        public void CreateWalksToTheEditorWithThePickedMesh()
+        {
+            Engine.InstallMainThread();
+            Scenes.Register();
+            SceneManager.LoadScene(Scenes.First);
+            Until(() => ModelLibrary.Models != null);
+            // What the Create button does for a logged-in user.
+            GarageWindow.ChangeToView(GarageWindow.GarageWindowViews.Create);
+
+            foreach (string choice in new[] { "Weapons", "Pistol" })
+            {
+                Click(choice);
+                Click("Next");
+            }
+            GameObject.Find("nameInputField").GetComponent<TMP_InputField>().text = "Cube weapon";
+            Click("Next");
+            Click("Shooter");
+            Click("Next");
+            Assert.IsType<MeshImportView>(GarageManager.instance.nftCreationSteps[GarageManager.instance._currentStep]);
+
+            GameObject.Find("importMeshButton").GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+            Until(() => FileBrowser.Pending != null);
+            FileBrowser.Answer(new[] { Application.streamingAssetsPath + "/ModelLibrary/Cube.gltf" });
+            Until(() => GarageStorageData.Instance.GetCurrentNFT().SelectedMeshPaths.Count == 1);
+            Click("Next");
+
+            Until(() => EditorSceneController.NftEditor != null && EditorSceneController.NftEditor.assetManager.GetAssetList()?.Count > 0);
+            Assert.Equal("Cube", EditorSceneController.NftEditor.assetManager.GetAssetList().Single().name);
+            Assert.Equal("NFTEditorScene", EditorSceneController.NftEditor.assetManager.GetAssetList().Single().scene.name);
+        }
+
+        /// <summary>Clicks the active button or toggle labelled with the text, then runs a few frames.</summary>
+        private static void Click(string label)
+        {
+            TMP_Text text = Object.FindObjectsOfType<TMP_Text>().First(t => t.text == label);
+            ((IPointerClickHandler)text.GetComponentInParent<Selectable>()).OnPointerClick(new PointerEventData(EventSystem.current));
+            for (int i = 0; i < 3; i++) Engine.RunFrame(0.1f);
+        }
+
+        private static void Until(Func<bool> done)
+        {
+            var end = DateTime.UtcNow.AddSeconds(20);
+            while (!done() && DateTime.UtcNow < end)
+            {
+                Engine.RunFrame(0.1f);
+                Thread.Sleep(5);
+            }
+            Assert.True(done(), "timed out");
+        }
+    }
+}
