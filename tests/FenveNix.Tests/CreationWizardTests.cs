@@ -28,6 +28,12 @@ namespace FenveNix.Tests
             // What the Create button does for a logged-in user.
             GarageWindow.ChangeToView(GarageWindow.GarageWindowViews.Create);
 
+            // Next with nothing chosen is refused with the step's message.
+            Click("Next");
+            Assert.Equal("Choose a category for your asset!", Object.FindObjectOfType<AlertWindow>().subtitle.text);
+            Click("Ok");
+            Assert.Null(Object.FindObjectOfType<AlertWindow>());
+
             foreach (string choice in new[] { "Weapons", "Pistol" })
             {
                 Click(choice);
