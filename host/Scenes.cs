@@ -107,8 +107,8 @@ namespace FenveNix.Host
             secondary.thirdTypeView = New("thirdTypeView", secondary.transform, typeof(RectTransform)).AddComponent<ThirdTypeView>();
             secondary.thirdTypeView.nftTypeToggleBase = typeToggle;
             secondary.thirdTypeView.gameObject.SetActive(false);
-            var points = (PropertyPointsView)garage.nftCreationSteps[8];
             CreationWizard(garage, typeToggle);
+            var points = (PropertyPointsView)garage.nftCreationSteps[8];
             points.sensitiveManager = New("sensitiveManager", points.transform, typeof(RectTransform)).AddComponent<SensitiveContentManager>();
             points.sensitiveManager.sensitiveContentTag = Prefab("FenveNix/SensitiveContentTag", SensitiveTagPrefab);
             LinkAssets(Resources.Load<IGADataInformations>("FenveNix/IGA Data"), Puppets(), Resources.Load<TagsData>("IGA_Tags_Sensitive"),
