@@ -46,8 +46,7 @@ public class CoachMarkController : MonoBehaviour
             item.DisableCoachMarks(disableAllCoachMarks);
         }
 
-        // Then open the current screen to display them (closed first, so that opening it shows its marks in order)
-        CoachMarkScreens[currentScreenIndex].gameObject.SetActive(false);
+        // Then open the current screen to display them
         CoachMarkScreens[currentScreenIndex].gameObject.SetActive(!disableAllCoachMarks);
 
     }

@@ -121,11 +121,14 @@ public class PreferenceController : MonoBehaviour
         }
         else
         {
+            // Coach marks are set anew (all shown again, or all hidden) only when their switch changed.
+            if (coachMarkState != coachMarkState_LastState)
+            {
+                coachMarkController.DisableAllCoachMarks();
+            }
             coachMarkState_LastState = coachMarkState;
             currentResolution_LastState = currentResolution;
             gridSizeValue_LastState = gridSizeValue;
-            
-            coachMarkController.DisableAllCoachMarks();            
         }
         
         menuController.ExitPreferences();
