@@ -271,6 +271,10 @@ namespace FenveNix.Host
             editor.modelViewer = New("modelViewer", editor.transform, typeof(Camera)).AddComponent<ModelViewerCameraController>();
             editor.cameraManager = New("cameraManager", editor.transform).AddComponent<CameraManager>();
             editor.cameraManager.UsedCamera = editor.modelViewer.GetComponent<Camera>();
+            // The editor's models are loaded into its root, which a save exports and the guide parts join.
+            editor.editorRoot = New("editorRoot", editor.transform).transform;
+            editor.modelLoader = New("modelLoader", editor.transform).AddComponent<ModelLoader>();
+            editor.modelLoader.parentObject = editor.editorRoot.gameObject;
             New("Grid", null, typeof(GridController));
             LinkAssets(Puppets());
         }
