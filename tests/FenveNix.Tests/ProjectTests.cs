@@ -65,6 +65,12 @@ namespace FenveNix.Tests
             Assert.Equal("Weapon.Pistol", save.currentData.secondaryType.TypeId);
             Assert.Equal("Puppet.Shooter", save.currentData.puppetInfo.PuppetID);
             Assert.Equal(new[] { Path.Combine(_dir, "Gun.qnft") }, save.currentData.QNFTFilePaths);
+
+            // A file that is not a project is refused.
+            File.WriteAllText(Path.Combine(_dir, "Other.garage"), "not a project");
+            var refused = save.LoadSystem(Path.Combine(_dir, "Other.garage"), GarageWindow.GarageWindowViews.Load).AsTask();
+            SdkJobTests.Until(() => refused.IsCompleted);
+            Assert.False(refused.Result);
         }
 
         [Fact]
