@@ -264,10 +264,13 @@ namespace FenveNix.Host
         /// <summary>The puppet the garage shows and the preview places: a blank character (art is not in the repo).</summary>
         private static GameObject PuppetPrefab() => Prefab("FenveNix/Puppet", () => New("Shooter", null, typeof(Animator), typeof(WeaponPuppetParts)));
 
-        /// <summary>The editor: NftEditor on a root (EditorSceneController looks for it there), its managers, the grid.</summary>
+        /// <summary>
+        /// The editor: NftEditor on a root (EditorSceneController looks for it there) named EditorContent (the preview from the
+        /// review step finds it by that name and hides it), its managers, the grid.
+        /// </summary>
         private static void Editor()
         {
-            var editor = New("NftEditor", null).AddComponent<NftEditor>();
+            var editor = New("EditorContent", null).AddComponent<NftEditor>();
             editor.modelViewer = New("modelViewer", editor.transform, typeof(Camera)).AddComponent<ModelViewerCameraController>();
             editor.cameraManager = New("cameraManager", editor.transform).AddComponent<CameraManager>();
             editor.cameraManager.UsedCamera = editor.modelViewer.GetComponent<Camera>();
