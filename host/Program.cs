@@ -2,6 +2,7 @@
 // on standard input that stand for a person's mouse and keyboard (see README, "Start").
 using System;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using SimpleFileBrowser;
@@ -23,6 +24,10 @@ namespace FenveNix.Host
   toggle NAME on|off  set a toggle
   key KEY             press and release a key (UnityEngine.KeyCode name)
   hold KEY / release KEY
+  point X Y | point NAME      move the pointer over the 3D view to a screen point (pixels from the bottom left) or onto an object
+  press [left|right|middle]   press a mouse button where the pointer is (held until release)
+  drag X Y | drag NAME        move the pointer there in steps, a frame each (with a button held: a drag)
+  release [left|right|middle] release the mouse button
   pick PATH...        answer the open file browser (pick cancel: cancel it)
   ui                  print what a person sees: open views and windows (<name>), texts, buttons, toggles, inputs, dropdowns,
                       and the file browser when it is open
@@ -102,7 +107,14 @@ namespace FenveNix.Host
                     Input.SetKey(key, true); Frames(1); Input.SetKey(key, false);
                     break;
                 case "hold": Input.SetKey(Enum.Parse<KeyCode>(w[1], true), true); break;
+                case "release" when w.Length < 2 || Buttons.Contains(w[1].ToLowerInvariant()): Input.SetKey(Button(w), false); break;
                 case "release": Input.SetKey(Enum.Parse<KeyCode>(w[1], true), false); break;
+                case "press": Input.SetKey(Button(w), true); break;
+                case "point": Input.MoveMouse(ScreenPoint(arg)); break;
+                case "drag":
+                    Vector3 from = Input.mousePosition, to = ScreenPoint(arg);
+                    for (int i = 1; i <= 10; i++) { Input.MoveMouse(Vector3.Lerp(from, to, i / 10f)); Frames(1); }
+                    break;
                 case "pick":
                     if (arg == "cancel") FileBrowser.Cancel(); else FileBrowser.Answer(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries));
                     break;
@@ -112,6 +124,23 @@ namespace FenveNix.Host
             }
             Frames(2);
             return true;
+        }
+
+        // The pointer over the 3D view: a mouse button by name, and a screen point given as "X Y" or as an object seen by the camera.
+        private static readonly string[] Buttons = { "left", "right", "middle" };
+        private static KeyCode Button(string[] w) => KeyCode.Mouse0 + (w.Length < 2 ? 0 : Array.IndexOf(Buttons, w[1].ToLowerInvariant()));
+
+        private static Vector3 ScreenPoint(string arg)
+        {
+            string[] xy = arg.Split(' ');
+            if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) return new Vector3(x, y, 0f);
+            Camera camera = Camera.main ?? UnityEngine.Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled)
+                            ?? throw new ArgumentException("no camera sees the 3D view");
+            GameObject target = Show.Visible().FirstOrDefault(g => g.name.Equals(arg, StringComparison.OrdinalIgnoreCase)) ?? throw new ArgumentException("nothing visible is named '" + arg + "'");
+            Vector3 centre = target.GetComponent<Collider>() is Collider c ? c.bounds.center : target.GetComponent<Renderer>() is Renderer r ? r.bounds.center : target.transform.position;
+            Vector3 point = camera.WorldToScreenPoint(centre);
+            if (point.z <= 0f) throw new ArgumentException(target.name + " is behind the camera");
+            return new Vector3(point.x, point.y, 0f);
         }
 
         private static void Click(GameObject target)

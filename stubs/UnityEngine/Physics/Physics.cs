@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics (the Unity engine is not available here): colliders and rigidbodies keep their settings;
-// no simulation runs, so a raycast or overlap finds nothing.
+// no simulation runs. A raycast hits the active colliders by their world bounds (boxes aligned to the world axes); an overlap finds nothing.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -14,19 +15,31 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
-        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        public Bounds bounds => WorldBounds(transform, localBounds);
+        protected virtual Bounds localBounds => default;
+
+        /// <summary>The world box aligned to the axes that holds a local box of a transform.</summary>
+        internal static Bounds WorldBounds(Transform t, Bounds local)
+        {
+            var world = new Bounds(t.TransformPoint(local.min), Vector3.zero);
+            for (int i = 1; i < 8; i++)
+                world.Encapsulate(t.TransformPoint(new Vector3((i & 1) == 0 ? local.min.x : local.max.x, (i & 2) == 0 ? local.min.y : local.max.y, (i & 4) == 0 ? local.min.z : local.max.z)));
+            return world;
+        }
     }
 
     public partial class BoxCollider : Collider
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
+        protected override Bounds localBounds => new Bounds(center, size);
     }
 
     public partial class SphereCollider : Collider
     {
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
+        protected override Bounds localBounds => new Bounds(center, Vector3.one * radius * 2f);
     }
 
     public partial class CapsuleCollider : Collider
@@ -35,12 +48,17 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
         public int direction { get; set; } = 1;
+        protected override Bounds localBounds
+        {
+            get { Vector3 size = Vector3.one * radius * 2f; size[direction] = Mathf.Max(height, radius * 2f); return new Bounds(center, size); }
+        }
     }
 
     public partial class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
         public bool convex { get; set; }
+        protected override Bounds localBounds => sharedMesh != null ? sharedMesh.bounds : default;
     }
 
     public partial class Rigidbody : Component
@@ -103,16 +121,51 @@ namespace UnityEngine
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public const int DefaultRaycastLayers = -5;
 
-        public static bool Raycast(Vector3 origin, Vector3 direction) => false;
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => false;
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => false;
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { hitInfo = default; return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { hitInfo = default; return false; }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => new RaycastHit[0];
+        public static bool queriesHitTriggers { get; set; } = true;
+
+        public static bool Raycast(Vector3 origin, Vector3 direction) => Raycast(origin, direction, out _);
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => Raycast(origin, direction, out _, maxDistance);
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => Raycast(origin, direction, out _, maxDistance, layerMask);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) => Raycast(origin, direction, out hitInfo, float.PositiveInfinity);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) => Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) =>
+            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, q);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        {
+            hitInfo = RaycastAll(ray, maxDistance, layerMask, q).OrderBy(h => h.distance).FirstOrDefault();
+            return hitInfo.collider != null;
+        }
+
+        /// <summary>Every active collider in the mask whose bounds the ray enters within maxDistance (as in Unity, not those it starts inside).</summary>
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) =>
+            Object.FindObjectsOfType<Collider>()
+                .Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && !(c.isTrigger && (q == QueryTriggerInteraction.Ignore || q == QueryTriggerInteraction.UseGlobal && !queriesHitTriggers)))
+                .Select(c => Enter(ray, c))
+                .Where(h => h.collider != null && h.distance <= maxDistance).ToArray();
+
+        // Where the ray enters the collider's bounds, by the slab method; none when it starts inside or misses.
+        private static RaycastHit Enter(Ray ray, Collider collider)
+        {
+            Bounds b = collider.bounds;
+            float near = float.NegativeInfinity, far = float.PositiveInfinity;
+            int nearAxis = 0;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                float o = ray.origin[axis], d = ray.direction[axis], lo = b.min[axis], hi = b.max[axis];
+                if (Mathf.Approximately(d, 0f)) { if (o < lo || o > hi) return default; continue; }
+                float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                if (t1 > t2) (t1, t2) = (t2, t1);
+                if (t1 > near) { near = t1; nearAxis = axis; }
+                far = Mathf.Min(far, t2);
+            }
+            if (near > far || near < 0f) return default;
+            var normal = Vector3.zero;
+            normal[nearAxis] = ray.direction[nearAxis] > 0f ? -1f : 1f;
+            return new RaycastHit { collider = collider, distance = near, point = ray.GetPoint(near), normal = normal };
+        }
+
         public static Collider[] OverlapSphere(Vector3 position, float radius) => new Collider[0];
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => new Collider[0];
     }

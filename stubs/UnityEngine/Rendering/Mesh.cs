@@ -104,7 +104,8 @@ namespace UnityEngine
         public bool receiveShadows { get; set; } = true;
         public bool staticShadowCaster { get; set; }
         public int sortingOrder { get; set; }
-        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        // The world box aligned to the axes around the drawn mesh (its position alone when it has none).
+        public Bounds bounds => GetComponent<MeshFilter>()?.sharedMesh is Mesh mesh ? Collider.WorldBounds(transform, mesh.bounds) : new Bounds(transform.position, Vector3.zero);
 
         public Material[] sharedMaterials { get => (Material[])materialSlots.Clone(); set => materialSlots = (Material[])(value ?? new Material[0]).Clone(); }
         public Material sharedMaterial
