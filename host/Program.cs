@@ -155,8 +155,7 @@ namespace FenveNix.Host
         private static GameObject Find(string name, bool clickable)
         {
             GameObject[] live = Show.Visible().ToArray();
-            GameObject byName = live.FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase) && (!clickable || g.GetComponent<IPointerClickHandler>() != null))
-                                ?? live.FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase));
+            GameObject byName = live.FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase) && (!clickable || g.GetComponent<IPointerClickHandler>() != null));
             if (byName != null) return byName;
             foreach (TMP_Text label in live.Select(g => g.GetComponent<TMP_Text>()).Where(t => t != null))
                 if (string.Equals(label.text?.Trim(), name, StringComparison.OrdinalIgnoreCase))
@@ -165,6 +164,9 @@ namespace FenveNix.Host
                         if (t.GetComponent<Selectable>() != null || clickable && t.GetComponent<IPointerClickHandler>() != null) return t.gameObject;
                     return label.gameObject;
                 }
+            // Else an object of that name that is not clickable (the click then says so).
+            GameObject other = live.FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase));
+            if (other != null) return other;
             throw new ArgumentException("nothing visible is named '" + name + "'");
         }
     }

@@ -32,6 +32,17 @@ namespace FenveNix.Host
             // and the editor's links to the garage's views are made by those views.
             SerializedFill.LeaveNone(typeof(NftEditor), "Inspector", "hierarchyManager", "objectSelector", "toggleManager", "defaultModelsController", "ToolManager");
             SerializedFill.LeaveNone(typeof(DefaultModelHandler), "guideInspector", "guideHierarchy");
+            // What the editor and the guide step hold while they run (selection, hover, drag, the rows' models) is None in the
+            // scenes and prefabs; the colour picker is handed the editor's gizmo by the editor.
+            SerializedFill.LeaveNone(typeof(HandleEditorSelection), "lockedSelectedObject", "_hoveredObject", "_lastHoveredObject", "MiddlePoint");
+            SerializedFill.LeaveNone(typeof(HierarchyController), "currentDragging", "currentHover", "currentHoverDragging", "lastHoverDragging", "currentSingleSelected");
+            SerializedFill.LeaveNone(typeof(HierarchyEntry), "controller", "Model", "linkedGameobject", "currentRoot");
+            SerializedFill.LeaveNone(typeof(InspectorElement), "currentSelectedModel", "LastSelectedModel");
+            SerializedFill.LeaveNone(typeof(NftEditor), "BackSaveCurrentNft");
+            SerializedFill.LeaveNone(typeof(TogglesManager), "currenBorder", "currentState");
+            SerializedFill.LeaveNone(typeof(DefaultModelHandler), "currentHover", "currentSelected");
+            SerializedFill.LeaveNone(typeof(GuideEntry), "guideHierarchy", "GuideModel");
+            SerializedFill.LeaveNone(typeof(TS.ColorPicker.ColorPicker), "gizmoController");
             // A breadcrumb step is linked to its breadcrumb and view by the breadcrumb.
             SerializedFill.LeaveNone(typeof(RoudToggleInfo), "_currentView", "breadcrumbController");
         }
@@ -41,7 +52,8 @@ namespace FenveNix.Host
             New("EventSystem", null, typeof(EventSystem));
             Transform canvas = New("Canvas", null, typeof(RectTransform), typeof(Canvas), typeof(ViewController)).transform;
             New("HoverControllerLock", canvas, typeof(RectTransform), typeof(CanvasGroup), typeof(HoverControllerLock));
-            New("HoverController", canvas, typeof(RectTransform), typeof(HoverController));
+            // The hover mark goes back under the canvas it is in when a hover ends.
+            New("HoverController", canvas, typeof(RectTransform), typeof(HoverController)).GetComponent<HoverController>().rootTransform = (RectTransform)canvas;
             var tooltip = New("TooltipController", canvas, typeof(RectTransform), typeof(CanvasGroup), typeof(TooltipController));
             New("Text", tooltip.transform, typeof(RectTransform), typeof(TextMeshProUGUI));
             var header = New("Header", canvas, typeof(RectTransform)).AddComponent<HeaderComponent>();
@@ -107,9 +119,85 @@ namespace FenveNix.Host
             var points = (PropertyPointsView)garage.nftCreationSteps[8];
             points.sensitiveManager = New("sensitiveManager", points.transform, typeof(RectTransform)).AddComponent<SensitiveContentManager>();
             points.sensitiveManager.sensitiveContentTag = Prefab("FenveNix/SensitiveContentTag", SensitiveTagPrefab);
+            EditorSteps(garage);
             LinkAssets(Resources.Load<IGADataInformations>("FenveNix/IGA Data"), Puppets(), Resources.Load<TagsData>("IGA_Tags_Sensitive"),
                 Resources.Load<PropertiesSettings>("IGAPropertysSettings"));
+            foreach (InspectorTransformLocker locker in canvas.GetComponentsInChildren<InspectorTransformLocker>(true))
+                Set(locker, "LockerSprites", new[] { BlankSprite(), BlankSprite() });
         }
+
+        /// <summary>The editor and guide steps' parts the fill cannot make: the hierarchies' row prefabs.</summary>
+        private static void EditorSteps(GarageManager garage)
+        {
+            var hierarchies = New("HierarchyManager", garage.nftCreationSteps[5].transform, typeof(RectTransform)).AddComponent<HierarchyManager>();
+            hierarchies.hierarchyElementPrefab = Prefab("FenveNix/HierarchyEntry", () =>
+            {
+                // A row: the button that selects it, with the object's name on it.
+                var row = New("HierarchyEntry", null, typeof(RectTransform)).AddComponent<HierarchyEntry>();
+                Button button = NewButton("GeneralButton", row.transform);
+                Set(row, "GeneralButton", button);
+                row.hierarchyLabel = New("hierarchyLabel", button.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+                return row.gameObject;
+            });
+            hierarchies.ObjecthierarchyElementPrefab = Prefab("FenveNix/ObjectHierarchyEntry", () => New("ObjectHierarchyEntry", null, typeof(RectTransform), typeof(ObjectHierarchyEntry)));
+
+            // The inspector's panels (transform, colour, texture) in its content.
+            var inspector = garage.nftCreationSteps[5].GetComponentInChildren<InspectorElement>(true);
+            inspector.content = New("content", inspector.transform, typeof(RectTransform));
+            inspector.transformInspector = New("Transform_Inspector", inspector.content.transform, typeof(RectTransform)).AddComponent<Transform_Inspector>();
+            inspector.textureInspector = New("Texture_Inspector", inspector.content.transform, typeof(RectTransform)).AddComponent<Texture_Inspector>();
+            inspector.inspectorPropeties = new List<InspectorBase> { inspector.transformInspector,
+                New("Color_Inspector", inspector.content.transform, typeof(RectTransform)).AddComponent<Color_Inspector>(), inspector.textureInspector };
+
+            // The right-click tools make their new objects from a blank one.
+            var toolsMenu = New("ToolsManager", garage.nftCreationSteps[5].transform, typeof(RectTransform)).AddComponent<ToolsManager>();
+            toolsMenu.emptyGameobjectPrefab = Prefab("FenveNix/EmptyObject", () => New("GameObject", null));
+
+            // The guide step: its guide parts' controller and list (a row per part, its walkthrough's Next, its Edit button);
+            // its continue button goes on to the next step.
+            var guide = (GuideSetupView)garage.nftCreationSteps[6];
+            var guideRows = New("GuideHierarchy", guide.transform, typeof(RectTransform)).AddComponent<GuideHierarchy>();
+            var guideRow = Prefab("FenveNix/GuideEntry", () =>
+            {
+                var row = New("GuideEntry", null, typeof(RectTransform)).AddComponent<GuideEntry>();
+                Set(row, "NextGuideButton", NewButton("NextGuideButton", New("ButtonContainer", row.transform, typeof(RectTransform)).transform));
+                Set(row, "ButtonContainer", row.transform.Find("ButtonContainer").gameObject);
+                return row.gameObject;
+            }).GetComponent<GuideEntry>();
+            Set(guide, "guideEntryPrefab", guideRow);
+            Set(guideRows, "guidePrefab", guideRow);
+            Set(New("DefaultModelsController", guide.transform).AddComponent<DefaultModelsController>(), "guideHierarchy", guideRows);
+            Button next = NewButton("continueButton", guide.transform);
+            Set(guide, "continueButton", next);
+            next.onClick.AddListener(garage.NextStep);
+
+            // The tools bar of the editor and guide steps: the move, rotate and scale tools (shown while something is selected)
+            // with their step fields, the grid.
+            var tools = New("TogglesManager", garage.transform, typeof(RectTransform)).AddComponent<TogglesManager>();
+            var modelTools = New("toolsContent", tools.transform, typeof(RectTransform));
+            Set(tools, "toolsContent", modelTools);
+            tools.Toggles = new List<ToggleBase>
+            {
+                Tool<Translate_Toggle>("translate", modelTools.transform), Tool<Rotate_Toggle>("rotate", modelTools.transform),
+                Tool<Scale_Toggle>("scale", modelTools.transform), Tool<Grid_Toggle>("grid", tools.transform),
+            };
+        }
+
+        /// <summary>A tool: its button, and its step field that opens with the button beside it (and applies when left).</summary>
+        private static ToggleBase Tool<T>(string name, Transform parent) where T : ToggleBase
+        {
+            var tool = New(name + "Tool", parent, typeof(RectTransform)).AddComponent<T>();
+            tool.SwitchState = NewButton(name + "Button", tool.transform);
+            tool.ColapseButton = NewButton(name + "StepButton", tool.transform);
+            tool.ColapseContent = New(name + "Step", tool.transform, typeof(RectTransform));
+            tool.ColapseContent.SetActive(false);
+            tool.textField = New(name + "StepInput", tool.ColapseContent.transform, typeof(RectTransform)).AddComponent<TMP_InputField>();
+            tool.ColapseButton.onClick.AddListener(tool.ColapseState);
+            tool.textField.onEndEdit.AddListener(tool.OnValueChangeInStepInputField);
+            return tool;
+        }
+
+        private static Sprite BlankSprite() => Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
 
         /// <summary>The puppets the garage offers, each with the blank puppet as its prefab.</summary>
         private static PuppetDataInformation Puppets()
@@ -122,15 +210,64 @@ namespace FenveNix.Host
         /// <summary>The puppet the garage shows and the preview places: a blank character (art is not in the repo).</summary>
         private static GameObject PuppetPrefab() => Prefab("FenveNix/Puppet", () => New("Shooter", null));
 
-        /// <summary>The editor: NftEditor on a root (EditorSceneController looks for it there), its managers, the grid.</summary>
+        /// <summary>
+        /// The editor: NftEditor on a root (EditorSceneController looks for it there), its camera (the main camera, looking at
+        /// the origin), its managers, the root the models are loaded under, the gizmo with its handles, the grid. The pointer
+        /// finds the models' linked copies on their layer (LinkedGameObject: 6) and the handles on the gizmos' layer.
+        /// </summary>
         private static void Editor()
         {
             var editor = New("NftEditor", null).AddComponent<NftEditor>();
             editor.modelViewer = New("modelViewer", editor.transform, typeof(Camera)).AddComponent<ModelViewerCameraController>();
+            editor.modelViewer.tag = "MainCamera";
+            editor.modelViewer.transform.position = new Vector3(0f, 1.5f, -6f);
+            editor.modelViewer.transform.LookAt(Vector3.zero);
             editor.cameraManager = New("cameraManager", editor.transform).AddComponent<CameraManager>();
             editor.cameraManager.UsedCamera = editor.modelViewer.GetComponent<Camera>();
+            editor.editorRoot = New("editorRoot", editor.transform).transform;
+            editor.modelLoader = New("modelLoader", editor.transform).AddComponent<ModelLoader>();
+            editor.modelLoader.parentObject = editor.editorRoot.gameObject;
+            editor.editorLayerMask = 1 << 6;
+            editor.editorGyzmo = Gizmo(editor.transform);
+            editor.HandleSelectionManager = New("HandleSelectionManager", editor.transform).AddComponent<HandleEditorSelection>();
+            Set(editor.HandleSelectionManager, "MiddlePointPrefab", Prefab("FenveNix/MiddlePoint", () => New("MiddlePoint", null)));
             New("Grid", null, typeof(GridController));
             LinkAssets(Puppets());
+        }
+
+        private const int GizmoLayer = 7;
+
+        /// <summary>The gizmo: a handle per axis (a small box) for moving, rotating (on its ring) and scaling (and the centre).</summary>
+        private static EditorGyzmoController Gizmo(Transform parent)
+        {
+            var gizmo = New("editorGyzmo", parent).AddComponent<EditorGyzmoController>();
+            gizmo.gizmosLayer = 1 << GizmoLayer;
+            var (x, y, z, centre) = (EditorGyzmoController.EGyzmoAxis.X, EditorGyzmoController.EGyzmoAxis.Y, EditorGyzmoController.EGyzmoAxis.Z, EditorGyzmoController.EGyzmoAxis.Center);
+            Vector3 rod = new Vector3(0.12f, 0.02f, 0.02f), knob = Vector3.one * 0.03f;
+            gizmo.translateGizmo = Handles(gizmo.transform, "translateGizmo", ("MoveX", x, new Vector3(0.09f, 0f, 0f), rod),
+                ("MoveY", y, new Vector3(0f, 0.09f, 0f), new Vector3(rod.y, rod.x, rod.z)), ("MoveZ", z, new Vector3(0f, 0f, 0.09f), new Vector3(rod.y, rod.z, rod.x)));
+            gizmo.rotationGizmo = Handles(gizmo.transform, "rotationGizmo", ("RotateX", x, new Vector3(0f, 0.085f, 0.085f), knob),
+                ("RotateY", y, new Vector3(0.085f, 0f, 0.085f), knob), ("RotateZ", z, new Vector3(0.085f, 0.085f, 0f), knob));
+            gizmo.scaleGizmo = Handles(gizmo.transform, "scaleGizmo", ("ScaleX", x, new Vector3(0.15f, 0f, 0f), knob),
+                ("ScaleY", y, new Vector3(0f, 0.15f, 0f), knob), ("ScaleZ", z, new Vector3(0f, 0f, 0.15f), knob), ("ScaleCenter", centre, Vector3.zero, knob));
+            return gizmo;
+        }
+
+        private static GameObject Handles(Transform gizmo, string name, params (string name, EditorGyzmoController.EGyzmoAxis axis, Vector3 at, Vector3 size)[] handles)
+        {
+            GameObject root = New(name, gizmo);
+            foreach (var h in handles)
+            {
+                GameObject handle = GameObject.CreatePrimitive(PrimitiveType.Cube);
+                handle.name = h.name;
+                handle.layer = GizmoLayer;
+                handle.transform.SetParent(root.transform, false);
+                handle.transform.localPosition = h.at;
+                handle.transform.localScale = h.size;
+                handle.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+                handle.AddComponent<GyzmoAxis>().axis = h.axis;
+            }
+            return root;
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Animations.ScaleConstraint (the Unity engine is not available here): its sources as data, as the
-// ParentConstraint stand-in keeps them; the constrained transform is not scaled (no animation system here).
+// ParentConstraint stand-in keeps them; each frame an active constraint gives its object its first source's world scale.
 using System.Collections.Generic;
 
 namespace UnityEngine.Animations
@@ -18,5 +18,13 @@ namespace UnityEngine.Animations
         }
 
         public void RemoveSource(int index) => sources.RemoveAt(index);
+
+        internal void Evaluate()
+        {
+            Transform source = sources.Count > 0 ? sources[0].sourceTransform : null;
+            if (!constraintActive || !enabled || source == null) return;
+            Vector3 scale = source.lossyScale, parent = transform.parent != null ? transform.parent.lossyScale : Vector3.one;
+            transform.localScale = new Vector3(scale.x / parent.x, scale.y / parent.y, scale.z / parent.z);
+        }
     }
 }

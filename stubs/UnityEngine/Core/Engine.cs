@@ -1,5 +1,5 @@
 // The stand-in's player loop (the Unity engine is not available here): Awake, OnEnable, Start before the first Update,
-// Update/LateUpdate per frame, coroutines, Invoke, OnDisable/OnDestroy and destruction at the end of the frame.
+// Update, the constraints, LateUpdate per frame, coroutines, Invoke, OnDisable/OnDestroy and destruction at the end of the frame.
 // A host calls RunFrame; work posted to the main thread's SynchronizationContext runs at the start of each frame.
 using System;
 using System.Collections;
@@ -281,6 +281,7 @@ namespace UnityEngine
                 if (co.done) coroutines.Remove(co);
             }
 
+            Animations.ParentConstraint.EvaluateAll();
             foreach (MonoBehaviour mb in LiveBehaviours())
                 if (mb.started && mb.isActiveAndEnabled && !mb.destroyed) Call(mb, For(mb.GetType()).LateUpdate);
 
