@@ -151,9 +151,25 @@ namespace FenveNix.Host
             inspector.inspectorPropeties = new List<InspectorBase> { inspector.transformInspector,
                 New("Color_Inspector", inspector.content.transform, typeof(RectTransform)).AddComponent<Color_Inspector>(), inspector.textureInspector };
 
-            // The right-click tools make their new objects from a blank one.
+            // The right-click tools: create (its name field opens beside the menu) or delete, undo, redo, select all. A new
+            // object is made from a blank one.
             var toolsMenu = New("ToolsManager", garage.nftCreationSteps[5].transform, typeof(RectTransform)).AddComponent<ToolsManager>();
             toolsMenu.emptyGameobjectPrefab = Prefab("FenveNix/EmptyObject", () => New("GameObject", null));
+            toolsMenu.ToolsRoot = New("ToolsRoot", toolsMenu.transform, typeof(RectTransform));
+            toolsMenu.ColapseRoot = New("ColapseRoot", toolsMenu.transform, typeof(RectTransform));
+            toolsMenu.ColapseRoot.SetActive(false);
+            var create = HierarchyTool<Create_HierarchyTool>("create", toolsMenu.ToolsRoot.transform);
+            create.CreateFieldScreen = New("CreateFieldScreen", toolsMenu.ColapseRoot.transform, typeof(RectTransform));
+            toolsMenu.gameObjectName = New("gameObjectName", create.CreateFieldScreen.transform, typeof(RectTransform)).AddComponent<TMP_InputField>();
+            Button confirm = NewButton("ConfirmButton", create.CreateFieldScreen.transform);
+            Set(toolsMenu, "ConfirmButton", confirm);
+            Set(create, "ConfirmButton", confirm);
+            Set(create, "gameObjectName", toolsMenu.gameObjectName);
+            Set(toolsMenu, "CreateContent", create.gameObject);
+            Set(toolsMenu, "DeleteContent", HierarchyTool<Delete_HierarchyTool>("delete", toolsMenu.ToolsRoot.transform).gameObject);
+            HierarchyTool<UndoTool>("undo", toolsMenu.ToolsRoot.transform);
+            HierarchyTool<RedoTool>("redo", toolsMenu.ToolsRoot.transform);
+            HierarchyTool<SelectAllTool>("selectAll", toolsMenu.ToolsRoot.transform);
 
             // The guide step: its guide parts' controller and list (a row per part, its walkthrough's Next, its Edit button);
             // its continue button goes on to the next step.
@@ -162,6 +178,8 @@ namespace FenveNix.Host
             var guideRow = Prefab("FenveNix/GuideEntry", () =>
             {
                 var row = New("GuideEntry", null, typeof(RectTransform)).AddComponent<GuideEntry>();
+                foreach (string text in new[] { "GuideTitle", "GuideDescription" })
+                    Set(row, text, New(text, row.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
                 Set(row, "NextGuideButton", NewButton("NextGuideButton", New("ButtonContainer", row.transform, typeof(RectTransform)).transform));
                 Set(row, "ButtonContainer", row.transform.Find("ButtonContainer").gameObject);
                 return row.gameObject;
@@ -169,6 +187,9 @@ namespace FenveNix.Host
             Set(guide, "guideEntryPrefab", guideRow);
             Set(guideRows, "guidePrefab", guideRow);
             Set(New("DefaultModelsController", guide.transform).AddComponent<DefaultModelsController>(), "guideHierarchy", guideRows);
+            // The guide step's own undo and redo (the right-click menu opens in the editor step only).
+            HierarchyTool<UndoTool>("guideUndo", guide.transform);
+            HierarchyTool<RedoTool>("guideRedo", guide.transform);
             Button next = NewButton("continueButton", guide.transform);
             Set(guide, "continueButton", next);
             next.onClick.AddListener(garage.NextStep);
@@ -183,6 +204,13 @@ namespace FenveNix.Host
                 Tool<Translate_Toggle>("translate", modelTools.transform), Tool<Rotate_Toggle>("rotate", modelTools.transform),
                 Tool<Scale_Toggle>("scale", modelTools.transform), Tool<Grid_Toggle>("grid", tools.transform),
             };
+        }
+
+        private static T HierarchyTool<T>(string name, Transform parent) where T : HierarchyToolBase
+        {
+            var tool = New(name + "Tool", parent, typeof(RectTransform)).AddComponent<T>();
+            tool.ClickButton = NewButton(name + "Button", tool.transform);
+            return tool;
         }
 
         /// <summary>A tool: its button, and its step field that opens with the button beside it (and applies when left).</summary>

@@ -515,18 +515,16 @@ public class EditorGyzmoController : MonoBehaviour
               if (!editor.Inspector.transformInspector.lockerManager.isClosed)
                     _trueEditPlaneVector = Vector3.one;
                 
-                if (screenValue <= nextScreenValue)
+                if (screenValue >= nextScreenValue)
                 {
-                    // Advances by rotationStepSize, not scalingStepSize, so the scale thresholds
-                    // follow the rotation step size.
-                    nextScreenValue += rotationStepSize;
+                    nextScreenValue += scalingStepSize;
 
                     _objectBeingEdited.transform.localScale +=
                         SetCorrectVector() * scalingStepSize * MathF.Round((Input.GetAxisRaw(mouseAxis) > 0) ? -1 : 1);
                 }
-                else if (screenValue >= nextScreenValue - 2 * rotationStepSize)
+                else if (screenValue <= nextScreenValue - 2 * scalingStepSize)
                 {
-                    nextScreenValue -= rotationStepSize;
+                    nextScreenValue -= scalingStepSize;
                     _objectBeingEdited.transform.localScale +=
                         SetCorrectVector() * scalingStepSize * MathF.Round((Input.GetAxisRaw(mouseAxis) > 0) ? -1 : 1);
                 }

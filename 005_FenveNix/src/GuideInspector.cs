@@ -84,6 +84,8 @@ public class GuideInspector : MonoBehaviour
         Rotation_X.text = model.transform.localEulerAngles.x.ToString();
         Rotation_Y.text = model.transform.localEulerAngles.y.ToString();
         Rotation_Z.text = model.transform.localEulerAngles.z.ToString();
+        // The state shown is the one the next edit's undo returns to.
+        SinglelastData = new TransformData(model.transform.position, model.transform.localPosition, model.transform.localEulerAngles, model.transform.localScale, model.transform.rotation, model.name, model.transform.GetSiblingIndex(), model.transform.parent);
     }
 
     /// <summary>
@@ -219,6 +221,6 @@ public class GuideInspector : MonoBehaviour
         TransformCommand transformCommand = new TransformCommand();
         transformCommand.InitializeCommand(SingleCurrentData, SinglelastData);
         CommandManager.SavedExecutedCommand(transformCommand);
-
+        SinglelastData = SingleCurrentData;
     }
 }
