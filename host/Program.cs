@@ -2,6 +2,7 @@
 // on standard input that stand for a person's mouse and keyboard (see README, "Start").
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
@@ -25,9 +26,11 @@ namespace FenveNix.Host
   key KEY             press and release a key (UnityEngine.KeyCode name)
   hold KEY / release KEY
   point X Y | point NAME      move the pointer over the 3D view to a screen point (pixels from the bottom left) or onto an object
+  hover NAME                  move the pointer onto a UI object (by name or label), as click finds it
   press [left|right|middle]   press a mouse button where the pointer is (held until release)
-  drag X Y | drag NAME        move the pointer there in steps, a frame each (with a button held: a drag)
-  release [left|right|middle] release the mouse button
+  drag X Y | drag NAME        move the pointer there in steps, a frame each (with a button held: a drag); from a press on
+                              the UI it drags that object onto the UI object NAME
+  release [left|right|middle] release the mouse button (on the UI object it was pressed on: a click)
   pick PATH...        answer the open file browser (pick cancel: cancel it)
   ui                  print what a person sees: open views and windows (<name>), texts, buttons, toggles, inputs, dropdowns,
                       and the file browser when it is open
@@ -107,10 +110,20 @@ namespace FenveNix.Host
                     Input.SetKey(key, true); Frames(1); Input.SetKey(key, false);
                     break;
                 case "hold": Input.SetKey(Enum.Parse<KeyCode>(w[1], true), true); break;
-                case "release" when w.Length < 2 || Buttons.Contains(w[1].ToLowerInvariant()): Input.SetKey(Button(w), false); break;
+                case "release" when w.Length < 2 || Buttons.Contains(w[1].ToLowerInvariant()): Release(Button(w)); break;
                 case "release": Input.SetKey(Enum.Parse<KeyCode>(w[1], true), false); break;
-                case "press": Input.SetKey(Button(w), true); break;
-                case "point": Input.MoveMouse(ScreenPoint(arg)); break;
+                case "press":
+                    Input.SetKey(Button(w), true);
+                    (pressed, dragged) = (EventSystem.pointerOverUI, null);
+                    break;
+                case "point": Hover(null); Input.MoveMouse(ScreenPoint(arg)); break;
+                case "hover": Hover(Find(arg, true)); break;
+                case "drag" when pressed != null:
+                    // A drag that starts on the UI: its object's begin-drag, then a drag event where the pointer comes.
+                    dragged ??= Up<IBeginDragHandler>(pressed, h => h.OnBeginDrag(Pointer()));
+                    Hover(Find(arg, true));
+                    Up<IDragHandler>(dragged, h => h.OnDrag(Pointer()));
+                    break;
                 case "drag":
                     Vector3 from = Input.mousePosition, to = ScreenPoint(arg);
                     for (int i = 1; i <= 10; i++) { Input.MoveMouse(Vector3.Lerp(from, to, i / 10f)); Frames(1); }
@@ -129,6 +142,46 @@ namespace FenveNix.Host
         // The pointer over the 3D view: a mouse button by name, and a screen point given as "X Y" or as an object seen by the camera.
         private static readonly string[] Buttons = { "left", "right", "middle" };
         private static KeyCode Button(string[] w) => KeyCode.Mouse0 + (w.Length < 2 ? 0 : Array.IndexOf(Buttons, w[1].ToLowerInvariant()));
+
+        // The UI object a press went down on, and the one its drag moves.
+        private static GameObject pressed, dragged;
+
+        private static PointerEventData Pointer() => new PointerEventData(EventSystem.current);
+
+        /// <summary>
+        /// The pointer onto a UI object (none: off the UI): the objects it leaves get their pointer-exit, the ones it enters (it
+        /// and its parents) their pointer-enter.
+        /// </summary>
+        private static void Hover(GameObject ui)
+        {
+            var left = Chain(EventSystem.pointerOverUI).ToList();
+            var entered = Chain(ui).ToList();
+            foreach (GameObject g in left.Except(entered)) foreach (IPointerExitHandler h in g.GetComponents<IPointerExitHandler>()) h.OnPointerExit(Pointer());
+            foreach (GameObject g in entered.Except(left)) foreach (IPointerEnterHandler h in g.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(Pointer());
+            EventSystem.pointerOverUI = ui;
+        }
+
+        private static IEnumerable<GameObject> Chain(GameObject g)
+        {
+            for (Transform t = g != null ? g.transform : null; t != null; t = t.parent) yield return t.gameObject;
+        }
+
+        // The first object from g up that handles T gets the event; it is returned.
+        private static GameObject Up<T>(GameObject g, Action<T> send)
+        {
+            GameObject handler = Chain(g).FirstOrDefault(o => o.GetComponent<T>() != null);
+            if (handler != null) foreach (T h in handler.GetComponents<T>()) send(h);
+            return handler;
+        }
+
+        // Letting go ends a drag that began on the UI, or clicks the UI object it went down on.
+        private static void Release(KeyCode button)
+        {
+            Input.SetKey(button, false);
+            if (dragged != null) Up<IEndDragHandler>(dragged, h => h.OnEndDrag(Pointer()));
+            else if (pressed != null && pressed == EventSystem.pointerOverUI) Up<IPointerClickHandler>(pressed, h => h.OnPointerClick(Pointer()));
+            (pressed, dragged) = (null, null);
+        }
 
         private static Vector3 ScreenPoint(string arg)
         {

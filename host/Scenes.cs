@@ -39,6 +39,7 @@ namespace FenveNix.Host
             SerializedFill.LeaveNone(typeof(HandleEditorSelection), "lockedSelectedObject", "_hoveredObject", "_lastHoveredObject", "MiddlePoint");
             SerializedFill.LeaveNone(typeof(HierarchyController), "currentDragging", "currentHover", "currentHoverDragging", "lastHoverDragging", "currentSingleSelected");
             SerializedFill.LeaveNone(typeof(HierarchyEntry), "controller", "Model", "linkedGameobject", "currentRoot");
+            SerializedFill.LeaveNone(typeof(onLine), "controller");
             SerializedFill.LeaveNone(typeof(InspectorElement), "currentSelectedModel", "LastSelectedModel");
             SerializedFill.LeaveNone(typeof(NftEditor), "BackSaveCurrentNft");
             SerializedFill.LeaveNone(typeof(TogglesManager), "currenBorder", "currentState");
@@ -134,10 +135,21 @@ namespace FenveNix.Host
             var hierarchies = New("HierarchyManager", garage.nftCreationSteps[5].transform, typeof(RectTransform)).AddComponent<HierarchyManager>();
             hierarchies.hierarchyElementPrefab = Prefab("FenveNix/HierarchyEntry", () =>
             {
-                // A row: the button that selects it, with the object's name on it.
+                // A row: the button that selects it, with the object's name on it (hovering it marks the row), and the drop lines
+                // above and below it that show while a row is dragged.
                 var row = New("HierarchyEntry", null, typeof(RectTransform)).AddComponent<HierarchyEntry>();
                 Button button = NewButton("GeneralButton", row.transform);
                 Set(row, "GeneralButton", button);
+                row.hoverElement = button.gameObject.AddComponent<FenveNix.UI.HoverElement>();
+                button.gameObject.AddComponent<HoverInformation>().entry = row;
+                row.Lines = new List<onLine>();
+                foreach (string line in new[] { "lineAbove", "lineBelow" })
+                {
+                    var drop = New(line, row.transform, typeof(RectTransform), typeof(Image)).AddComponent<onLine>();
+                    drop.isUp = line == "lineAbove";
+                    drop.gameObject.SetActive(false);
+                    row.Lines.Add(drop);
+                }
                 row.hierarchyLabel = New("hierarchyLabel", button.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
                 return row.gameObject;
             });
@@ -193,6 +205,19 @@ namespace FenveNix.Host
             Button next = NewButton("continueButton", guide.transform);
             Set(guide, "continueButton", next);
             next.onClick.AddListener(garage.NextStep);
+
+            // The colour picker: a field for each of red, green, blue (0-255), its submit and cancel.
+            var picker = inspector.colorPicker.GetComponent<TS.ColorPicker.ColorPicker>();
+            var channels = New("_inputChannels", picker.transform, typeof(RectTransform)).AddComponent<TS.ColorPicker.InputColorChannels>();
+            Set(picker, "_inputChannels", channels);
+            Set(channels, "_inputs", new[] { "red", "green", "blue" }.Select(channel =>
+            {
+                var input = New(channel, channels.transform, typeof(RectTransform)).AddComponent<TS.ColorPicker.InputChannel>();
+                Set(input, "_input", New(channel + "Input", input.transform, typeof(RectTransform)).AddComponent<TMP_InputField>());
+                return input;
+            }).ToArray());
+            NewButton("submitColorButton", picker.transform).onClick.AddListener(picker.UI_Button_Submit);
+            NewButton("cancelColorButton", picker.transform).onClick.AddListener(picker.UI_Button_Cancel);
 
             // The tools bar of the editor and guide steps: the move, rotate and scale tools (shown while something is selected)
             // with their step fields, the grid.

@@ -36,8 +36,9 @@ namespace UnityEngine.EventSystems
         public GameObject currentSelectedGameObject => selected;
         public BaseInputModule currentInputModule => GetComponent<BaseInputModule>();
 
-        // No pointer is over the UI: the host clicks a control by its object, not by screen position.
-        public bool IsPointerOverGameObject() => false;
+        /// <summary>The UI object the host has put the pointer on (none: the pointer is over the 3D view, or the host clicks a control by its object).</summary>
+        public static GameObject pointerOverUI { get; set; }
+        public bool IsPointerOverGameObject() => pointerOverUI != null && pointerOverUI.activeInHierarchy;
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) => raycastResults.Clear();
 
         public void SetSelectedGameObject(GameObject selectedObject) => SetSelectedGameObject(selectedObject, new BaseEventData(this));
