@@ -324,8 +324,8 @@ public class HandleEditorSelection : MonoBehaviour
 				{
 					editor.outlineManager.SwitchOutlineState(objectSelected.gameObject, true);
 					LockedObjectList.Add(objectSelected);
+					lockedSelectedObject = objectSelected;
 				}
-				lockedSelectedObject = objectSelected;
 			}
 			else
 			{

@@ -1,0 +1,193 @@
+using System;
+using System.IO;
+using System.Linq;
+using FenveNix.Host;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace FenveNix.Tests
+{
+    /// <summary>
+    /// The wizard's editor and guide steps (5 and 6) on a model of three parts, through the garage's own views: what a
+    /// person clicks and types, and the pointer over the 3D view. The steps before keep what these tests set.
+    /// </summary>
+    public class EditorStepTests : IDisposable
+    {
+        // A unit cube (8 corners, 12 triangles), placed three times: Body, Barrel (x 1.6) and Grip (x -0.6, y -0.7).
+        private const string Cube = "AAAAvwAAAL8AAAC/AAAAvwAAAL8AAAA/AAAAvwAAAD8AAAC/AAAAvwAAAD8AAAA/AAAAPwAAAL8AAAC/AAAAPwAAAL8AAAA/AAAAPwAAAD8AAAC/AAAAPwAAAD8AAAA/AAABAAMAAAADAAIABAAGAAcABAAHAAUAAAAEAAUAAAAFAAEAAgADAAcAAgAHAAYAAAACAAYAAAAGAAQAAQAFAAcAAQAHAAMA";
+        private const string Gltf = "{\"asset\":{\"version\":\"2.0\"},\"scene\":0,\"scenes\":[{\"nodes\":[0]}],\"nodes\":[{\"name\":\"Gun\",\"children\":[1,2,3]}," +
+            "{\"name\":\"Body\",\"mesh\":0,\"scale\":[2,0.6,0.4]},{\"name\":\"Barrel\",\"mesh\":0,\"translation\":[1.6,0.15,0],\"scale\":[1.2,0.2,0.2]}," +
+            "{\"name\":\"Grip\",\"mesh\":0,\"translation\":[-0.6,-0.7,0],\"scale\":[0.4,0.9,0.35]}],\"meshes\":[{\"primitives\":[{\"attributes\":{\"POSITION\":0},\"indices\":1}]}]," +
+            "\"buffers\":[{\"byteLength\":168,\"uri\":\"data:application/octet-stream;base64," + Cube + "\"}],\"bufferViews\":[{\"buffer\":0,\"byteLength\":96},{\"buffer\":0,\"byteOffset\":96,\"byteLength\":72}]," +
+            "\"accessors\":[{\"bufferView\":0,\"componentType\":5126,\"count\":8,\"type\":\"VEC3\",\"min\":[-0.5,-0.5,-0.5],\"max\":[0.5,0.5,0.5]},{\"bufferView\":1,\"componentType\":5123,\"count\":36,\"type\":\"SCALAR\"}]}";
+
+        public void Dispose() => Engine.UninstallMainThread();
+
+        [Fact]
+        public void SelectedRowMovesByTheInspectorAndUndoRedoReplayIt()
+        {
+            AtStep(5);
+            GameObject barrel = Row("Barrel").Model;
+            float start = barrel.transform.localPosition.x;
+
+            Click(Row("Barrel").transform.Find("GeneralButton").gameObject);
+            Assert.Same(barrel, NftEditor.instance.Inspector.currentSelectedModel);
+            Type("x_Position", "-1");
+            Assert.Equal(-1f, barrel.transform.localPosition.x, 3);
+
+            MenuTool<UndoTool>();
+            Assert.Equal(start, barrel.transform.localPosition.x, 3);
+            MenuTool<RedoTool>();
+            Assert.Equal(-1f, barrel.transform.localPosition.x, 3);
+        }
+
+        [Fact]
+        public void PointerClickSelectsAPartAndItsScaleHandleStepsWithTheDrag()
+        {
+            AtStep(5);
+            GameObject grip = Row("Grip").Model;
+            // Clicks apart (no double click) until one selects: one may first close an open tools menu, and one just after a
+            // row's selection is taken by the hierarchy.
+            PointAt(grip.GetComponent<Renderer>().bounds.center);
+            for (int i = 0; i < 3 && NftEditor.instance.Inspector.currentSelectedModel != grip; i++) { Press(); Frames(20); }
+            Assert.Same(grip, NftEditor.instance.Inspector.currentSelectedModel);
+
+            EditorGyzmoController gizmo = NftEditor.instance.editorGyzmo;
+            Input.SetKey(KeyCode.R, true);
+            Frames(1);
+            Input.SetKey(KeyCode.R, false);
+            Frames(1);
+            float scale = grip.transform.localScale.x;
+            PointAt(gizmo.scaleGizmo.transform.Find("ScaleX").GetComponent<Collider>().bounds.center);
+            Input.SetKey(KeyCode.Mouse0, true);
+            Engine.RunFrame(0.02f);
+            // 12 pixels to the left in frames of 2: a step each time the drag passes another step's worth (5).
+            for (int i = 0; i < 6; i++) { Input.MoveMouse(Input.mousePosition - new Vector3(2f, 0f, 0f)); Engine.RunFrame(0.02f); }
+            Input.SetKey(KeyCode.Mouse0, false);
+            Engine.RunFrame(0.02f);
+            Assert.Equal(scale + 2 * gizmo.scalingStepSize, grip.transform.localScale.x, 3);
+        }
+
+        [Fact]
+        public void GuidePartsWalkThroughBeforeContinuingAndAMoveIsUndone()
+        {
+            AtStep(6);
+            var entries = UnityEngine.Object.FindObjectsOfType<GuideEntry>();
+            Assert.Equal(new[] { "Aim Point", "Support Grip", "Bullet Exit", "Shell Exit" }, entries.Select(e => e.GuideModel.name));
+
+            Click(Named("continueButton"));
+            Assert.Equal("Step by Step Not Finished", Alert().title.text);
+            Click(Alert().positiveButton.gameObject);
+            Assert.Equal(6, GarageManager.instance._currentStep);
+
+            GameObject aim = entries[0].GuideModel;
+            Type("Position_X", "0.5");
+            Assert.Equal(0.5f, aim.transform.localPosition.x, 3);
+            Click(Named("guideUndoButton"));
+            Assert.Equal(0f, aim.transform.localPosition.x, 3);
+
+            for (int i = 0; i < entries.Length; i++) Click(Named("NextGuideButton"));
+            Assert.Equal("Step by Step Finished", Alert().title.text);
+            Click(Alert().positiveButton.gameObject);
+            Click(Named("continueButton"));
+            Assert.Equal(7, GarageManager.instance._currentStep);
+        }
+
+        /// <summary>
+        /// The garage at the given step (5 or 6), with the model picked and the pistol chosen as steps 0-4 keep them; the
+        /// editor is loaded once for the class, and the guide step is reached from the editor's Next.
+        /// </summary>
+        private static void AtStep(int step)
+        {
+            Engine.InstallMainThread();
+            if (EditorSceneController.NftEditor == null)
+            {
+                Scenes.Register();
+                if (GarageManager.instance == null) SceneManager.LoadScene(Scenes.First, LoadSceneMode.Additive);
+                Engine.RunFrame(0.1f);
+                string model = Path.Combine(Path.GetTempPath(), "fenvenix-editor-" + Guid.NewGuid().ToString("N") + ".gltf");
+                File.WriteAllText(model, Gltf);
+                GarageWindow.ChangeToView(GarageWindow.GarageWindowViews.Create);
+                NftDetails nft = GarageStorageData.Instance.GetCurrentNFT();
+                nft.IGASelectedPrimaryType = TypeOf("IGA.Weapons", "Weapons");
+                nft.IGASelectedSecondaryType = TypeOf("Weapon.Pistol", "Pistol");
+                nft.SelectedMeshPaths.Add(model);
+                GarageManager.instance._currentStep = -1;
+            }
+            if (GarageManager.instance._currentStep > 5 || GarageManager.instance._currentStep < 0) GarageManager.instance.JumpToStep(5);
+            Until(() => Row("Grip") != null);
+            if (step == 6) GarageManager.instance.NextStep();
+            Frames(10);
+        }
+
+        private static NftDetails.IGAType TypeOf(string id, string name)
+        {
+            var type = new NftDetails.IGAType();
+            type.InitializeType(id, name, name);
+            return type;
+        }
+
+        private static HierarchyEntry Row(string model) =>
+            UnityEngine.Object.FindObjectsOfType<HierarchyEntry>().FirstOrDefault(e => e.Model != null && e.Model.name == model);
+
+        private static GameObject Named(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name).gameObject;
+
+        private static AlertWindow Alert() => UnityEngine.Object.FindObjectOfType<AlertWindow>();
+
+        private static void Click(GameObject target)
+        {
+            foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(new PointerEventData(EventSystem.current));
+            Frames(2);
+        }
+
+        // Typing into a field and leaving it, as the host does.
+        private static void Type(string field, string text)
+        {
+            var input = Named(field).GetComponent<TMP_InputField>();
+            input.OnSelect(new BaseEventData(EventSystem.current));
+            input.text = text;
+            input.OnDeselect(new BaseEventData(EventSystem.current));
+            Frames(2);
+        }
+
+        // A right click opens the tools menu; its tool's button is clicked.
+        private static void MenuTool<T>() where T : HierarchyToolBase
+        {
+            Input.SetKey(KeyCode.Mouse1, true);
+            Frames(1);
+            Input.SetKey(KeyCode.Mouse1, false);
+            Frames(1);
+            Click(UnityEngine.Object.FindObjectsOfType<T>().Single(t => t.manager != null && t.transform.IsChildOf(t.manager.ToolsRoot.transform)).ClickButton.gameObject);
+        }
+
+        private static void PointAt(Vector3 world)
+        {
+            Vector3 screen = Camera.main.WorldToScreenPoint(world);
+            Input.MoveMouse(new Vector3(screen.x, screen.y, 0f));
+            Frames(1);
+        }
+
+        private static void Press()
+        {
+            Input.SetKey(KeyCode.Mouse0, true);
+            Frames(1);
+            Input.SetKey(KeyCode.Mouse0, false);
+            Frames(1);
+        }
+
+        private static void Frames(int n)
+        {
+            for (int i = 0; i < n; i++) Engine.RunFrame(0.02f);
+        }
+
+        private static void Until(Func<bool> done)
+        {
+            for (int i = 0; i < 500 && !done(); i++) Frames(1);
+            Assert.True(done());
+        }
+    }
+}
