@@ -15,8 +15,19 @@ namespace FenveNix.Tests
     /// The wizard's editor and guide steps (5 and 6) on a model of three parts, through the garage's own views: what a
     /// person clicks and types, and the pointer over the 3D view. The steps before keep what these tests set.
     /// </summary>
-    public class EditorStepTests : IDisposable
+    public class EditorStepTests : IDisposable, IClassFixture<EditorStepTests.EditorUnloaded>
     {
+        /// <summary>After the class, the editor scene is unloaded through the app's own call, so later tests load it anew.</summary>
+        public sealed class EditorUnloaded : IDisposable
+        {
+            public void Dispose()
+            {
+                Engine.InstallMainThread();
+                UnloadEditor();
+                Engine.UninstallMainThread();
+            }
+        }
+
         // A unit cube (8 corners, 12 triangles), placed three times: Body, Barrel (x 1.6) and Grip (x -0.6, y -0.7).
         private const string Cube = "AAAAvwAAAL8AAAC/AAAAvwAAAL8AAAA/AAAAvwAAAD8AAAC/AAAAvwAAAD8AAAA/AAAAPwAAAL8AAAC/AAAAPwAAAL8AAAA/AAAAPwAAAD8AAAC/AAAAPwAAAD8AAAA/AAABAAMAAAADAAIABAAGAAcABAAHAAUAAAAEAAUAAAAFAAEAAgADAAcAAgAHAAYAAAACAAYAAAAGAAQAAQAFAAcAAQAHAAMA";
         private const string Gltf = "{\"asset\":{\"version\":\"2.0\"},\"scene\":0,\"scenes\":[{\"nodes\":[0]}],\"nodes\":[{\"name\":\"Gun\",\"children\":[1,2,3]}," +
@@ -81,7 +92,8 @@ namespace FenveNix.Tests
 
             Click(Named("continueButton"));
             Assert.Equal("Step by Step Not Finished", Alert().title.text);
-            Click(Alert().positiveButton.gameObject);
+            // Then the wizard's own "Validation error" follows; each is closed with its OK.
+            while (Alert() != null) Click(Alert().positiveButton.gameObject);
             Assert.Equal(6, GarageManager.instance._currentStep);
 
             GameObject aim = entries[0].GuideModel;
@@ -104,11 +116,12 @@ namespace FenveNix.Tests
         private static void AtStep(int step)
         {
             Engine.InstallMainThread();
-            if (EditorSceneController.NftEditor == null)
+            if (Row("Grip") == null)
             {
+                UnloadEditor();
                 Scenes.Register();
-                if (GarageManager.instance == null) SceneManager.LoadScene(Scenes.First, LoadSceneMode.Additive);
-                Engine.RunFrame(0.1f);
+                SceneManager.LoadScene(Scenes.First);
+                Until(() => ModelLibrary.Models != null);
                 string model = Path.Combine(Path.GetTempPath(), "fenvenix-editor-" + Guid.NewGuid().ToString("N") + ".gltf");
                 File.WriteAllText(model, Gltf);
                 GarageWindow.ChangeToView(GarageWindow.GarageWindowViews.Create);
@@ -122,6 +135,13 @@ namespace FenveNix.Tests
             Until(() => Row("Grip") != null);
             if (step == 6) GarageManager.instance.NextStep();
             Frames(10);
+        }
+
+        private static void UnloadEditor()
+        {
+            if (!EditorSceneController.IsEditorLoaded) return;
+            _ = EditorSceneController.UnloadEditorAsync();
+            Until(() => !EditorSceneController.IsEditorLoaded);
         }
 
         private static NftDetails.IGAType TypeOf(string id, string name)
