@@ -46,6 +46,8 @@ namespace FenveNix.Host
             SerializedFill.LeaveNone(typeof(DefaultModelHandler), "currentHover", "currentSelected");
             SerializedFill.LeaveNone(typeof(GuideEntry), "guideHierarchy", "GuideModel");
             SerializedFill.LeaveNone(typeof(TS.ColorPicker.ColorPicker), "gizmoController");
+            // The editor camera's orbit controller is added to the camera when first asked for.
+            SerializedFill.LeaveNone(typeof(CameraManager), "blenderCamera");
             // A breadcrumb step is linked to its breadcrumb and view by the breadcrumb.
             SerializedFill.LeaveNone(typeof(RoudToggleInfo), "_currentView", "breadcrumbController");
             // The chosen puppet's model is made when a puppet is chosen.
