@@ -311,7 +311,7 @@ public class HierarchyController : EntryBase, IPointerEnterHandler, IPointerExit
             }
             else {
                 currentDragging.MoveEntry(currentDragging.siblingIndex, currentDragging.currentRoot, null);
-                NftEditor.instance.assetManager.ParentTo(currentDragging.Model, currentDragging.Model.transform,
+                NftEditor.instance.assetManager.ParentTo(currentDragging.Model, currentDragging.Model.transform.parent,
                     currentDragging.siblingIndex);
                 Debug.Log("Root _2");
                 lastHoverDragging = null;

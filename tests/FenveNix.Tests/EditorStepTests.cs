@@ -57,6 +57,18 @@ namespace FenveNix.Tests
         }
 
         [Fact]
+        public void ARowDroppedOnNoRowStaysUnderItsParent()
+        {
+            AtStep(5);
+            HierarchyEntry grip = Row("Grip");
+            Transform parent = grip.Model.transform.parent;
+            Click(grip.transform.Find("GeneralButton").gameObject);
+            grip.OnBeginDrag(new PointerEventData(EventSystem.current));
+            grip.OnEndDrag(new PointerEventData(EventSystem.current));
+            Assert.Same(parent, grip.Model.transform.parent);
+        }
+
+        [Fact]
         public void PointerClickSelectsAPartAndItsScaleHandleStepsWithTheDrag()
         {
             AtStep(5);
