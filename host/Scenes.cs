@@ -159,9 +159,10 @@ namespace FenveNix.Host
             });
             hierarchies.ObjecthierarchyElementPrefab = Prefab("FenveNix/ObjectHierarchyEntry", () => New("ObjectHierarchyEntry", null, typeof(RectTransform), typeof(ObjectHierarchyEntry)));
 
-            // The inspector's panels (transform, colour, texture) in its content.
+            // The inspector's panels (transform, colour, texture) in its content, whose background tells whether the pointer is on it.
             var inspector = garage.nftCreationSteps[5].GetComponentInChildren<InspectorElement>(true);
             inspector.content = New("content", inspector.transform, typeof(RectTransform));
+            inspector.backgroundChecks = new List<InspectorBackground> { inspector.content.AddComponent<InspectorBackground>() };
             inspector.transformInspector = New("Transform_Inspector", inspector.content.transform, typeof(RectTransform)).AddComponent<Transform_Inspector>();
             inspector.textureInspector = New("Texture_Inspector", inspector.content.transform, typeof(RectTransform)).AddComponent<Texture_Inspector>();
             inspector.inspectorPropeties = new List<InspectorBase> { inspector.transformInspector,

@@ -101,7 +101,8 @@ public class Texture_Inspector : InspectorBase
                 if (path is null)
                 {
                     GarageWindow.AlertBackgroundChangeState(false);
-                    fatherElement.cantClose = true;
+                    fatherElement.cantClose = false;
+                    GarageManager.instance.UsingUI.Invoke(false);
                     return;
                 }
                 // Read the image file into a byte Array

@@ -69,6 +69,21 @@ namespace FenveNix.Tests
         }
 
         [Fact]
+        public void AfterACancelledTexturePickTheDeleteKeyStillDeletes()
+        {
+            AtStep(5);
+            Click(Row("Body").transform.Find("GeneralButton").gameObject);
+            Click(Named("searchButton"));
+            SimpleFileBrowser.FileBrowser.Cancel();
+            Frames(2);
+            Input.SetKey(KeyCode.Delete, true);
+            Frames(1);
+            Input.SetKey(KeyCode.Delete, false);
+            Frames(1);
+            Assert.Null(Row("Body"));
+        }
+
+        [Fact]
         public void PointerClickSelectsAPartAndItsScaleHandleStepsWithTheDrag()
         {
             AtStep(5);
