@@ -121,11 +121,14 @@ public class PreferenceController : MonoBehaviour
         }
         else
         {
+            // Coach marks are set anew (all shown again, or all hidden) only when their switch changed.
+            if (coachMarkState != coachMarkState_LastState)
+            {
+                coachMarkController.DisableAllCoachMarks();
+            }
             coachMarkState_LastState = coachMarkState;
             currentResolution_LastState = currentResolution;
             gridSizeValue_LastState = gridSizeValue;
-            
-            coachMarkController.DisableAllCoachMarks();            
         }
         
         menuController.ExitPreferences();
@@ -138,7 +141,7 @@ public class PreferenceController : MonoBehaviour
     }
 
     /// <summary>
-    /// Input that fails to parse is replaced by the grid's current scale; parsed values are clamped
+    /// Input that fails to parse is replaced by the grid's current scale (the last value while no editor is open); parsed values are clamped
     /// to 1..20, e.g. "0.5" becomes 1 and "35" becomes 20.
     /// </summary>
     public void UpdateGridSizeValue(string value)
@@ -167,8 +170,7 @@ public class PreferenceController : MonoBehaviour
         }
         else
         {
-            // Unlike the branch above, this path has no check on GridController.Instance.
-            textMeshInput.text = GridController.Instance.CurrentGridScaleValue().ToString();
+            textMeshInput.text = (GridController.Instance != null ? GridController.Instance.CurrentGridScaleValue() : gridSizeValue).ToString();
         }
     }
     
