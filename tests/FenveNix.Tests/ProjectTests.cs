@@ -36,8 +36,8 @@ namespace FenveNix.Tests
             Engine.InstallMainThread();
             Scenes.Register();
             SceneManager.LoadScene(Scenes.First, LoadSceneMode.Additive);
-            SceneManager.LoadScene("NFTEditorScene", LoadSceneMode.Additive);
-            Engine.RunFrame(0.1f);
+            if (EditorSceneController.IsEditorLoaded) SdkJobTests.Wait(EditorSceneController.UnloadEditorAsync().AsTask());
+            SdkJobTests.Wait(EditorSceneController.LoadEditorAsync(NftEditor.NftEditorMode.Editor).AsTask());
 
             // What the wizard's first steps keep: the types, the name, the puppet; and a part in the editor.
             GarageStorageData.Instance.InitializeGarageData();
@@ -58,9 +58,7 @@ namespace FenveNix.Tests
             Assert.True(File.Exists(Path.Combine(_dir, "Gun.qnft")));
 
             save.currentData = new NftData();
-            var load = save.LoadSystem(garage, GarageWindow.GarageWindowViews.Load).AsTask();
-            SdkJobTests.Until(() => load.IsCompleted);
-            Assert.True(load.Result);
+            Assert.True(SdkJobTests.Wait(save.LoadSystem(garage, GarageWindow.GarageWindowViews.Load).AsTask()));
             Assert.Equal("A test gun", save.currentData.nft_naming.Description);
             Assert.Equal("Weapon.Pistol", save.currentData.secondaryType.TypeId);
             Assert.Equal("Puppet.Shooter", save.currentData.puppetInfo.PuppetID);
@@ -68,9 +66,8 @@ namespace FenveNix.Tests
 
             // A file that is not a project is refused.
             File.WriteAllText(Path.Combine(_dir, "Other.garage"), "not a project");
-            var refused = save.LoadSystem(Path.Combine(_dir, "Other.garage"), GarageWindow.GarageWindowViews.Load).AsTask();
-            SdkJobTests.Until(() => refused.IsCompleted);
-            Assert.False(refused.Result);
+            Assert.False(SdkJobTests.Wait(save.LoadSystem(Path.Combine(_dir, "Other.garage"), GarageWindow.GarageWindowViews.Load).AsTask()));
+            SdkJobTests.Wait(EditorSceneController.UnloadEditorAsync().AsTask());
         }
 
         [Fact]

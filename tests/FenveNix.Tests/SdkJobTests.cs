@@ -66,7 +66,7 @@ namespace FenveNix.Tests
             Assert.True(done(), "timed out");
         }
 
-        private static T Wait<T>(Task<T> task)
+        internal static T Wait<T>(Task<T> task)
         {
             Until(() => task.IsCompleted);
             return task.GetAwaiter().GetResult();
