@@ -21,8 +21,9 @@ namespace FenveNix.Host
         internal static void Register()
         {
             SceneManager.RegisterScene(First, Garage);
-            // A guide part the type data places in the editor (its art is not in the repo): a small marker.
-            Resources.Register("FenveNix/GuidePart", () => GameObject.CreatePrimitive(PrimitiveType.Sphere));
+            // A guide part the type data places in the editor (its art is not in the repo): a small marker, with the box collider
+            // the code strips from guide parts (in the editor, the saved copy and the preview).
+            Resources.Register("FenveNix/GuidePart", () => GameObject.CreatePrimitive(PrimitiveType.Cube));
             SceneManager.RegisterScene("NFTEditorScene", Editor);
             SceneManager.RegisterScene("IGAPreview", Preview);
             foreach (string world in new[] { "Preview3DWorld", "PreviewTopDownWorld", "PreviewSideWorld" })
@@ -500,11 +501,12 @@ namespace FenveNix.Host
             LinkAssets(Resources.Load<IGAInformations>("FenveNix/IGA Informations"), puppets);
         }
 
-        /// <summary>A preview world: the ground, the parent of bullet holes (WeaponController finds it by name) and a target ahead.</summary>
+        /// <summary>A preview world: the ground under the player, the parent of bullet holes (WeaponController finds it by name) and a target ahead.</summary>
         private static void World(string name)
         {
             GameObject ground = GameObject.CreatePrimitive(PrimitiveType.Plane);
             ground.name = name + " Ground";
+            ground.transform.position = new Vector3(0f, -1f, 0f);
             New("BulletHole", null);
             GameObject target = GameObject.CreatePrimitive(PrimitiveType.Cube);
             target.name = "Target";

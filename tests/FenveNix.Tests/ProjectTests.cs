@@ -95,12 +95,13 @@ namespace FenveNix.Tests
             TMP_Text ammo = GameObject.Find("UI/weaponUIManager/bulletAmmoCount").GetComponent<TMP_Text>();
             Assert.StartsWith("7 /", ammo.text);
 
-            // The mouse button fires one shot (semi-automatic), R reloads.
+            // The mouse button fires one shot (semi-automatic) at the target ahead, R reloads.
             Input.SetKey(KeyCode.Mouse0, true);
             Engine.RunFrame(0.1f);
             Input.SetKey(KeyCode.Mouse0, false);
             Engine.RunFrame(0.1f);
             Assert.StartsWith("6 /", ammo.text);
+            Assert.Equal(960f, UnityEngine.Object.FindObjectOfType<Target>().TargetHP);
             Input.SetKey(KeyCode.R, true);
             Engine.RunFrame(0.1f);
             Input.SetKey(KeyCode.R, false);
@@ -118,7 +119,7 @@ namespace FenveNix.Tests
             magazine.AddComponent<WeaponPart>().WeaponPartType = IGAWeaponPartType.Magazine;
             foreach (DefaultModelsInfo guide in info.DefaultReferences)
             {
-                GameObject part = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+                GameObject part = GameObject.CreatePrimitive(PrimitiveType.Cube);
                 part.name = guide.DefaultModel_Name;
                 part.transform.SetParent(root.transform, false);
                 part.AddComponent<DefaultModel>().modelType = guide.DefaultModelsType;
