@@ -203,7 +203,7 @@ namespace FenveNix.Host
             }).GetComponent<GuideEntry>();
             Set(guide, "guideEntryPrefab", guideRow);
             Set(guideRows, "guidePrefab", guideRow);
-            Set(New("DefaultModelsController", guide.transform).AddComponent<DefaultModelsController>(), "guideHierarchy", guideRows);
+            Set(New("DefaultModelsController", garage.transform).AddComponent<DefaultModelsController>(), "guideHierarchy", guideRows);
             // The guide step's own undo and redo (the right-click menu opens in the editor step only).
             HierarchyTool<UndoTool>("guideUndo", guide.transform);
             HierarchyTool<RedoTool>("guideRedo", guide.transform);

@@ -68,7 +68,7 @@ public class HandleEditorSelection : MonoBehaviour
 			HoverController.LockElement = true;
 			foreach (LinkedGameObject obj in LockedObjectList)
 			{
-				HoverController.Unselect(editor.hierarchyManager.GetCurrentHierarchyEntry(obj).hoverElement);
+				HoverController.Unselect(editor.hierarchyManager.GetCurrentHierarchyEntry(obj)?.hoverElement);
 			}
 			DestroyMiddlePoint();
 			editor.assetManager.DeleteModel(LockedObjectList, false);

@@ -454,7 +454,7 @@ public class NftEditor : MonoBehaviour
             {
                 HandleSelectionManager.HandleLockedModelSelection(HandleSelectionManager._hoveredObject);
                 hierarchyManager.HandleHierarchyHoverSelecting(hierarchyManager.GetCurrentHierarchyEntry(HandleSelectionManager._hoveredObject.LinkedObject));
-                Inspector.ChangeModel(hierarchyManager.GetCurrentHierarchyEntry(HandleSelectionManager._hoveredObject.LinkedObject).Model);
+                Inspector.ChangeModel(hierarchyManager.GetCurrentHierarchyEntry(HandleSelectionManager._hoveredObject.LinkedObject)?.Model ?? HandleSelectionManager._hoveredObject.LinkedObject);
 
                 cameraManager.GetCurrentBlenderCamera().ChangeTarget(HandleSelectionManager._hoveredObject.transform);
             }

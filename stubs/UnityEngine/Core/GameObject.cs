@@ -149,11 +149,11 @@ namespace UnityEngine
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());
-            // No vertices are made; the mesh has the primitive's bounds (1 across; capsule and cylinder 2 high; plane 10 across).
+            // No vertices are made; the mesh has the primitive's bounds, the renderer a default material (1 across; capsule and cylinder 2 high; plane 10 across).
             Vector3 size = type == PrimitiveType.Plane ? new Vector3(10f, 0f, 10f) : type == PrimitiveType.Quad ? new Vector3(1f, 1f, 0f)
                 : type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder ? new Vector3(1f, 2f, 1f) : Vector3.one;
             go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString(), bounds = new Bounds(Vector3.zero, size) };
-            go.AddComponent<MeshRenderer>();
+            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
             switch (type)
             {
                 case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
