@@ -205,13 +205,13 @@ public class HierarchyEntry : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        // End of drag runs even when the drag never started here, so the cleanup below must
-        // tolerate isDragging being false.
+        // End of drag runs even when the drag never started here (the entry was not selected):
+        // then nothing moves, and the cleanup below tolerates isDragging being false.
         Debug.Log("On end drag : " + Model.name);
 
         // The move is resolved before the lines are hidden and currentDragging is cleared, since
         // the controller reads both.
-        controller.MoveEntryTo();
+        if (isDragging) controller.MoveEntryTo();
         controller.SwitchStateAllLines(false);
         controller.currentDragging = null;
         LockElementUI.gameObject.SetActive(true);

@@ -339,13 +339,13 @@ public class HierarchyManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Finds the entry whose hover element matches the single selected entry; this dereferences
-    /// currentSingleSelected, which must be set.
+    /// Finds the entry whose hover element matches the single selected entry (none while no entry
+    /// is selected).
     /// </summary>
     public HierarchyEntry GetCurrentLockedEntry()
     {
         var current = currentHierarchy as HierarchyController;
-        if(current != null)
+        if(current != null && current.currentSingleSelected != null)
         {
             foreach (var element in current.Elements)
             {
