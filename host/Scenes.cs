@@ -234,6 +234,13 @@ namespace FenveNix.Host
                 Tool<Translate_Toggle>("translate", modelTools.transform), Tool<Rotate_Toggle>("rotate", modelTools.transform),
                 Tool<Scale_Toggle>("scale", modelTools.transform), Tool<Grid_Toggle>("grid", tools.transform),
             };
+
+            // The editor step's tips: the gizmo's tip (its name as its text), hidden when the step opens and shown with the model tools.
+            var tips = New("TipsController", garage.nftCreationSteps[5].transform, typeof(RectTransform)).AddComponent<TipsController>();
+            Set(tips, "TipTransform", New("TipTransform", tips.transform, typeof(RectTransform)).transform);
+            var gizmosTip = New("GizmosTip", tips.transform.GetChild(0), typeof(RectTransform)).AddComponent<GizmosTip>();
+            gizmosTip.gameObject.AddComponent<TextMeshProUGUI>().text = gizmosTip.name;
+            Set(tools.gameObject.AddComponent<TipManager>(), "ModelTools", new List<GameObject> { gizmosTip.gameObject });
         }
 
         private static T HierarchyTool<T>(string name, Transform parent) where T : HierarchyToolBase
