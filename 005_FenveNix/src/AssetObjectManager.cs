@@ -244,7 +244,7 @@ List<TransformData> DeleteModelInformation(GameObject model, List<TransformData>
         List<GameObject> ListGameObject = new List<GameObject>();
         foreach (LinkedGameObject obj in model)
         {
-            if (model.Exists(parent => parent != obj && obj.LinkedObject.transform.IsChildOf(parent.LinkedObject.transform))) continue; // goes with its parent
+            if (model.Exists(parent => parent != obj && obj.LinkedObject.transform.IsChildOf(parent.LinkedObject.transform)) || !editor.defaultModelsController.VerifyIfCanBeDeleted(obj.LinkedObject)) continue; // goes with its parent; a core part stays (refused)
             DeleteModelInformation(obj.LinkedObject, ListData);
             ListGameObject.Add(obj.LinkedObject);
         }
