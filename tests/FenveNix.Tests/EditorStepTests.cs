@@ -47,6 +47,7 @@ namespace FenveNix.Tests
 
             Click(Row("Barrel").transform.Find("GeneralButton").gameObject);
             Assert.Same(barrel, NftEditor.instance.Inspector.currentSelectedModel);
+            Assert.True(Named("GizmosTip").activeInHierarchy);
             Type("x_Position", "-1");
             Assert.Equal(-1f, barrel.transform.localPosition.x, 3);
 
@@ -76,11 +77,48 @@ namespace FenveNix.Tests
             Click(Named("searchButton"));
             SimpleFileBrowser.FileBrowser.Cancel();
             Frames(2);
-            Input.SetKey(KeyCode.Delete, true);
-            Frames(1);
-            Input.SetKey(KeyCode.Delete, false);
-            Frames(1);
+            Key(KeyCode.Delete);
             Assert.Null(Row("Body"));
+        }
+
+        [Fact]
+        public void AGuidePartSelectedInTheEditorIsRefusedDeletion()
+        {
+            AtStep(6);
+            GameObject aim = NftEditor.instance.guideModelsHandler.DefaultModels.First(m => m.name == "Aim Point");
+            GarageManager.instance.PreviousStep();
+            Frames(10);
+            PointAt(NftEditor.instance.linkedManager.getLinkedGameobjectFromGameobject(aim).GetComponent<Collider>().bounds.center);
+            for (int i = 0; i < 3 && NftEditor.instance.Inspector.currentSelectedModel != aim; i++) { Press(); Frames(20); }
+            Key(KeyCode.Delete);
+            Assert.Equal("Model Cant Be Removed", Alert().title.text);
+            while (Alert() != null) Click(Alert().positiveButton.gameObject);
+            Assert.True(aim != null);
+        }
+
+        [Fact]
+        public void SelectAllDeletedAndUndoneGivesEachRowBackOnce()
+        {
+            AtStep(5);
+            MenuTool<SelectAllTool>();
+            Key(KeyCode.Delete);
+            while (Alert() != null) Click(Alert().positiveButton.gameObject);
+            Assert.Null(Row("Body"));
+            MenuTool<UndoTool>();
+            Assert.Equal(new[] { "Barrel", "Body", "Grip", "Gun" },
+                UnityEngine.Object.FindObjectsOfType<HierarchyEntry>().Select(e => e.Model.name).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void DraggingARowThatIsNotSelectedMovesNothing()
+        {
+            AtStep(5);
+            NftEditor.instance.hierarchyManager.HandleHierarchyHoverSelecting(null);
+            HierarchyEntry grip = Row("Grip");
+            Transform parent = grip.Model.transform.parent;
+            grip.OnBeginDrag(new PointerEventData(EventSystem.current));
+            grip.OnEndDrag(new PointerEventData(EventSystem.current));
+            Assert.Same(parent, grip.Model.transform.parent);
         }
 
         [Fact]
@@ -215,6 +253,14 @@ namespace FenveNix.Tests
         {
             Vector3 screen = Camera.main.WorldToScreenPoint(world);
             Input.MoveMouse(new Vector3(screen.x, screen.y, 0f));
+            Frames(1);
+        }
+
+        private static void Key(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            Frames(1);
+            Input.SetKey(key, false);
             Frames(1);
         }
 
