@@ -54,6 +54,9 @@ namespace FenveNix.Tests
             Until(() => EditorSceneController.NftEditor != null && EditorSceneController.NftEditor.assetManager.GetAssetList()?.Count > 0);
             Assert.Equal("Cube", EditorSceneController.NftEditor.assetManager.GetAssetList().Single().name);
             Assert.Equal("NFTEditorScene", EditorSceneController.NftEditor.assetManager.GetAssetList().Single().scene.name);
+            // The editor goes as the app unloads it, so a later garage load finds none left behind.
+            _ = EditorSceneController.UnloadEditorAsync();
+            Until(() => !EditorSceneController.IsEditorLoaded);
         }
 
         /// <summary>Clicks the active button or toggle labelled with the text, then runs a few frames.</summary>
