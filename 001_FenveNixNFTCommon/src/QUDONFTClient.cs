@@ -4,6 +4,8 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Threading;
 using FenveNix.NFTCommon.DTOs;
+using LANMERIA.Communication;
+using LANMERIA.Configurations;
 using Cysharp.Threading.Tasks;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -21,20 +23,15 @@ namespace FenveNix.NFTCommon
             stage
         }
 
-        /// <summary>
-        /// The staging service is the one the local server stand-in answers for.
-        /// </summary>
-        private static readonly Dictionary<EClientType, string> Hosts = new Dictionary<EClientType, string>
-        {
-            [EClientType.stage] = "http://localhost:3000/"
-        };
-
         private static readonly HttpClient Client = new HttpClient();
         private readonly string _host;
 
+        /// <summary>
+        /// The service is found through the SDK's settings, at the same address as the SDK's IGA requests.
+        /// </summary>
         public QUDONFTClient(EClientType clientType)
         {
-            _host = Hosts[clientType];
+            _host = IGARequester.ChooseHost(TALDERENConfigurations.Instance.SelectedBackend);
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace LANMERIA.Communication {
         }
 
         /// Chooses the host URL based on the TALDEREN backend mode.
-        private static string ChooseHost(TALDERENBackend backend) {
+        internal static string ChooseHost(TALDERENBackend backend) {
             switch (backend) {
                 case TALDERENBackend.PRODUCTION:
                     return ProductionHost;
