@@ -17,6 +17,8 @@ namespace FenveNix.Host
     internal static class Scenes
     {
         internal const string First = "Garage";
+        /// <summary>The weapon sample game, the scene DevSampleManager names; started by name from the host.</summary>
+        internal const string WeaponSample = "WeaponSampleGame";
 
         internal static void Register()
         {
@@ -25,6 +27,7 @@ namespace FenveNix.Host
             SceneManager.RegisterScene("IGAPreview", Preview);
             foreach (string world in new[] { "Preview3DWorld", "PreviewTopDownWorld", "PreviewSideWorld" })
                 SceneManager.RegisterScene(world, () => World(world));
+            SceneManager.RegisterScene(WeaponSample, WeaponSampleGame);
             // The editor lives in a scene of its own: the garage's links to it are made when it loads.
             SerializedFill.LeaveNone(typeof(HierarchyManager), "_editor");
             SerializedFill.LeaveNone(typeof(HierarchyController), "editor");
@@ -170,6 +173,73 @@ namespace FenveNix.Host
             GameObject ground = GameObject.CreatePrimitive(PrimitiveType.Plane);
             ground.name = name + " Ground";
             New("BulletHole", null);
+        }
+
+        /// <summary>
+        /// The weapon sample game: the login, its GameManager with the weapon manager as its manager, the player with its
+        /// character controller and camera (the weapon puppet is placed at the ADS position under it), the Escape menu with
+        /// the sensitivity and one subsection per weapon type (a tab button, then its entries), the ammo count, the puppet
+        /// manager with the weapon puppet, the ground and a target.
+        /// </summary>
+        private static void WeaponSampleGame()
+        {
+            New("EventSystem", null, typeof(EventSystem));
+            New("LoginController", null, typeof(LoginController));
+            var game = New("GameManager", null).AddComponent<GameManager>();
+            var weapons = New("WeaponManager", null).AddComponent<WeaponManager>();
+            game.manager = weapons;
+            var player = New("Player", null, typeof(Rigidbody), typeof(Animator));
+            game.characterController = player.AddComponent<CharacterController>();
+            var camera = New("Camera", player.transform, typeof(Camera));
+            Set(game.characterController, "Camera", camera.transform);
+            weapons.MainCamera = camera.GetComponent<Camera>();
+            weapons.ADSPosition = New("ADSPosition", New("WeaponHolder", camera.transform).transform).transform;
+            weapons.DamagePopupPrefab = Prefab("FenveNix/DamagePopup", () => New("DamagePopup", null, typeof(DamagePopup)));
+            game.puppetManager = New("PuppetManager", null).AddComponent<PuppetManager>();
+            Set(New("PuppetPlacer", game.puppetManager.transform).AddComponent<PuppetPlacer>(), "PuppetRoot", weapons.ADSPosition);
+
+            Transform canvas = New("UI", null, typeof(RectTransform), typeof(Canvas), typeof(UIManager)).transform;
+            Set(New("WeaponUI", canvas, typeof(RectTransform)).AddComponent<WeaponUIManager>(), "bulletAmmoCount", New("bulletAmmoCount", canvas, typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            var menu = New("Menu", canvas, typeof(RectTransform)).AddComponent<MenuManager>();
+            menu.Root = New("Root", menu.transform, typeof(RectTransform));
+            menu.Sensibility = New("Sensibility", menu.Root.transform, typeof(RectTransform), typeof(Image)).AddComponent<Slider>();
+            menu.sensibilityValue = New("sensibilityValue", menu.Root.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            Set(menu, "IGAEntryPrefab", Prefab("FenveNix/IGAEntry", EntryPrefab).GetComponent<IGAEntry>());
+            foreach (var (field, type) in new[] { ("Riffle", "Rifle"), ("Shotgun", "Shotgun"), ("Sniper", "Sniper"), ("SMG", "SMG"), ("ProjectileLauncher", "Projectile Launcher"),
+                         ("Pistol", "Pistol"), ("Melee", "Melee"), ("Grenade", "Throwable"), ("Flamethrower", "Flametrower") })
+            {
+                var section = New(type + " Section", menu.Root.transform, typeof(RectTransform)).AddComponent<IGASubsection>();
+                Button tab = NewButton(type, section.transform);
+                New("label", tab.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>().text = type;
+                var panel = New("Subsection", section.transform, typeof(RectTransform));
+                panel.SetActive(false);
+                Set(section, "SwitchButton", tab);
+                Set(section, "Subsection", panel);
+                Set(section, "Content", New("Content", panel.transform, typeof(RectTransform)).transform);
+                Set(menu, "IGAUIRoot_" + field, section);
+            }
+
+            GameObject.CreatePrimitive(PrimitiveType.Plane).name = "Ground";
+            GameObject target = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            target.name = "Target";
+            target.transform.position = new Vector3(0f, 1f, 10f);
+            target.AddComponent<Target>();
+
+            var puppets = ScriptableObject.CreateInstance<PuppetInformation>();
+            var puppet = new Puppet { PuppetID = "Puppet.Shooter", PuppetPrefab = Prefab("FenveNix/WeaponPuppet", () => New("Shooter", null, typeof(Animator), typeof(WeaponPuppetParts))) };
+            puppets.PuppetList = new List<PuppetInformation.PuppetCategory> { new PuppetInformation.PuppetCategory { PuppetTypeID = "Puppet.Weapon", ListPuppets = new List<Puppet> { puppet } } };
+            LinkAssets(Resources.Load<IGAInformations>("FenveNix/IGA Informations"), puppets);
+        }
+
+        /// <summary>An IGA of the sample game's menu: a button with the IGA's image and name.</summary>
+        private static GameObject EntryPrefab()
+        {
+            var entry = New("IGAEntry", null, typeof(RectTransform), typeof(Image), typeof(Button)).AddComponent<IGAEntry>();
+            entry.IGAButton = entry.GetComponent<Button>();
+            entry.IGAButton.targetGraphic = entry.GetComponent<Image>();
+            Set(entry, "IGAIcon", New("IGAIcon", entry.transform, typeof(RectTransform)).AddComponent<Image>());
+            Set(entry, "IGAName", New("IGAName", entry.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            return entry.gameObject;
         }
 
         /// <summary>A type choice: a toggle with its tooltip, label and "coming soon" label.</summary>

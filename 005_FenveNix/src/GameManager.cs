@@ -1,4 +1,6 @@
+using FenveNix.NFTLoader;
 using LANMERIA.Data;
+using LANMERIA.Users;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -33,6 +35,25 @@ public class GameManager : MonoBehaviour
         }
 
         igaFactory = new IGAFactory(igaInfo, manager);
+    }
+
+    /// <summary>
+    /// When the game starts with a logged-in user, or when the user logs in, the portal is readied and the menu lists
+    /// the user's IGAs.
+    /// </summary>
+    void Start()
+    {
+        TALDERENUser.OnAnyUserLoggedIn += LoadIGAs;
+        if (LoginController.instance.getCurrentTalderenUser() is TALDERENUser user) LoadIGAs(user);
+    }
+
+    void OnDestroy() => TALDERENUser.OnAnyUserLoggedIn -= LoadIGAs;
+
+    async void LoadIGAs(TALDERENUser user)
+    {
+        await IGAPortal.Initialize();
+        await SetIGAInformation();
+        await UIManager.menuManager.InitializeIGAUI(IGAList);
     }
 
     /// <summary>
