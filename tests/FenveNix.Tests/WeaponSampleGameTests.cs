@@ -72,7 +72,7 @@ namespace FenveNix.Tests
 
             var factory = new NftFactory();
             var asset = factory.CreateAssetFromGameObject(root).Asset;
-            (asset.Name, asset.Type) = (name, "IGA.Weapons.Pistol");
+            (asset.Name, asset.Type) = (name, "Weapon.Pistol");
             return factory.GetAssetBytes(asset);
         }
 
