@@ -224,7 +224,7 @@ namespace FenveNix.Host
             GameObject.CreatePrimitive(PrimitiveType.Plane).name = "Ground";
             GameObject target = GameObject.CreatePrimitive(PrimitiveType.Cube);
             target.name = "Target";
-            target.transform.position = new Vector3(0f, 1f, 10f);
+            target.transform.position = new Vector3(0f, 0f, 10f);
             target.AddComponent<Target>();
 
             var puppets = ScriptableObject.CreateInstance<PuppetInformation>();
