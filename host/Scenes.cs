@@ -191,6 +191,7 @@ namespace FenveNix.Host
             var weapons = New("WeaponManager", null).AddComponent<WeaponManager>();
             game.manager = weapons;
             var player = New("Player", null, typeof(Rigidbody), typeof(Animator));
+            player.transform.position = new Vector3(0f, 1f, 0f);
             game.characterController = player.AddComponent<CharacterController>();
             var camera = New("Camera", player.transform, typeof(Camera));
             Set(game.characterController, "Camera", camera.transform);
@@ -224,7 +225,7 @@ namespace FenveNix.Host
             GameObject.CreatePrimitive(PrimitiveType.Plane).name = "Ground";
             GameObject target = GameObject.CreatePrimitive(PrimitiveType.Cube);
             target.name = "Target";
-            target.transform.position = new Vector3(0f, 0f, 10f);
+            target.transform.position = new Vector3(0f, 1f, 10f);
             target.AddComponent<Target>();
 
             var puppets = ScriptableObject.CreateInstance<PuppetInformation>();
