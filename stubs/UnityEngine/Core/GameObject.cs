@@ -149,7 +149,10 @@ namespace UnityEngine
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+            // No vertices are made; the mesh has the primitive's bounds (1 across; capsule and cylinder 2 high; plane 10 across).
+            Vector3 size = type == PrimitiveType.Plane ? new Vector3(10f, 0f, 10f) : type == PrimitiveType.Quad ? new Vector3(1f, 1f, 0f)
+                : type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder ? new Vector3(1f, 2f, 1f) : Vector3.one;
+            go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString(), bounds = new Bounds(Vector3.zero, size) };
             go.AddComponent<MeshRenderer>();
             switch (type)
             {
@@ -195,9 +198,10 @@ namespace UnityEngine
         {
             if (destroyed) return;
             if (activeInHierarchy) Engine.HierarchyActivationChanged(this, false);
-            foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
+            // As in Unity, an object's OnDestroy runs before its children's, so it still finds their components.
             foreach (Component c in components.ToArray())
                 if (!(c is Transform)) Engine.DestroyComponent(c);
+            foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
             destroyed = true;
             transform.destroyed = true;
             transform.SetParent(null, false);
