@@ -21,7 +21,7 @@ namespace FenveNix.Tests
 {
     /// <summary>
     /// The weapon sample game against the server stand-in: a weapon uploaded through the NFT client is listed in the
-    /// Escape menu after login, fabricated from its .qnft on the puppet, and fires.
+    /// Escape menu after login, fabricated from its .qnft on the puppet, and fires at the target.
     /// </summary>
     public class WeaponSampleGameTests : IDisposable
     {
@@ -90,6 +90,8 @@ namespace FenveNix.Tests
             Assert.NotNull(Wait(new QUDONFTClient(QUDONFTClient.EClientType.stage)
                 .CreateUserNftAsync(user, "Test Pistol", Pistol("Test Pistol"), null, 1, token, Application.version).AsTask()));
 
+            // A start with no remembered session: the login window opens and the person logs in.
+            PlayerPrefs.SetInt("ClosedLogged", 0);
             Scenes.Register();
             SceneManager.LoadScene(Scenes.WeaponSample, LoadSceneMode.Additive);
             Engine.RunFrame(0.1f);
@@ -111,6 +113,7 @@ namespace FenveNix.Tests
             Assert.Equal(12f, pistol.CurrentAmmoInWeaponMagazine);
             Press(KeyCode.Mouse0);
             Assert.Equal(11f, pistol.CurrentAmmoInWeaponMagazine);
+            Assert.True(UnityEngine.Object.FindObjectOfType<Target>().TargetHP < 1000f);
 
             player.Logout(_ => { }, "test done");
             SceneManager.UnloadSceneAsync(Scenes.WeaponSample);
