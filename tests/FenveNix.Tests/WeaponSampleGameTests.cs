@@ -88,7 +88,7 @@ namespace FenveNix.Tests
             Until(() => registered.HasValue);
             string token = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "auth.txt"));
             Assert.NotNull(Wait(new QUDONFTClient(QUDONFTClient.EClientType.stage)
-                .CreateUserNftAsync(user, "Test Pistol", Pistol("Test Pistol"), null, 1, token, Application.version).AsTask()));
+                .CreateUserNftAsync(user, "Test Pistol", Pistol("Test Pistol"), new Texture2D(2, 2), 1, token, Application.version).AsTask()));
 
             // A start with no remembered session: the login window opens and the person logs in.
             PlayerPrefs.SetInt("ClosedLogged", 0);
