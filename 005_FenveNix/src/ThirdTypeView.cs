@@ -169,8 +169,6 @@ public class ThirdTypeView : MonoBehaviour
     {
         if (Save_Load.instance.isLoaded)
         {
-            // The index is counted across all secondary types, while igaType holds only the
-            // current one's, so both agree only when the current one comes first.
             int index = GetTypeIndexbyName(Save_Load.instance.currentData.ThirdType.TypeName);
             if(index != -1)
             {
@@ -183,9 +181,7 @@ public class ThirdTypeView : MonoBehaviour
 
     public int GetTypeIndexbyName(string ID)
     {
-        // The running count does not reset between secondary types; for example the 2nd type of
-        // the 2nd list with 3 in the first gives 4.
-        int currentIndex = 0;
+        // The index within its secondary type's list, as igaType holds that list.
         foreach (IGADataInformations.IGACategory item in GarageManager.instance.IGAInformation.IGAInformations)
         {
             foreach(IGASecondaryInformation igaSecondaryItem in item.IGASecondaryInformation)
@@ -194,11 +190,7 @@ public class ThirdTypeView : MonoBehaviour
                 {
                     if (igaSecondaryItem.ThirdTypeList[j].ThirdTypeName == ID)
                     {
-                        return currentIndex;
-                    }
-                    else
-                    {
-                        currentIndex++;
+                        return j;
                     }
                 }
             }
