@@ -96,17 +96,27 @@ namespace FenveNix.Tests
             Assert.StartsWith("7 /", ammo.text);
 
             // The mouse button fires one shot (semi-automatic) at the target ahead, R reloads.
-            Input.SetKey(KeyCode.Mouse0, true);
-            Engine.RunFrame(0.1f);
-            Input.SetKey(KeyCode.Mouse0, false);
-            Engine.RunFrame(0.1f);
+            Key(KeyCode.Mouse0);
             Assert.StartsWith("6 /", ammo.text);
             Assert.Equal(960f, UnityEngine.Object.FindObjectOfType<Target>().TargetHP);
-            Input.SetKey(KeyCode.R, true);
-            Engine.RunFrame(0.1f);
-            Input.SetKey(KeyCode.R, false);
-            Engine.RunFrame(0.1f);
+            Key(KeyCode.R);
             Assert.StartsWith("7 /", ammo.text);
+
+            // Escape asks, and Yes goes back to the main view, the preview unloaded.
+            Key(KeyCode.Escape);
+            var exit = UnityEngine.Object.FindObjectOfType<AlertWindow>();
+            Assert.Equal("Exit Preview", exit.title.text);
+            exit.positiveButton.OnPointerClick(new PointerEventData(EventSystem.current));
+            SdkJobTests.Until(() => !SceneManager.GetSceneByName("IGAPreview").isLoaded && !SceneManager.GetSceneByName("Preview3DWorld").isLoaded);
+            Assert.True(GameObject.Find("MainContent") != null);
+        }
+
+        private static void Key(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            Engine.RunFrame(0.1f);
+            Input.SetKey(key, false);
+            Engine.RunFrame(0.1f);
         }
 
         /// <summary>A weapon as the editor holds it (a body, a magazine, the type's guide parts), saved as the save path writes it.</summary>
