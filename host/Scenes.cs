@@ -91,6 +91,7 @@ namespace FenveNix.Host
             Set(window, "CreateInspector", inspector);
 
             New("LoginController", null, typeof(LoginController));
+            SdkButtons(header.transform);
             New("Save_Load", null, typeof(Save_Load));
             New("InteractionManager", null, typeof(InteractionManager));
             New("MemoryUsageManager", null, typeof(MemoryUsageManager));
@@ -109,6 +110,17 @@ namespace FenveNix.Host
             points.sensitiveManager.sensitiveContentTag = Prefab("FenveNix/SensitiveContentTag", SensitiveTagPrefab);
             LinkAssets(Resources.Load<IGADataInformations>("FenveNix/IGA Data"), Puppets(), Resources.Load<TagsData>("IGA_Tags_Sensitive"),
                 Resources.Load<PropertiesSettings>("IGAPropertysSettings"));
+        }
+
+        /// <summary>
+        /// The SDK's login button in the header (it restores the saved session on start; a click opens login, or the
+        /// user's profile window once logged in) and its bug reporting (F10): the SDK's prefab builders make its windows.
+        /// </summary>
+        private static void SdkButtons(Transform header)
+        {
+            var login = New("TALDERENLoginButton", header, typeof(RectTransform), typeof(Animator)).AddComponent<LANMERIA.UnityObjects.TALDERENLoginButton>();
+            Set(login, "clickButton", NewButton("clickButton", login.transform));
+            New("TALDERENBugReporting", null, typeof(LANMERIA.UnityObjects.TALDERENBugReporting));
         }
 
         /// <summary>The puppets the garage offers, each with the blank puppet as its prefab.</summary>
