@@ -6,6 +6,7 @@ using LANMERIA.Scripts;
 using LANMERIA.UnityObjects.TALDERENWindows;
 using LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs;
 using LANMERIA.UnityObjects.TALDERENWindows.UIElements;
+using LANMERIA.UnityObjects.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -101,8 +102,11 @@ namespace LANMERIA.UnityObjects
             {
                 var tabComponent = (TALDERENTab)NewObject(tab.name, profile.transform).AddComponent(tab.type);
                 tabComponent.TabName = tab.name;
+                // A tab shows only while it is open (TALDERENTab.Open activates it).
+                tabComponent.gameObject.SetActive(false);
                 return tabComponent;
             }).ToArray());
+            BuildAssetWallet(profile.GetComponentsInChildren<TALDERENTab>(true).First(tab => tab.TabName == "AssetWalllet"));
             var navigation = NewObject("Navigation", profile.transform).AddComponent<ToggleGroup>();
             Set(profile, "navigationButtons", Tabs.Select(tab =>
             {
@@ -121,6 +125,39 @@ namespace LANMERIA.UnityObjects
 
             SerializedFill.Fill(root);
             return root;
+        }
+
+        /// <summary>
+        /// The IGA asset wallet in its tab: the handler (the tab and the compatibility rules) over the filters and the
+        /// sorter, each with its own input or dropdown, and the grid that lists the user's IGAs from its element
+        /// prefabs.
+        /// </summary>
+        private static void BuildAssetWallet(TALDERENTab tab)
+        {
+            Set(tab.gameObject.AddComponent<IGAWalletHandler>(), "tab", tab);
+            var filters = NewObject("Filters", tab.transform).AddComponent<IGAFilterSystem>();
+            NewObject("NameFilter", filters.transform).AddComponent<NameFilter>();
+            var dropdowns = new[] { (typeof(PrimaryTypeFilter), "typeDropdown"), (typeof(SecondaryTypeFilter), "secondaryTypeDropdown"), (typeof(FilterByFilter), "filterByDropDown"), (typeof(DefaultSorter), "sortOptions") };
+            foreach (var (type, field) in dropdowns)
+            {
+                var dropdown = NewObject(field, filters.transform).AddComponent<TMP_Dropdown>();
+                Set(dropdown.gameObject.AddComponent(type), field, dropdown);
+            }
+            var grid = NewObject("GridIGAWallet", tab.transform).AddComponent<GridIGAWallet>();
+            Set(grid, "_filterSystem", filters);
+            Set(grid, "parentContent", NewObject("parentContent", grid.transform).transform);
+            Set(grid, "prefabIGAElement", IGAElementPrefab("IGAElement"));
+            Set(grid, "blockedPrefab", IGAElementPrefab("IGAElementBlocked"));
+        }
+
+        /// <summary>
+        /// An IGA wallet element: a prefab of its own (a root apart from the UI), with its name text and image.
+        /// </summary>
+        private static IGAElement IGAElementPrefab(string name)
+        {
+            var element = NewObject(name, null).AddComponent<IGAElement>();
+            SerializedFill.Fill(element.gameObject);
+            return element;
         }
 
         /// <summary>
