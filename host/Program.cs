@@ -126,7 +126,9 @@ namespace FenveNix.Host
         private static GameObject Find(string name, bool clickable)
         {
             GameObject[] live = Show.Visible().ToArray();
-            GameObject byName = live.FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase) && (!clickable || g.GetComponent<IPointerClickHandler>() != null))
+            // The exact name first, then in any case; of several clickables (list entries), the first that takes a click.
+            GameObject byName = live.FirstOrDefault(g => g.name == name && clickable && g.GetComponent<Selectable>()?.IsInteractable() == true)
+                                ?? live.FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase) && (!clickable || g.GetComponent<IPointerClickHandler>() != null))
                                 ?? live.FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase));
             if (byName != null) return byName;
             foreach (TMP_Text label in live.Select(g => g.GetComponent<TMP_Text>()).Where(t => t != null))

@@ -3,7 +3,9 @@ using System;
 using System.Linq;
 using System.Reflection;
 using LANMERIA.Scripts;
+using LANMERIA.UnityObjects.TALDERENObjects;
 using LANMERIA.UnityObjects.TALDERENWindows;
+using LANMERIA.UnityObjects.TALDERENWindows.Components;
 using LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs;
 using LANMERIA.UnityObjects.TALDERENWindows.UIElements;
 using LANMERIA.UnityObjects.UI;
@@ -107,6 +109,13 @@ namespace LANMERIA.UnityObjects
                 return tabComponent;
             }).ToArray());
             BuildAssetWallet(profile.GetComponentsInChildren<TALDERENTab>(true).First(tab => tab.TabName == "AssetWalllet"));
+            // The desktop leaderboard is a tab: the game's highscore leaderboards and its best players.
+            var leaderboard = profile.GetComponentsInChildren<TALDERENTab>(true).First(tab => tab.TabName == "Leaderboard");
+            Set(leaderboard, "components", new TALDERENComponent[]
+            {
+                NewObject("GlobalHighscores", leaderboard.transform).AddComponent<TALDERENGlobalHighscoresComponent>(),
+                NewObject("BestPlayers", leaderboard.transform).AddComponent<TALDERENBestPlayerListComponent>(),
+            });
             var navigation = NewObject("Navigation", profile.transform).AddComponent<ToggleGroup>();
             Set(profile, "navigationButtons", Tabs.Select(tab =>
             {
@@ -124,7 +133,19 @@ namespace LANMERIA.UnityObjects
             Set(profile, "navigatorMenu", menu.AddComponent<TALDERENHamburguerMenu>());
 
             SerializedFill.Fill(root);
+            HideListTemplates(root);
             return root;
+        }
+
+        /// <summary>
+        /// The list entries that TALDERENUtils.FillWithObjects clones (and shows) stay hidden themselves.
+        /// </summary>
+        private static void HideListTemplates(GameObject root)
+        {
+            foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true))
+                for (var type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+                    foreach (var field in type.GetFields(Fields).Where(f => typeof(TALDERENDisplayElement).IsAssignableFrom(f.FieldType)))
+                        (field.GetValue(component) as Component)?.gameObject.SetActive(false);
         }
 
         /// <summary>
