@@ -23,6 +23,7 @@ namespace FenveNix.Host
             SceneManager.RegisterScene(First, Garage);
             SceneManager.RegisterScene("NFTEditorScene", Editor);
             SceneManager.RegisterScene("IGAPreview", Preview);
+            SceneManager.RegisterScene("SdkExample", SdkExampleScene);
             foreach (string world in new[] { "Preview3DWorld", "PreviewTopDownWorld", "PreviewSideWorld" })
                 SceneManager.RegisterScene(world, () => World(world));
             // The editor lives in a scene of its own: the garage's links to it are made when it loads.
@@ -121,6 +122,14 @@ namespace FenveNix.Host
             var login = New("TALDERENLoginButton", header, typeof(RectTransform), typeof(Animator)).AddComponent<LANMERIA.UnityObjects.TALDERENLoginButton>();
             Set(login, "clickButton", NewButton("clickButton", login.transform));
             New("TALDERENBugReporting", null, typeof(LANMERIA.UnityObjects.TALDERENBugReporting));
+        }
+
+        /// <summary>The SDK example (host/SdkExample.cs): the SDK's login button, and the example's keys.</summary>
+        private static void SdkExampleScene()
+        {
+            New("EventSystem", null, typeof(EventSystem));
+            SdkButtons(New("Canvas", null, typeof(RectTransform), typeof(Canvas)).transform);
+            New("SdkExample", null, typeof(SdkExample));
         }
 
         /// <summary>The puppets the garage offers, each with the blank puppet as its prefab.</summary>
