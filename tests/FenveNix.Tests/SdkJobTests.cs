@@ -3,13 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using FenveNix.Host;
 using LANMERIA;
 using LANMERIA.Communication;
 using LANMERIA.Data;
 using LANMERIA.Encryptation.Types;
 using LANMERIA.Exceptions;
 using LANMERIA.Users;
+using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace FenveNix.Tests
@@ -246,6 +249,28 @@ namespace FenveNix.Tests
             Assert.Equal(A, restored.Username);
             Assert.Equal(first.UserCookie.ConnectSID, restored.UserCookie.ConnectSID);
             Logout(restored);
+        }
+
+        [Fact]
+        public void GarageOnASecondStartRestoresTheSessionThroughTheLoginButton()
+        {
+            Start();
+            TALDERENUserCookieEncrypt.ClearUserCookiesPrefs(); // a new player: the first start has no saved session
+            Login(A);
+            Engine.Quit();
+            TALDEREN.ActiveSessions.Clear();
+
+            Scenes.Register();
+            SceneManager.LoadScene(Scenes.First, LoadSceneMode.Additive);
+            Scene garage = SceneManager.GetSceneByName(Scenes.First);
+            var login = garage.GetRootGameObjects().First(root => root.name == "LoginController").GetComponent<LoginController>();
+            Until(() => login.getCurrentTalderenUser() != null);
+            TALDERENUser restored = TALDEREN.GetActiveUserSession();
+            Assert.Same(restored, login.getCurrentTalderenUser());
+            Assert.Equal(A, restored.Username);
+            Assert.Equal(A, GameObject.Find("TALDERENLoginButton/usernameText").GetComponent<TMP_Text>().text);
+            Logout(restored);
+            SceneManager.UnloadSceneAsync(garage);
         }
     }
 }

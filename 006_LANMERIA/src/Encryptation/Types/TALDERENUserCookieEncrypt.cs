@@ -148,9 +148,9 @@ namespace LANMERIA.Encryptation.Types
                 Dictionary<string, string> cookies = TALDERENJson.Deserialize<Dictionary<string, string>>(PlayerPrefs.GetString(TALDEREN_COOKIE_SAVE_LOCATION, null));
                 string cookieWithKey = PlayerPrefs.GetString(TALDEREN_COOKIE_SAVE_LOCATION, null);
 
-                // Without an account name, the entry is found by comparing each stored value with
-                // this cookie serialized as passed in. First throws when nothing matches, and the
-                // catch rethrows that as a CryptographicException.
+                // Without an account name, the entry is found by comparing each stored cookie,
+                // decrypted, with this one. First throws when nothing matches, and the catch
+                // rethrows that as a CryptographicException.
                 if (!string.IsNullOrEmpty(AccountName))
                 {
                     // If there is a known username, remove the cookies from it
@@ -160,7 +160,7 @@ namespace LANMERIA.Encryptation.Types
                 {
                     // The username is unknown, this happens if we only have 1 SDK running at a time
                     // Go through each cookie and find what username key belongs to the logged in user
-                    KeyValuePair<string, string> pair = cookies.First(current => current.Value == TALDERENJson.Serialize(UserCookie));
+                    KeyValuePair<string, string> pair = cookies.First(current => DecryptUserCookie(TALDERENJson.Deserialize<SessionCookie>(current.Value)).ConnectSID == UserCookie.ConnectSID);
                     cookies.Remove(pair.Key);
                 }
 
