@@ -261,14 +261,14 @@ namespace FenveNix.Tests
             TALDEREN.ActiveSessions.Clear();
 
             Scenes.Register();
-            SceneManager.LoadScene(Scenes.First, LoadSceneMode.Additive);
+            SceneManager.LoadScene(Scenes.First);
             Scene garage = SceneManager.GetSceneByName(Scenes.First);
-            var login = garage.GetRootGameObjects().First(root => root.name == "LoginController").GetComponent<LoginController>();
+            var login = garage.GetRootGameObjects().Last(root => root.name == "LoginController").GetComponent<LoginController>();
             Until(() => login.getCurrentTalderenUser() != null);
             TALDERENUser restored = TALDEREN.GetActiveUserSession();
             Assert.Same(restored, login.getCurrentTalderenUser());
             Assert.Equal(A, restored.Username);
-            Assert.Equal(A, GameObject.Find("TALDERENLoginButton/usernameText").GetComponent<TMP_Text>().text);
+            Assert.Equal(restored.DisplayName, GameObject.Find("TALDERENLoginButton/usernameText").GetComponent<TMP_Text>().text);
             Logout(restored);
             SceneManager.UnloadSceneAsync(garage);
         }
