@@ -21,6 +21,8 @@ namespace FenveNix.Host
         internal static void Register()
         {
             SceneManager.RegisterScene(First, Garage);
+            // A guide part the type data places in the editor (its art is not in the repo): a small marker.
+            Resources.Register("FenveNix/GuidePart", () => GameObject.CreatePrimitive(PrimitiveType.Sphere));
             SceneManager.RegisterScene("NFTEditorScene", Editor);
             SceneManager.RegisterScene("IGAPreview", Preview);
             SceneManager.RegisterScene("SdkExample", SdkExampleScene);
@@ -35,6 +37,8 @@ namespace FenveNix.Host
             SerializedFill.LeaveNone(typeof(DefaultModelHandler), "guideInspector", "guideHierarchy");
             // A breadcrumb step is linked to its breadcrumb and view by the breadcrumb.
             SerializedFill.LeaveNone(typeof(RoudToggleInfo), "_currentView", "breadcrumbController");
+            // The chosen puppet's model is made when a puppet is chosen.
+            SerializedFill.LeaveNone(typeof(ChoosePuppetView), "currentPuppetGameobject");
         }
 
         private static void Garage()
@@ -53,11 +57,10 @@ namespace FenveNix.Host
 
             // The creation steps in the order the wizard walks them (GarageManager.TextToVerify: 0 primary type, 1 secondary
             // type, 2 name, 3 puppet, 4 mesh; then the editor, the guides, the reference objects, the properties, the review).
-            // The primary type step's own view is not among the scripts: a plain ValidatableView holds its place.
             Transform steps = New("Steps", garage.transform, typeof(RectTransform)).transform;
             garage.nftCreationSteps = new List<ValidatableView>
             {
-                Step<ValidatableView>("ChoosePrimaryType", steps), Step<ChooseSecondaryTypeView>("ChooseSecondaryType", steps),
+                Step<ChoosePrimaryTypeView>("ChoosePrimaryType", steps), Step<ChooseSecondaryTypeView>("ChooseSecondaryType", steps),
                 Step<NamingNftView>("NamingNft", steps), Step<ChoosePuppetView>("ChoosePuppet", steps), Step<MeshImportView>("MeshImport", steps),
                 Step<EditorView>("EditorContent", steps), Step<GuideSetupView>("GuideSetup", steps), Step<NftObjectsView>("NftObjects", steps),
                 Step<PropertyPointsView>("PropertyPoints", steps), Step<ReviewView>("Review", steps),
@@ -65,18 +68,18 @@ namespace FenveNix.Host
 
             // One coach mark screen for the main view and one per step.
             var coachMarks = New("CoachMarkController", canvas, typeof(RectTransform)).AddComponent<CoachMarkController>();
-            Set(coachMarks, "CoachMarkScreens", Enumerable.Range(0, garage.nftCreationSteps.Count + 1)
-                .Select(i => New("CoachMarkScreen" + i, coachMarks.transform, typeof(RectTransform)).AddComponent<CoachMarkScreen>()).ToList());
+            Set(coachMarks, "CoachMarkScreens", Enumerable.Range(0, garage.nftCreationSteps.Count + 1).Select(i => CoachMarks(i, coachMarks)).ToList());
 
             // The hamburger menu: its buttons under the menu root, the preferences on their own screen.
             var menu = New("Menu", canvas, typeof(RectTransform), typeof(MenuSaveController)).AddComponent<MenuController>();
-            menu.MenuRoot = New("MenuRoot", menu.transform, typeof(RectTransform));
+            menu.MenuRoot = New("MenuRoot", menu.transform, typeof(RectTransform), typeof(MouseChecker));
             Set(menu, "preferenceButton", NewButton("preferenceButton", menu.MenuRoot.transform));
             Set(menu, "TutorialButton", NewButton("TutorialButton", menu.MenuRoot.transform));
             var preferences = New("PreferenceScreen", menu.transform, typeof(RectTransform));
             preferences.SetActive(false);
             Set(menu, "PreferenceScreen", preferences);
             New("PreferenceController", preferences.transform, typeof(RectTransform), typeof(PreferenceController));
+            MenuWires(menu, main, garage, preferences);
 
             // Last under the canvas, so the views and the header have woken when its Awake shows the main view.
             var window = New("GarageWindow", canvas, typeof(RectTransform)).AddComponent<GarageWindow>();
@@ -106,6 +109,7 @@ namespace FenveNix.Host
             secondary.thirdTypeView = New("thirdTypeView", secondary.transform, typeof(RectTransform)).AddComponent<ThirdTypeView>();
             secondary.thirdTypeView.nftTypeToggleBase = typeToggle;
             secondary.thirdTypeView.gameObject.SetActive(false);
+            CreationWizard(garage, typeToggle);
             var points = (PropertyPointsView)garage.nftCreationSteps[8];
             points.sensitiveManager = New("sensitiveManager", points.transform, typeof(RectTransform)).AddComponent<SensitiveContentManager>();
             points.sensitiveManager.sensitiveContentTag = Prefab("FenveNix/SensitiveContentTag", SensitiveTagPrefab);
@@ -130,6 +134,130 @@ namespace FenveNix.Host
             New("EventSystem", null, typeof(EventSystem));
             SdkButtons(New("Canvas", null, typeof(RectTransform), typeof(Canvas)).transform);
             New("SdkExample", null, typeof(SdkExample));
+        }
+
+        /// <summary>
+        /// A coach mark screen, hidden until the controller opens it: two marks, each with its name as its text and a close
+        /// button that closes it (showing the next) and tells, the first time, where coach marks are switched off.
+        /// </summary>
+        private static CoachMarkScreen CoachMarks(int index, CoachMarkController controller)
+        {
+            var screen = New("CoachMarkScreen" + index, controller.transform, typeof(RectTransform)).AddComponent<CoachMarkScreen>();
+            screen.CoachMarkList = new List<GameObject>();
+            for (int i = 1; i <= 2; i++)
+            {
+                var mark = New($"CoachMark{index}.{i}", screen.transform, typeof(RectTransform)).AddComponent<ChoachMark>();
+                mark.gameObject.AddComponent<TextMeshProUGUI>().text = mark.name;
+                Button close = NewButton("closeCoachMarkButton", mark.transform);
+                close.onClick.AddListener(mark.CloseCoach);
+                close.onClick.AddListener(controller.CheckIfIsFristTime);
+                screen.CoachMarkList.Add(mark.gameObject);
+            }
+            screen.gameObject.SetActive(false);
+            return screen;
+        }
+
+        /// <summary>
+        /// The menu's scene wires: the hamburger button opens and closes it; the preference screen's OK and Cancel, and the
+        /// resolution enforcer (the preference controller applies the saved resolution when it wakes); the tutorial card of the main view (the video, "don't show again", close) and the
+        /// menu's show/hide tutorial button, kept in the menu's save file; the TALDEREN and support links of the main view and
+        /// of the garage view. The tutorial card comes after the menu, so the menu has loaded its flag when the card starts.
+        /// </summary>
+        private static void MenuWires(MenuController menu, MainView main, GarageManager garage, GameObject preferences)
+        {
+            menu.HamburguerMenuButton = NewButton("HamburguerMenuButton", menu.transform);
+            menu.HamburguerMenuButton.onClick.AddListener(menu.canShowHideMenu);
+            var controller = preferences.GetComponentInChildren<PreferenceController>(true);
+            NewButton("acceptPreferencesButton", preferences.transform).onClick.AddListener(() => controller.ExitPreferenceMenu(false));
+            NewButton("cancelPreferencesButton", preferences.transform).onClick.AddListener(() => controller.ExitPreferenceMenu(true));
+            menu.gameObject.AddComponent<ResolutionEnforcer>().preferenceController = controller;
+
+            var tutorial = New("Tutorial", main.transform, typeof(RectTransform)).AddComponent<TutorialController>();
+            tutorial.TutorialRoot = New("TutorialRoot", tutorial.transform, typeof(RectTransform));
+            menu.tutorialUI = tutorial.gameObject.AddComponent<Tutorial_UI>();
+            Set(menu.tutorialUI, "OnMainMenuTutorialButton", NewButton("OnMainMenuTutorialButton", tutorial.TutorialRoot.transform));
+            tutorial.Toggles = new List<Toggle> { New("dontShowTutorialToggle", tutorial.TutorialRoot.transform, typeof(RectTransform), typeof(Image)).AddComponent<Toggle>() };
+            NewButton("closeTutorialButton", tutorial.TutorialRoot.transform).onClick.AddListener(tutorial.ConfirmHideTutorial);
+            Button showTutorial = NewButton("showTutorialButton", menu.MenuRoot.transform);
+            showTutorial.onClick.AddListener(tutorial.ChangeTutorialStatusUI);
+            tutorial.showUITxt = New("label", showTutorial.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            var menuSave = menu.GetComponent<MenuSaveController>();
+            menuSave.useFiles = true;
+            menuSave.ListOfMenuContent = new List<MenuBase> { tutorial };
+
+            var links = New("TalderenLinks", main.transform, typeof(RectTransform)).AddComponent<TalderenLinks>();
+            Set(links, "TALDEREN_Button", NewButton("TALDEREN_Button", links.transform));
+            Set(links, "SUPPORT_Button", NewButton("SUPPORT_Button", links.transform));
+            var garageView = garage.gameObject.AddComponent<MainGarageView>();
+            Set(garageView, "talderenButton", NewButton("talderenButton", garage.transform));
+            Set(garageView, "supportButton", NewButton("supportButton", garage.transform));
+        }
+
+        /// <summary>The wizard's Next and Back buttons, and the choices of the type steps (toggles in a group a person can click).</summary>
+        private static void CreationWizard(GarageManager garage, NftTypeToggle typeToggle)
+        {
+            var primary = (ChoosePrimaryTypeView)garage.nftCreationSteps[0];
+            primary.nftTypeToggleBase = typeToggle;
+            primary.primaryNftTypeSelector = Choices("primaryNftTypeSelector", primary.transform);
+            var secondary = (ChooseSecondaryTypeView)garage.nftCreationSteps[1];
+            secondary.secondaryNftTypeSelector = Choices("secondaryNftTypeSelector", secondary.transform);
+            secondary.thirdTypeView.thirdNftTypeSelector = Choices("thirdNftTypeSelector", secondary.thirdTypeView.transform);
+
+            // A puppet and a library model are tiles: a button labelled with the name, over the picture.
+            var puppet = (ChoosePuppetView)garage.nftCreationSteps[3];
+            var puppets = New("PuppetLibrary", puppet.transform, typeof(RectTransform)).AddComponent<PuppetLibraryElement>();
+            puppets.baseElement = Prefab("FenveNix/PuppetDisplayElement", PuppetTilePrefab).GetComponent<PuppetDispalElement>();
+            Set(puppet, "PuppetLibrary", puppets);
+
+            // The mesh step's library opens from its upload screen; the editor has a library of its own.
+            var import = (MeshImportView)garage.nftCreationSteps[4];
+            import.uploadManager = New("uploadManager", import.transform, typeof(RectTransform)).AddComponent<UploadScreenManager>();
+            import.uploadManager.OurLibraryContentRoot = New("OurLibraryContentRoot", import.uploadManager.transform, typeof(RectTransform));
+            import.uploadManager.OurLibraryContentRoot.SetActive(false);
+            import.modelLibrary = NewModelLibrary(import.uploadManager.OurLibraryContentRoot.transform);
+            import.modelLibrary.SearchAll = true;
+            ((EditorView)garage.nftCreationSteps[5]).modelLibrary = NewModelLibrary(garage.nftCreationSteps[5].transform);
+
+            Labelled(NewButton("nextButton", garage.transform), "Next").onClick.AddListener(garage.NextStep);
+            Labelled(NewButton("backButton", garage.transform), "Back").onClick.AddListener(garage.PreviousStep);
+        }
+
+        private static ModelLibraryElement NewModelLibrary(Transform parent)
+        {
+            var library = New("modelLibrary", parent, typeof(RectTransform)).AddComponent<ModelLibraryElement>();
+            library.baseElement = Prefab("FenveNix/ModelDisplayElement", ModelTilePrefab).GetComponent<ModelDisplayElement>();
+            return library;
+        }
+
+        private static GameObject PuppetTilePrefab()
+        {
+            var tile = New("PuppetTile", null, typeof(RectTransform), typeof(Image), typeof(Button)).AddComponent<PuppetDispalElement>();
+            tile.button = tile.GetComponent<Button>();
+            tile.puppetName = New("puppetName", tile.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            return tile.gameObject;
+        }
+
+        private static GameObject ModelTilePrefab()
+        {
+            var tile = New("ModelTile", null, typeof(RectTransform), typeof(Image), typeof(Button)).AddComponent<ModelDisplayElement>();
+            tile.button = tile.GetComponent<Button>();
+            tile.nameLabel = New("nameLabel", tile.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            tile.BorderRef = New("BorderRef", tile.transform, typeof(RectTransform));
+            tile.BorderRef.SetActive(false);
+            return tile.gameObject;
+        }
+
+        private static MultiToggleElement Choices(string name, Transform parent)
+        {
+            var choices = New(name, parent, typeof(RectTransform), typeof(ToggleGroup)).AddComponent<MultiToggleElement>();
+            Set(choices, "interactable", true);
+            return choices;
+        }
+
+        private static Button Labelled(Button button, string label)
+        {
+            New("label", button.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>().text = label;
+            return button;
         }
 
         /// <summary>The puppets the garage offers, each with the blank puppet as its prefab.</summary>
