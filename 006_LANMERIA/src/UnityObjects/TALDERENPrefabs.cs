@@ -127,6 +127,10 @@ namespace LANMERIA.UnityObjects
                 navigationButton.Toggle = toggle;
                 return navigationButton;
             }).ToArray());
+            // The low-funds banner holds its label, so the label shows only with the banner.
+            var banner = NewObject("warningBannerObject", profile.transform);
+            Set(profile, "warningBannerObject", banner);
+            Set(profile, "warningBannerLabel", NewObject("warningBannerLabel", banner.transform).AddComponent<TextMeshProUGUI>());
             var menu = NewObject("navigatorMenu", profile.transform);
             menu.AddComponent<Button>();
             menu.AddComponent<Animator>();
