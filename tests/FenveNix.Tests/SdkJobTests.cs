@@ -252,6 +252,19 @@ namespace FenveNix.Tests
         }
 
         [Fact]
+        public void ASavedSessionTheServerNoLongerKnowsIsDroppedAtItsFailedRestore()
+        {
+            Start();
+            TALDERENUserCookieEncrypt.ClearUserCookiesPrefs();
+            TALDERENUserCookieEncrypt.SaveUserCookie(A, new SessionCookie { CookieFieldName = DefaultRequester.SESSION_COOKIE_NAME, ConnectSID = "s%3Aended" });
+
+            Exception error = null;
+            TALDERENLogin.RestoreSession((u, e) => error = e, null);
+            Until(() => error != null);
+            Until(() => !TALDERENLogin.HasSavedSession);
+        }
+
+        [Fact]
         public void GarageOnASecondStartRestoresTheSessionThroughTheLoginButton()
         {
             Start();
