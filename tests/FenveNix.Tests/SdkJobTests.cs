@@ -274,16 +274,15 @@ namespace FenveNix.Tests
             TALDEREN.ActiveSessions.Clear();
 
             Scenes.Register();
-            SceneManager.LoadScene(Scenes.First);
-            Scene garage = SceneManager.GetSceneByName(Scenes.First);
-            var login = garage.GetRootGameObjects().Last(root => root.name == "LoginController").GetComponent<LoginController>();
+            SceneManager.LoadScene(Scenes.First, LoadSceneMode.Additive);
+            // The newest garage's (the scenes of one name share their roots here).
+            var login = SceneManager.GetSceneByName(Scenes.First).GetRootGameObjects().Last(root => root.name == "LoginController").GetComponent<LoginController>();
             Until(() => login.getCurrentTalderenUser() != null);
             TALDERENUser restored = TALDEREN.GetActiveUserSession();
             Assert.Same(restored, login.getCurrentTalderenUser());
             Assert.Equal(A, restored.Username);
             Assert.Equal(restored.DisplayName, GameObject.Find("TALDERENLoginButton/usernameText").GetComponent<TMP_Text>().text);
             Logout(restored);
-            SceneManager.UnloadSceneAsync(garage);
         }
     }
 }
