@@ -20,7 +20,8 @@ namespace FenveNix.Host
   click NAME          click a button, toggle, dropdown or any clickable object (by name or label)
   type NAME TEXT      type TEXT into an input field (by name or placeholder), then leave it
   choose NAME OPTION  choose a dropdown option (by text or index)
-  toggle NAME on|off  set a toggle
+  toggle NAME on|off  set a toggle (or the one beside a label)
+  slide NAME VALUE    drag a slider to VALUE
   key KEY             press and release a key (UnityEngine.KeyCode name)
   hold KEY / release KEY
   pick PATH...        answer the open file browser (pick cancel: cancel it)
@@ -94,8 +95,14 @@ namespace FenveNix.Host
                     dropdown.value = index >= 0 ? index : int.Parse(w[2]);
                     break;
                 case "toggle":
-                    var toggle = Find(w[1], false).GetComponent<Toggle>() ?? throw new ArgumentException(w[1] + " is not a toggle");
+                    GameObject named = Find(w[1], false);
+                    // A toggle, or the one beside a label.
+                    var toggle = named.GetComponent<Toggle>() ?? named.transform.parent?.GetComponentInChildren<Toggle>() ?? throw new ArgumentException(w[1] + " is not a toggle");
                     toggle.isOn = w.Length < 3 || w[2] == "on";
+                    break;
+                case "slide":
+                    var slider = Find(w[1], false).GetComponent<Slider>() ?? throw new ArgumentException(w[1] + " is not a slider");
+                    slider.value = float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case "key":
                     var key = Enum.Parse<KeyCode>(w[1], true);

@@ -16,7 +16,7 @@ namespace FenveNix.Host
 {
     internal static class Scenes
     {
-        internal const string First = "Garage";
+        internal const string First = "Main";
 
         internal static void Register()
         {
@@ -109,8 +109,121 @@ namespace FenveNix.Host
             var points = (PropertyPointsView)garage.nftCreationSteps[8];
             points.sensitiveManager = New("sensitiveManager", points.transform, typeof(RectTransform)).AddComponent<SensitiveContentManager>();
             points.sensitiveManager.sensitiveContentTag = Prefab("FenveNix/SensitiveContentTag", SensitiveTagPrefab);
+            ObjectsPointsReview(garage);
             LinkAssets(Resources.Load<IGADataInformations>("FenveNix/IGA Data"), Puppets(), Resources.Load<TagsData>("IGA_Tags_Sensitive"),
                 Resources.Load<PropertiesSettings>("IGAPropertysSettings"));
+        }
+
+        /// <summary>
+        /// The reference objects, properties and review steps: the object selectors and their templates, the tag groups,
+        /// and the prefabs of the property cards, tags and review cards (a card's title labels its control).
+        /// </summary>
+        private static void ObjectsPointsReview(GarageManager garage)
+        {
+            var objects = (NftObjectsView)garage.nftCreationSteps[7];
+            var selectors = New("selectorController", objects.transform, typeof(RectTransform)).AddComponent<ObjectSelectotController>();
+            objects.selectorController = selectors;
+            Set(selectors, "ContentParent", New("ContentParent", selectors.transform, typeof(RectTransform)));
+            var dropdown = Selector<SelectorDropdown>("selectorDropdown_Sample", selectors.transform);
+            dropdown.DropdownIcon = New("DropdownIcon", dropdown.transform, typeof(RectTransform));
+            dropdown.refImage = New("refImage", dropdown.transform, typeof(RectTransform)).AddComponent<Image>();
+            dropdown.refImage.gameObject.SetActive(false);
+            var list = New("DropdownContent", dropdown.transform, typeof(RectTransform)).AddComponent<SelectorDropdownContent>();
+            list.contentParent = New("contentParent", list.transform, typeof(RectTransform));
+            Set(list, "controller", selectors);
+            var option = New("ModelOption", list.transform, typeof(RectTransform), typeof(SelectorHoverInfo)).AddComponent<SelectorDropdowOption>();
+            var optionButton = NewButton("button", option.transform);
+            Set(option, "selectorField", dropdown);
+            Set(option, "button", optionButton);
+            Set(option, "modelNameTxt", New("modelName", optionButton.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            Set(option, "hoverInfo", option.GetComponent<SelectorHoverInfo>());
+            option.gameObject.SetActive(false);
+            Set(list, "ModelOptionLable", option.gameObject);
+            dropdown.DropdownContent = list.gameObject;
+            list.gameObject.SetActive(false);
+            Set(selectors, "selectorDropdown_Sample", dropdown);
+            var picker = Selector<SelectorFilePicker>("selectorFilePicker_Sample", selectors.transform);
+            picker.otherFunction = NewButton("playButton", picker.transform);
+            Set(picker, "ButtonApperance", picker.otherFunction.GetComponent<Image>());
+            Set(selectors, "selectorFilePicker_Sample", picker);
+
+            var points = (PropertyPointsView)garage.nftCreationSteps[8];
+            var tags = New("tagsManager", points.transform, typeof(RectTransform)).AddComponent<TagsManager>();
+            points.tagsManager = tags;
+            tags.TagPrefab = Prefab("FenveNix/Tag", () =>
+            {
+                var tag = New("Tag", null, typeof(RectTransform)).AddComponent<Tag>();
+                tag.tagToogle = New("tagToggle", tag.transform, typeof(RectTransform), typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
+                tag.text = New("text", tag.tagToogle.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+                return tag.gameObject;
+            }).GetComponent<Tag>();
+            Set(tags, "tagsContent", new[] { TagType.Style, TagType.Theme }.Select(type =>
+            {
+                var content = New(type + "Tags", tags.transform, typeof(RectTransform)).AddComponent<TagContent>();
+                content.tagContentType = type;
+                Set(content, "tagManager", tags);
+                Set(content, "ContentContainer", content.gameObject);
+                return content;
+            }).ToList());
+            var properties = New("proprietiesManager", points.transform, typeof(RectTransform)).AddComponent<ProprietiesManager>();
+            points.proprietiesManager = properties;
+            Set(properties, "bigCard", Prefab("FenveNix/BigPropertyCard", () =>
+            {
+                var big = New("BigPropertyCard", null, typeof(RectTransform)).AddComponent<BigPropertyCard>();
+                Set(big, "sliderCardPrefab", Prefab("FenveNix/SliderCard", () => Card<SliderCard>(typeof(Slider), (c, control) => c.PointsSlider = (Slider)control)).GetComponent<SliderCard>());
+                Set(big, "toggleCardPrefab", Prefab("FenveNix/ToggleCard", () => Card<ToggleCard>(typeof(Toggle), (c, control) => c.Toggle = (Toggle)control)).GetComponent<ToggleCard>());
+                Set(big, "dropdownCardPrefab", Prefab("FenveNix/DropdownCard", () => Card<DropdownCard>(typeof(TMP_Dropdown), (c, control) =>
+                {
+                    c.dropdown = (TMP_Dropdown)control;
+                    c.dropdown.template = New("Template", control.transform, typeof(RectTransform), typeof(Image)).GetComponent<RectTransform>();
+                    c.dropdown.template.gameObject.SetActive(false);
+                })).GetComponent<DropdownCard>());
+                Set(big, "increaseCardPrefab", Prefab("FenveNix/IncreaseCard", () => Card<IncreaseCard>(typeof(TMP_InputField), (c, control) => c.PointsInputField = (TMP_InputField)control)).GetComponent<IncreaseCard>());
+                return big.gameObject;
+            }).GetComponent<BigPropertyCard>());
+
+            var review = (ReviewView)garage.nftCreationSteps[9];
+            var handler = New("propertiesHandler", review.transform, typeof(RectTransform)).AddComponent<ReviewPropertiesHandler>();
+            review.propertiesHandler = handler;
+            handler.BigCardReviewPrefab = Prefab("FenveNix/BigCardReview", () =>
+            {
+                var big = New("BigCardReview", null, typeof(RectTransform)).AddComponent<BigCarReview>();
+                big.wordCardPrefab = Prefab("FenveNix/WordCard", () => New("WordCard", null, typeof(RectTransform)).AddComponent<WordCard>().gameObject).GetComponent<WordCard>();
+                big.numberCardPrefab = Prefab("FenveNix/NumberCard", () => New("NumberCard", null, typeof(RectTransform)).AddComponent<NumberCard>().gameObject).GetComponent<NumberCard>();
+                return big.gameObject;
+            }).GetComponent<BigCarReview>();
+            var tagsReview = New("tagsReview", review.transform, typeof(RectTransform)).AddComponent<TagsReview>();
+            review.tagsReview = tagsReview;
+            Set(tagsReview, "ReviewTagPrefab", Prefab("FenveNix/ReviewTag", () => New("ReviewTag", null, typeof(RectTransform)).AddComponent<ReviewTags>().gameObject).GetComponent<ReviewTags>());
+            var sensitive = New("sensitiveContent", review.transform, typeof(RectTransform)).AddComponent<ReviewSensitiveContentHandler>();
+            sensitive.sensitiveContentLabel = Prefab("FenveNix/SensitiveContentTag", SensitiveTagPrefab);
+            var payment = New("paymentController", review.transform, typeof(RectTransform)).AddComponent<Payment_Review>();
+            var residual = New("ResidualValueInputField", payment.transform, typeof(RectTransform), typeof(Image)).AddComponent<TMP_InputField>();
+            residual.text = "1";
+            Set(payment, "ResidualValueInputField", residual);
+            Set(review, "paymentController", payment);
+        }
+
+        /// <summary>A selector template (inactive): its button, labelled by the title, and the name of what was chosen.</summary>
+        private static T Selector<T>(string name, Transform parent) where T : ObjectSelectorBase
+        {
+            var selector = New(name, parent, typeof(RectTransform)).AddComponent<T>();
+            Button button = NewButton("SelectorButton", selector.transform);
+            Set(selector, "SelectorButton", button);
+            selector.Title = New("Title", button.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            selector.selectedNameTXT = New("selectedName", selector.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            selector.gameObject.SetActive(false);
+            return selector;
+        }
+
+        /// <summary>A property card: its control, labelled by the card's title.</summary>
+        private static GameObject Card<T>(Type control, Action<T, Component> link) where T : PropritieCard
+        {
+            var card = New(typeof(T).Name, null, typeof(RectTransform)).AddComponent<T>();
+            var controlObject = New("control", card.transform, typeof(RectTransform), typeof(Image), control);
+            link(card, controlObject.GetComponent(control));
+            card.CardTitle = New("CardTitle", controlObject.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            return card.gameObject;
         }
 
         /// <summary>The puppets the garage offers, each with the blank puppet as its prefab.</summary>
@@ -193,11 +306,11 @@ namespace FenveNix.Host
             return step.gameObject;
         }
 
-        /// <summary>A sensitive content choice: a toggle with its label.</summary>
+        /// <summary>A sensitive content choice: a toggle and its label beside it (the review hides the toggle).</summary>
         private static GameObject SensitiveTagPrefab()
         {
-            var tag = New("SensitiveContentTag", null, typeof(RectTransform), typeof(Image), typeof(Toggle)).AddComponent<SensitiveContentInfo>();
-            tag.sensitiveToggle = tag.GetComponent<Toggle>();
+            var tag = New("SensitiveContentTag", null, typeof(RectTransform)).AddComponent<SensitiveContentInfo>();
+            tag.sensitiveToggle = New("toggle", tag.transform, typeof(RectTransform), typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
             tag.text = New("text", tag.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
             return tag.gameObject;
         }
@@ -260,7 +373,12 @@ namespace FenveNix.Host
         }
 
         /// <summary>Sets a private serialized field, as the scene file would.</summary>
-        private static void Set(object target, string field, object value) => target.GetType().GetField(field, Fields).SetValue(target, value);
+        private static void Set(object target, string field, object value)
+        {
+            Type type = target.GetType();
+            while (type.GetField(field, Fields) == null) type = type.BaseType;
+            type.GetField(field, Fields).SetValue(target, value);
+        }
 
         private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
     }

@@ -40,6 +40,7 @@ namespace FenveNix.Host
                 return $"[input {g.name}] \"{input.text}\"" + (input.placeholder is TMP_Text p && p.text != "" ? $" ({p.text})" : "");
             if (g.GetComponent<TMP_Dropdown>() is TMP_Dropdown dd)
                 return $"[dropdown {g.name}] {(dd.options.Count > dd.value ? dd.options[dd.value].text : "")} of {string.Join(" | ", dd.options.Select(o => o.text))}";
+            if (g.GetComponent<Slider>() is Slider slider) return $"[slider {g.name}] {slider.value} ({slider.minValue}-{slider.maxValue})" + Label(g);
             if (g.GetComponent<Toggle>() is Toggle toggle) return $"[toggle {g.name}] {(toggle.isOn ? "on" : "off")}" + Label(g);
             if (g.GetComponent<Button>() is Button button) return $"[button {g.name}]" + Label(g) + (button.interactable ? "" : " (disabled)");
             if (g.GetComponent<TMP_Text>() is TMP_Text text && !string.IsNullOrWhiteSpace(text.text) && g.GetComponentInParent<Selectable>() == null)
