@@ -347,7 +347,7 @@ namespace FenveNix.Host
             foreach (MonoBehaviour component in roots.SelectMany(root => root.GetComponentsInChildren<MonoBehaviour>(true)))
                 for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
                     foreach (var field in type.GetFields(Fields))
-                        if (assets.FirstOrDefault(field.FieldType.IsInstanceOfType) is ScriptableObject asset)
+                        if (typeof(ScriptableObject).IsAssignableFrom(field.FieldType) && assets.FirstOrDefault(field.FieldType.IsInstanceOfType) is ScriptableObject asset)
                             field.SetValue(component, asset);
         }
 

@@ -733,8 +733,7 @@ public class Weapon_Review : MonoBehaviour
             flameData.EffectDuraction = nftData.GetPropertyPoint<float>("EffectDuraction");
             // The flame radius is taken from the shared "DamageAreaRadius" key.
             flameData.FlameRadius = nftData.GetPropertyPoint<float>("DamageAreaRadius");
-            // FireRate is filled from the "ExplosionRadius" property key.
-            flameData.FireRate = nftData.GetPropertyPoint<float>("ExplosionRadius");
+            flameData.FireRate = nftData.GetPropertyPoint<float>("FireRate");
             flameData.Range = nftData.GetPropertyPoint<float>("Range");
             flameData.IsScoped = nftData.GetPropertyPoint<bool>("Scoped");
             flameData.RecoilIntensity = nftData.GetPropertyPoint<float>("RecoilIntensity");
