@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading;
+using FenveNix.Host;
+using FenveNix.NFTCommon.Data;
+using FenveNix.NFTCommon.Interfaces;
+using FenveNix.NFTCommon.Puppets;
+using FenveNix.NFTLoader;
+using FenveNix.NFTLoader.Retrievers;
+using LANMERIA;
+using Newtonsoft.Json.Linq;
+using SimpleFileBrowser;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace FenveNix.Tests
+{
+    /// <summary>
+    /// The reference objects, properties and review steps (7-9) through the garage's own views, then the upload to the
+    /// server stand-in (tests/run starts it; the SDK's settings name it).
+    /// </summary>
+    public class ReviewUploadTests : IDisposable
+    {
+        private readonly string _dir = Directory.CreateTempSubdirectory("review-").FullName;
+
+        public void Dispose()
+        {
+            Engine.UninstallMainThread();
+            Directory.Delete(_dir, true);
+        }
+
+        [Fact]
+        public void AnItemBuiltByTheStepsIsUploadedAndLoadsBackWithItsStatsAndReferences()
+        {
+            Engine.InstallMainThread();
+            Scenes.Register();
+            SceneManager.LoadScene(Scenes.First);
+            string user = "r" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            bool? registered = null;
+            TALDERENLogin.Register(user, "Passw0rd", user + "@example.com", null, "", true, true, false, false, (ok, e) => registered = ok);
+            Until(() => registered.HasValue);
+            _ = TALDERENLogin.LoginAsync(user, "Passw0rd");
+            Until(() => LoginController.instance.getCurrentTalderenUser() != null);
+            GarageWindow.ChangeToView(GarageWindow.GarageWindowViews.Create);
+
+            // Steps 0-6 as they leave the item: a pistol named Viper, its parts in the editor.
+            NftDetails nft = GarageStorageData.Instance.GetCurrentNFT();
+            IGADataInformations.IGACategory weapons = GarageManager.instance.IGAInformation.IGAInformations[0];
+            NftDetails.IGAType primary = default, secondary = default;
+            primary.InitializeType(weapons.IGATypeInformation.CatergoryID, "Weapons", "Weapons");
+            secondary.InitializeType("Weapon.Pistol", "Pistol", "Pistol");
+            (nft.IGASelectedPrimaryType, nft.IGASelectedSecondaryType, nft.Name, nft.Description, nft.PuppetID) = (primary, secondary, "Viper", "A test pistol", "Puppet.Shooter");
+            _ = EditorSceneController.LoadEditorAsync(NftEditor.NftEditorMode.Editor);
+            Until(() => EditorSceneController.NftEditor != null);
+            foreach (string part in new[] { "Body", "Mag" })
+            {
+                GameObject cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
+                cube.name = part;
+                cube.transform.SetParent(EditorSceneController.NftEditor.editorRoot, false);
+            }
+            Frames();
+            GarageManager.instance._currentStep = -1;
+            GarageManager.instance.JumpToStep(7);
+            Frames();
+
+            // Without a sound the package is refused with the memory check's message.
+            GarageManager.instance.NextStep();
+            Assert.Equal("AudioClips not found! Please select one!!", Alert().subtitle.text);
+            Click("Ok");
+            foreach (string sound in new[] { "Shoot Sound", "Reload Sound" })
+            {
+                Click(sound);
+                FileBrowser.Answer(new[] { Wav(sound) });
+                Until(() => Object.FindObjectsOfType<SelectorFilePicker>().Any(p => p.Title.text == sound && p.clip != null));
+            }
+            Object.FindObjectsOfType<SelectorDropdown>().Single(d => d.Title.text == "Magazine")
+                .SaveInformation("Mag", EditorSceneController.NftEditor.editorRoot.GetChild(1));
+            GarageManager.instance.NextStep();
+            Assert.IsType<PropertyPointsView>(GarageManager.instance.nftCreationSteps[GarageManager.instance._currentStep]);
+
+            // The points are refused past the limit, and without a Style and a Theme tag.
+            Card<SliderCard>("Range").PointsSlider.value = 500;
+            Card<IncreaseCard>("Bullets Per Trigger").PointsInputField.onEndEdit.Invoke("60");
+            GarageManager.instance.NextStep();
+            Assert.StartsWith("Total amount of points is higher than the limit", Alert().subtitle.text);
+            Click("Ok");
+            Card<SliderCard>("Range").PointsSlider.value = 100;
+            Card<IncreaseCard>("Bullets Per Trigger").PointsInputField.onEndEdit.Invoke("3");
+            Card<SliderCard>("Accuracy").PointsSlider.value = 90;
+            Card<ToggleCard>("Scoped").Toggle.isOn = true;
+            GarageManager.instance.NextStep();
+            Assert.Equal("Tags not selected", Alert().title.text);
+            Click("Ok");
+            Click("Realistic");
+            Click("Military");
+            GarageManager.instance.NextStep();
+            Assert.IsType<ReviewView>(GarageManager.instance.nftCreationSteps[GarageManager.instance._currentStep]);
+            Assert.Contains(Object.FindObjectsOfType<TMP_Text>(), t => t.text == "Viper");
+
+            Click("mintAndUploadButton");
+            Click("Upload");
+            Until(() => Alert()?.title.text == "Upload Successfull");
+
+            // What the server keeps for the user loads back through the gateway with the chosen stats and references.
+            using var http = new HttpClient();
+            string kept = http.GetStringAsync("http://localhost:3000/nfts?accountName=" + user).Result;
+            string cid = (string)JObject.Parse((string)JArray.Parse(kept).Single()["immutable_data"])["FileCID"];
+            INftLoader loader = new NftLoaderBuilder()
+                .BuildNFTLoaderCustom(new IpfsAssetRetriever(new IpfsClient(null, new List<string> { "http://localhost:3000/ipfs/" })))
+                .AddCustomDataImporter().GetNFTLoader();
+            var asset = loader.GetAssetByIdAsync(cid).AsTask();
+            Until(() => asset.IsCompleted);
+            var created = loader.CreateAssetObject(asset.Result).AsTask();
+            Until(() => created.IsCompleted);
+            GameObject weapon = created.Result.CreatedGameObject;
+            var stats = weapon.GetComponent<PistolDefaultData>();
+            Assert.Equal((90f, 100f, true, 3), (stats.Accuracy, stats.Range, stats.IsScoped, stats.BulletsPerTrigger));
+            Assert.Equal("Mag(Clone)", weapon.GetComponent<PistolPuppet>().MagazineTransform.name);
+        }
+
+        private static AlertWindow Alert() => Object.FindObjectOfType<AlertWindow>();
+
+        private static T Card<T>(string title) where T : PropritieCard => Object.FindObjectsOfType<T>().Single(c => c.CardTitle.text == title);
+
+        /// <summary>Clicks the active object of that name, or the button or toggle labelled with the text, then runs a few frames.</summary>
+        private static void Click(string label)
+        {
+            GameObject named = GameObject.Find(label) ?? Object.FindObjectsOfType<TMP_Text>().First(t => t.text == label).GetComponentInParent<Selectable>().gameObject;
+            foreach (IPointerClickHandler h in named.GetComponents<IPointerClickHandler>()) h.OnPointerClick(new PointerEventData(EventSystem.current));
+            Frames();
+        }
+
+        /// <summary>A short tone as a .wav file.</summary>
+        private string Wav(string name)
+        {
+            string path = Path.Combine(_dir, name + ".wav");
+            using var w = new BinaryWriter(File.Create(path));
+            short[] samples = Enumerable.Range(0, 4000).Select(i => (short)(8000 * Math.Sin(i / 10.0))).ToArray();
+            w.Write("RIFF".ToCharArray()); w.Write(36 + samples.Length * 2); w.Write("WAVEfmt ".ToCharArray());
+            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(22050); w.Write(44100); w.Write((short)2); w.Write((short)16);
+            w.Write("data".ToCharArray()); w.Write(samples.Length * 2);
+            foreach (short s in samples) w.Write(s);
+            return path;
+        }
+
+        private static void Frames()
+        {
+            for (int i = 0; i < 3; i++) Engine.RunFrame(0.1f);
+        }
+
+        private static void Until(Func<bool> done)
+        {
+            var end = DateTime.UtcNow.AddSeconds(30);
+            while (!done() && DateTime.UtcNow < end)
+            {
+                Engine.RunFrame(0.1f);
+                Thread.Sleep(5);
+            }
+            Assert.True(done(), "timed out");
+        }
+    }
+}
