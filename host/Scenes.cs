@@ -147,7 +147,15 @@ namespace FenveNix.Host
             Set(picker, "ButtonApperance", picker.otherFunction.GetComponent<Image>());
             Set(selectors, "selectorFilePicker_Sample", picker);
 
+            objects.PickerComponent = New("PickerComponent", objects.transform, typeof(RectTransform)).AddComponent<ObjectPickerComponent>();
+            objects.PickerComponent.fieldTemplate = New("fieldTemplate", objects.PickerComponent.transform, typeof(RectTransform)).AddComponent<ObjectPickerField>();
+            objects.PickerComponent.fieldTemplate.gameObject.SetActive(false);
+
             var points = (PropertyPointsView)garage.nftCreationSteps[8];
+            points.totalPointsSlider = New("totalPointsSlider", points.transform, typeof(RectTransform), typeof(Image)).AddComponent<Slider>();
+            points.totalPointsSlider.maxValue = 100;
+            points.detailedPointsCard = New("detailedPointsCard", points.transform, typeof(RectTransform)).AddComponent<DetailedPointsCard>();
+            points.detailedPointsCard.gameObject.SetActive(false);
             var tags = New("tagsManager", points.transform, typeof(RectTransform)).AddComponent<TagsManager>();
             points.tagsManager = tags;
             tags.TagPrefab = Prefab("FenveNix/Tag", () =>
