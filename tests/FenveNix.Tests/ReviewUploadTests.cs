@@ -33,6 +33,7 @@ namespace FenveNix.Tests
 
         public void Dispose()
         {
+            UnloadEditor();
             Engine.UninstallMainThread();
             Directory.Delete(_dir, true);
         }
@@ -41,6 +42,7 @@ namespace FenveNix.Tests
         public void AnItemBuiltByTheStepsIsUploadedAndLoadsBackWithItsStatsAndReferences()
         {
             Engine.InstallMainThread();
+            UnloadEditor();
             Scenes.Register();
             SceneManager.LoadScene(Scenes.First);
             string user = "r" + Guid.NewGuid().ToString("N").Substring(0, 10);
@@ -72,9 +74,7 @@ namespace FenveNix.Tests
             Frames();
 
             // Without a sound the package is refused with the memory check's message.
-            GarageManager.instance.NextStep();
-            Assert.Equal("AudioClips not found! Please select one!!", Alert().subtitle.text);
-            Click("Ok");
+            Refused("AudioClips not found! Please select one!!");
             foreach (string sound in new[] { "Shoot Sound", "Reload Sound" })
             {
                 Click(sound);
@@ -89,16 +89,12 @@ namespace FenveNix.Tests
             // The points are refused past the limit, and without a Style and a Theme tag.
             Card<SliderCard>("Range").PointsSlider.value = 500;
             Card<IncreaseCard>("Bullets Per Trigger").PointsInputField.onEndEdit.Invoke("60");
-            GarageManager.instance.NextStep();
-            Assert.StartsWith("Total amount of points is higher than the limit", Alert().subtitle.text);
-            Click("Ok");
+            Refused("Total amount of points is higher than the limit (128.3/100)");
             Card<SliderCard>("Range").PointsSlider.value = 100;
             Card<IncreaseCard>("Bullets Per Trigger").PointsInputField.onEndEdit.Invoke("3");
             Card<SliderCard>("Accuracy").PointsSlider.value = 90;
             Card<ToggleCard>("Scoped").Toggle.isOn = true;
-            GarageManager.instance.NextStep();
-            Assert.Equal("Tags not selected", Alert().title.text);
-            Click("Ok");
+            Refused("Tags are not selected , please select at least one tag in on each type!");
             Click("Realistic");
             Click("Military");
             GarageManager.instance.NextStep();
@@ -126,7 +122,23 @@ namespace FenveNix.Tests
             Assert.Equal("Mag(Clone)", weapon.GetComponent<PistolPuppet>().MagazineTransform.name);
         }
 
+        /// <summary>The editor scene's controller is static: an editor another test left loaded is unloaded, so this one loads anew.</summary>
+        private static void UnloadEditor()
+        {
+            if (!EditorSceneController.IsEditorLoaded) return;
+            var unload = EditorSceneController.UnloadEditorAsync().AsTask();
+            Until(() => unload.IsCompleted);
+        }
+
         private static AlertWindow Alert() => Object.FindObjectOfType<AlertWindow>();
+
+        /// <summary>Next is refused with the step's message (then the wizard's own); each is answered Ok.</summary>
+        private static void Refused(string message)
+        {
+            GarageManager.instance.NextStep();
+            Assert.Equal(message, Alert().subtitle.text);
+            while (Alert() != null) Click("Ok");
+        }
 
         private static T Card<T>(string title) where T : PropritieCard => Object.FindObjectsOfType<T>().Single(c => c.CardTitle.text == title);
 
