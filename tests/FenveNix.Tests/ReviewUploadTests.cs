@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using FenveNix.Host;
+using FenveNix.NFTCommon;
 using FenveNix.NFTCommon.Data;
 using FenveNix.NFTCommon.Interfaces;
 using FenveNix.NFTCommon.Puppets;
@@ -111,7 +112,7 @@ namespace FenveNix.Tests
             string cid = (string)JObject.Parse((string)JArray.Parse(kept).Single()["immutable_data"])["FileCID"];
             INftLoader loader = new NftLoaderBuilder()
                 .BuildNFTLoaderCustom(new IpfsAssetRetriever(new IpfsClient(null, new List<string> { "http://localhost:3000/ipfs/" })))
-                .AddCustomDataImporter().GetNFTLoader();
+                .AddDatabaseContext(new AssetLocalStorage(Path.Combine(_dir, "db"))).AddCustomDataImporter().GetNFTLoader();
             var asset = loader.GetAssetByIdAsync(cid).AsTask();
             Until(() => asset.IsCompleted);
             var created = loader.CreateAssetObject(asset.Result).AsTask();
