@@ -204,7 +204,9 @@ namespace FenveNix.Host
             }).GetComponent<GuideEntry>();
             Set(guide, "guideEntryPrefab", guideRow);
             Set(guideRows, "guidePrefab", guideRow);
-            Set(New("DefaultModelsController", guide.transform).AddComponent<DefaultModelsController>(), "guideHierarchy", guideRows);
+            // The guide parts' keeper is on the wizard, so its Start (which empties its list) has run before the guide step
+            // fills it: the reference objects step finds the parts in it.
+            Set(New("DefaultModelsController", garage.transform).AddComponent<DefaultModelsController>(), "guideHierarchy", guideRows);
             // The guide step's own undo and redo (the right-click menu opens in the editor step only).
             HierarchyTool<UndoTool>("guideUndo", guide.transform);
             HierarchyTool<RedoTool>("guideRedo", guide.transform);
