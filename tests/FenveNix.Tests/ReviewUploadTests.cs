@@ -54,25 +54,22 @@ namespace FenveNix.Tests
             Until(() => LoginController.instance.getCurrentTalderenUser() != null);
             GarageWindow.ChangeToView(GarageWindow.GarageWindowViews.Create);
 
-            // Steps 0-6 as they leave the item: a pistol named Viper, its parts in the editor.
+            // Steps 0-4 as they leave the item (a pistol named Viper, a one-part model), then the editor and guide steps.
             NftDetails nft = GarageStorageData.Instance.GetCurrentNFT();
-            IGADataInformations.IGACategory weapons = GarageManager.instance.IGAInformation.IGAInformations[0];
             NftDetails.IGAType primary = default, secondary = default;
-            primary.InitializeType(weapons.IGATypeInformation.CatergoryID, "Weapons", "Weapons");
+            primary.InitializeType("IGA.Weapons", "Weapons", "Weapons");
             secondary.InitializeType("Weapon.Pistol", "Pistol", "Pistol");
             (nft.IGASelectedPrimaryType, nft.IGASelectedSecondaryType, nft.Name, nft.Description, nft.PuppetID) = (primary, secondary, "Viper", "A test pistol", "Puppet.Shooter");
-            _ = EditorSceneController.LoadEditorAsync(NftEditor.NftEditorMode.Editor);
-            Until(() => EditorSceneController.NftEditor != null);
-            foreach (string part in new[] { "Body", "Mag" })
-            {
-                GameObject cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
-                cube.name = part;
-                cube.transform.SetParent(EditorSceneController.NftEditor.editorRoot, false);
-            }
-            Frames();
+            nft.SelectedMeshPaths.Add(Application.streamingAssetsPath + "/ModelLibrary/Cube.gltf");
             GarageManager.instance._currentStep = -1;
-            GarageManager.instance.JumpToStep(7);
+            GarageManager.instance.JumpToStep(5);
+            Until(() => EditorSceneController.NftEditor?.assetManager.GetAssetList()?.Count > 0);
+            GarageManager.instance.NextStep();
             Frames();
+            foreach (GuideEntry guide in Object.FindObjectsOfType<GuideEntry>()) Click("NextGuideButton");
+            Click(Alert().positiveButton.gameObject);
+            Click("continueButton");
+            Assert.IsType<NftObjectsView>(GarageManager.instance.nftCreationSteps[GarageManager.instance._currentStep]);
 
             // Without a sound the package is refused with the memory check's message.
             Refused("AudioClips not found! Please select one!!");
@@ -82,8 +79,8 @@ namespace FenveNix.Tests
                 FileBrowser.Answer(new[] { Wav(sound) });
                 Until(() => Object.FindObjectsOfType<SelectorFilePicker>().Any(p => p.Title.text == sound && p.clip != null));
             }
-            Object.FindObjectsOfType<SelectorDropdown>().Single(d => d.Title.text == "Magazine")
-                .SaveInformation("Mag", EditorSceneController.NftEditor.editorRoot.GetChild(1));
+            Click("Magazine");
+            Click(Object.FindObjectsOfType<SelectorDropdowOption>().Single(o => o.GetComponentInChildren<TMP_Text>().text == "Cube").GetComponentInChildren<Button>().gameObject);
             GarageManager.instance.NextStep();
             Assert.IsType<PropertyPointsView>(GarageManager.instance.nftCreationSteps[GarageManager.instance._currentStep]);
 
@@ -120,7 +117,8 @@ namespace FenveNix.Tests
             GameObject weapon = created.Result.CreatedGameObject;
             var stats = weapon.GetComponent<PistolDefaultData>();
             Assert.Equal((90f, 100f, true, 3), (stats.Accuracy, stats.Range, stats.IsScoped, stats.BulletsPerTrigger));
-            Assert.Equal("Mag(Clone)", weapon.GetComponent<PistolPuppet>().MagazineTransform.name);
+            var puppet = weapon.GetComponent<PistolPuppet>();
+            Assert.Equal(("Cube(Clone)", "Aim Point(Clone)"), (puppet.MagazineTransform.name, puppet.AimPointTransform.name));
         }
 
         /// <summary>The editor scene's controller is static: an editor another test left loaded is unloaded, so this one loads anew.</summary>
@@ -138,16 +136,18 @@ namespace FenveNix.Tests
         {
             GarageManager.instance.NextStep();
             Assert.Equal(message, Alert().subtitle.text);
-            while (Alert() != null) Click("Ok");
+            while (Alert() != null) Click(Alert().positiveButton.gameObject);
         }
 
         private static T Card<T>(string title) where T : PropritieCard => Object.FindObjectsOfType<T>().Single(c => c.CardTitle.text == title);
 
         /// <summary>Clicks the active object of that name, or the button or toggle labelled with the text, then runs a few frames.</summary>
-        private static void Click(string label)
+        private static void Click(string label) =>
+            Click(GameObject.Find(label) ?? Object.FindObjectsOfType<TMP_Text>().First(t => t.text == label).GetComponentInParent<Selectable>().gameObject);
+
+        private static void Click(GameObject target)
         {
-            GameObject named = GameObject.Find(label) ?? Object.FindObjectsOfType<TMP_Text>().First(t => t.text == label).GetComponentInParent<Selectable>().gameObject;
-            foreach (IPointerClickHandler h in named.GetComponents<IPointerClickHandler>()) h.OnPointerClick(new PointerEventData(EventSystem.current));
+            foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(new PointerEventData(EventSystem.current));
             Frames();
         }
 
