@@ -16,7 +16,9 @@ namespace FenveNix.Host
 {
     internal static class Scenes
     {
-        internal const string First = "Garage";
+        internal const string First = "Main";
+        /// <summary>The weapon sample game, the scene DevSampleManager names; started by name from the host.</summary>
+        internal const string WeaponSample = "WeaponSampleGame";
 
         internal static void Register()
         {
@@ -28,6 +30,7 @@ namespace FenveNix.Host
             SceneManager.RegisterScene("SdkExample", SdkExampleScene);
             foreach (string world in new[] { "Preview3DWorld", "PreviewTopDownWorld", "PreviewSideWorld" })
                 SceneManager.RegisterScene(world, () => World(world));
+            SceneManager.RegisterScene(WeaponSample, WeaponSampleGame);
             // The editor lives in a scene of its own: the garage's links to it are made when it loads.
             SerializedFill.LeaveNone(typeof(HierarchyManager), "_editor");
             SerializedFill.LeaveNone(typeof(HierarchyController), "editor");
@@ -129,6 +132,7 @@ namespace FenveNix.Host
             points.sensitiveManager = New("sensitiveManager", points.transform, typeof(RectTransform)).AddComponent<SensitiveContentManager>();
             points.sensitiveManager.sensitiveContentTag = Prefab("FenveNix/SensitiveContentTag", SensitiveTagPrefab);
             EditorSteps(garage);
+            ObjectsPointsReview(garage);
             LinkAssets(Resources.Load<IGADataInformations>("FenveNix/IGA Data"), Puppets(), Resources.Load<TagsData>("IGA_Tags_Sensitive"),
                 Resources.Load<PropertiesSettings>("IGAPropertysSettings"));
             foreach (InspectorTransformLocker locker in canvas.GetComponentsInChildren<InspectorTransformLocker>(true))
@@ -205,7 +209,7 @@ namespace FenveNix.Host
             }).GetComponent<GuideEntry>();
             Set(guide, "guideEntryPrefab", guideRow);
             Set(guideRows, "guidePrefab", guideRow);
-            Set(New("DefaultModelsController", guide.transform).AddComponent<DefaultModelsController>(), "guideHierarchy", guideRows);
+            Set(New("DefaultModelsController", garage.transform).AddComponent<DefaultModelsController>(), "guideHierarchy", guideRows);
             // The guide step's own undo and redo (the right-click menu opens in the editor step only).
             HierarchyTool<UndoTool>("guideUndo", guide.transform);
             HierarchyTool<RedoTool>("guideRedo", guide.transform);
@@ -236,6 +240,13 @@ namespace FenveNix.Host
                 Tool<Translate_Toggle>("translate", modelTools.transform), Tool<Rotate_Toggle>("rotate", modelTools.transform),
                 Tool<Scale_Toggle>("scale", modelTools.transform), Tool<Grid_Toggle>("grid", tools.transform),
             };
+
+            // The editor step's tips: the gizmo's tip (its name as its text), hidden when the step opens and shown with the model tools.
+            var tips = New("TipsController", garage.nftCreationSteps[5].transform, typeof(RectTransform)).AddComponent<TipsController>();
+            Set(tips, "TipTransform", New("TipTransform", tips.transform, typeof(RectTransform)).transform);
+            var gizmosTip = New("GizmosTip", tips.transform.GetChild(0), typeof(RectTransform)).AddComponent<GizmosTip>();
+            gizmosTip.gameObject.AddComponent<TextMeshProUGUI>().text = gizmosTip.name;
+            Set(tools.gameObject.AddComponent<TipManager>(), "ModelTools", new List<GameObject> { gizmosTip.gameObject });
         }
 
         private static T HierarchyTool<T>(string name, Transform parent) where T : HierarchyToolBase
@@ -279,6 +290,126 @@ namespace FenveNix.Host
             New("EventSystem", null, typeof(EventSystem));
             SdkButtons(New("Canvas", null, typeof(RectTransform), typeof(Canvas)).transform);
             New("SdkExample", null, typeof(SdkExample));
+        }
+
+        /// <summary>
+        /// The reference objects, properties and review steps: the object selectors and their templates, the tag groups,
+        /// and the prefabs of the property cards, tags and review cards (a card's title labels its control).
+        /// </summary>
+        private static void ObjectsPointsReview(GarageManager garage)
+        {
+            var objects = (NftObjectsView)garage.nftCreationSteps[7];
+            var selectors = New("selectorController", objects.transform, typeof(RectTransform)).AddComponent<ObjectSelectotController>();
+            objects.selectorController = selectors;
+            Set(selectors, "ContentParent", New("ContentParent", selectors.transform, typeof(RectTransform)));
+            var dropdown = Selector<SelectorDropdown>("selectorDropdown_Sample", selectors.transform);
+            dropdown.DropdownIcon = New("DropdownIcon", dropdown.transform, typeof(RectTransform));
+            dropdown.refImage = New("refImage", dropdown.transform, typeof(RectTransform)).AddComponent<Image>();
+            dropdown.refImage.gameObject.SetActive(false);
+            var list = New("DropdownContent", dropdown.transform, typeof(RectTransform)).AddComponent<SelectorDropdownContent>();
+            list.contentParent = New("contentParent", list.transform, typeof(RectTransform));
+            Set(list, "controller", selectors);
+            var option = New("ModelOption", list.transform, typeof(RectTransform), typeof(SelectorHoverInfo)).AddComponent<SelectorDropdowOption>();
+            var optionButton = NewButton("button", option.transform);
+            Set(option, "selectorField", dropdown);
+            Set(option, "button", optionButton);
+            Set(option, "modelNameTxt", New("modelName", optionButton.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            Set(option, "hoverInfo", option.GetComponent<SelectorHoverInfo>());
+            option.gameObject.SetActive(false);
+            Set(list, "ModelOptionLable", option.gameObject);
+            dropdown.DropdownContent = list.gameObject;
+            list.gameObject.SetActive(false);
+            Set(selectors, "selectorDropdown_Sample", dropdown);
+            var picker = Selector<SelectorFilePicker>("selectorFilePicker_Sample", selectors.transform);
+            picker.otherFunction = NewButton("playButton", picker.transform);
+            Set(picker, "ButtonApperance", picker.otherFunction.GetComponent<Image>());
+            Set(selectors, "selectorFilePicker_Sample", picker);
+
+            objects.PickerComponent = New("PickerComponent", objects.transform, typeof(RectTransform)).AddComponent<ObjectPickerComponent>();
+            objects.PickerComponent.fieldTemplate = New("fieldTemplate", objects.PickerComponent.transform, typeof(RectTransform)).AddComponent<ObjectPickerField>();
+            objects.PickerComponent.fieldTemplate.gameObject.SetActive(false);
+
+            var points = (PropertyPointsView)garage.nftCreationSteps[8];
+            points.totalPointsSlider = New("totalPointsSlider", points.transform, typeof(RectTransform), typeof(Image)).AddComponent<Slider>();
+            points.totalPointsSlider.maxValue = 100;
+            points.detailedPointsCard = New("detailedPointsCard", points.transform, typeof(RectTransform)).AddComponent<DetailedPointsCard>();
+            points.detailedPointsCard.gameObject.SetActive(false);
+            var tags = New("tagsManager", points.transform, typeof(RectTransform)).AddComponent<TagsManager>();
+            points.tagsManager = tags;
+            tags.TagPrefab = Prefab("FenveNix/Tag", () =>
+            {
+                var tag = New("Tag", null, typeof(RectTransform)).AddComponent<Tag>();
+                tag.tagToogle = New("tagToggle", tag.transform, typeof(RectTransform), typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
+                tag.text = New("text", tag.tagToogle.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+                return tag.gameObject;
+            }).GetComponent<Tag>();
+            Set(tags, "tagsContent", new[] { TagType.Style, TagType.Theme }.Select(type =>
+            {
+                var content = New(type + "Tags", tags.transform, typeof(RectTransform)).AddComponent<TagContent>();
+                content.tagContentType = type;
+                Set(content, "tagManager", tags);
+                Set(content, "ContentContainer", content.gameObject);
+                return content;
+            }).ToList());
+            var properties = New("proprietiesManager", points.transform, typeof(RectTransform)).AddComponent<ProprietiesManager>();
+            points.proprietiesManager = properties;
+            Set(properties, "bigCard", Prefab("FenveNix/BigPropertyCard", () =>
+            {
+                var big = New("BigPropertyCard", null, typeof(RectTransform)).AddComponent<BigPropertyCard>();
+                Set(big, "sliderCardPrefab", Prefab("FenveNix/SliderCard", () => Card<SliderCard>(typeof(Slider), (c, control) => c.PointsSlider = (Slider)control)).GetComponent<SliderCard>());
+                Set(big, "toggleCardPrefab", Prefab("FenveNix/ToggleCard", () => Card<ToggleCard>(typeof(Toggle), (c, control) => c.Toggle = (Toggle)control)).GetComponent<ToggleCard>());
+                Set(big, "dropdownCardPrefab", Prefab("FenveNix/DropdownCard", () => Card<DropdownCard>(typeof(TMP_Dropdown), (c, control) =>
+                {
+                    c.dropdown = (TMP_Dropdown)control;
+                    c.dropdown.template = New("Template", control.transform, typeof(RectTransform), typeof(Image)).GetComponent<RectTransform>();
+                    c.dropdown.template.gameObject.SetActive(false);
+                })).GetComponent<DropdownCard>());
+                Set(big, "increaseCardPrefab", Prefab("FenveNix/IncreaseCard", () => Card<IncreaseCard>(typeof(TMP_InputField), (c, control) => c.PointsInputField = (TMP_InputField)control)).GetComponent<IncreaseCard>());
+                return big.gameObject;
+            }).GetComponent<BigPropertyCard>());
+
+            var review = (ReviewView)garage.nftCreationSteps[9];
+            var handler = New("propertiesHandler", review.transform, typeof(RectTransform)).AddComponent<ReviewPropertiesHandler>();
+            review.propertiesHandler = handler;
+            handler.BigCardReviewPrefab = Prefab("FenveNix/BigCardReview", () =>
+            {
+                var big = New("BigCardReview", null, typeof(RectTransform)).AddComponent<BigCarReview>();
+                big.wordCardPrefab = Prefab("FenveNix/WordCard", () => New("WordCard", null, typeof(RectTransform)).AddComponent<WordCard>().gameObject).GetComponent<WordCard>();
+                big.numberCardPrefab = Prefab("FenveNix/NumberCard", () => New("NumberCard", null, typeof(RectTransform)).AddComponent<NumberCard>().gameObject).GetComponent<NumberCard>();
+                return big.gameObject;
+            }).GetComponent<BigCarReview>();
+            var tagsReview = New("tagsReview", review.transform, typeof(RectTransform)).AddComponent<TagsReview>();
+            review.tagsReview = tagsReview;
+            Set(tagsReview, "ReviewTagPrefab", Prefab("FenveNix/ReviewTag", () => New("ReviewTag", null, typeof(RectTransform)).AddComponent<ReviewTags>().gameObject).GetComponent<ReviewTags>());
+            var sensitive = New("sensitiveContent", review.transform, typeof(RectTransform)).AddComponent<ReviewSensitiveContentHandler>();
+            sensitive.sensitiveContentLabel = Prefab("FenveNix/SensitiveContentTag", SensitiveTagPrefab);
+            var payment = New("paymentController", review.transform, typeof(RectTransform)).AddComponent<Payment_Review>();
+            var residual = New("ResidualValueInputField", payment.transform, typeof(RectTransform), typeof(Image)).AddComponent<TMP_InputField>();
+            residual.text = "1";
+            Set(payment, "ResidualValueInputField", residual);
+            Set(review, "paymentController", payment);
+        }
+
+        /// <summary>A selector template (inactive): its button, labelled by the title, and the name of what was chosen.</summary>
+        private static T Selector<T>(string name, Transform parent) where T : ObjectSelectorBase
+        {
+            var selector = New(name, parent, typeof(RectTransform)).AddComponent<T>();
+            Button button = NewButton("SelectorButton", selector.transform);
+            Set(selector, "SelectorButton", button);
+            selector.Title = New("Title", button.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            selector.selectedNameTXT = New("selectedName", selector.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            selector.gameObject.SetActive(false);
+            return selector;
+        }
+
+        /// <summary>A property card: its control, labelled by the card's title.</summary>
+        private static GameObject Card<T>(Type control, Action<T, Component> link) where T : PropritieCard
+        {
+            var card = New(typeof(T).Name, null, typeof(RectTransform)).AddComponent<T>();
+            var controlObject = New("control", card.transform, typeof(RectTransform), typeof(Image), control);
+            link(card, controlObject.GetComponent(control));
+            card.CardTitle = New("CardTitle", controlObject.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            return card.gameObject;
         }
 
         /// <summary>
@@ -515,6 +646,74 @@ namespace FenveNix.Host
             New("BulletHole", null);
         }
 
+        /// <summary>
+        /// The weapon sample game: the login, its GameManager with the weapon manager as its manager, the player with its
+        /// character controller and camera (the weapon puppet is placed at the ADS position under it), the Escape menu with
+        /// the sensitivity and one subsection per weapon type (a tab button, then its entries), the ammo count, the puppet
+        /// manager with the weapon puppet, the ground and a target.
+        /// </summary>
+        private static void WeaponSampleGame()
+        {
+            New("EventSystem", null, typeof(EventSystem));
+            New("LoginController", null, typeof(LoginController));
+            var game = New("GameManager", null).AddComponent<GameManager>();
+            var weapons = New("WeaponManager", null).AddComponent<WeaponManager>();
+            game.manager = weapons;
+            var player = New("Player", null, typeof(Rigidbody), typeof(Animator));
+            player.transform.position = new Vector3(0f, 1f, 0f);
+            game.characterController = player.AddComponent<CharacterController>();
+            var camera = New("Camera", player.transform, typeof(Camera));
+            Set(game.characterController, "Camera", camera.transform);
+            weapons.MainCamera = camera.GetComponent<Camera>();
+            weapons.ADSPosition = New("ADSPosition", New("WeaponHolder", camera.transform).transform).transform;
+            weapons.DamagePopupPrefab = Prefab("FenveNix/DamagePopup", () => New("DamagePopup", null, typeof(DamagePopup)));
+            game.puppetManager = New("PuppetManager", null).AddComponent<PuppetManager>();
+            Set(New("PuppetPlacer", game.puppetManager.transform).AddComponent<PuppetPlacer>(), "PuppetRoot", weapons.ADSPosition);
+
+            Transform canvas = New("UI", null, typeof(RectTransform), typeof(Canvas), typeof(UIManager)).transform;
+            Set(New("WeaponUI", canvas, typeof(RectTransform)).AddComponent<WeaponUIManager>(), "bulletAmmoCount", New("bulletAmmoCount", canvas, typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            var menu = New("Menu", canvas, typeof(RectTransform)).AddComponent<MenuManager>();
+            menu.Root = New("Root", menu.transform, typeof(RectTransform));
+            menu.Sensibility = New("Sensibility", menu.Root.transform, typeof(RectTransform), typeof(Image)).AddComponent<Slider>();
+            menu.sensibilityValue = New("sensibilityValue", menu.Root.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            Set(menu, "IGAEntryPrefab", Prefab("FenveNix/IGAEntry", EntryPrefab).GetComponent<IGAEntry>());
+            foreach (var (field, type) in new[] { ("Riffle", "Rifle"), ("Shotgun", "Shotgun"), ("Sniper", "Sniper"), ("SMG", "SMG"), ("ProjectileLauncher", "Projectile Launcher"),
+                         ("Pistol", "Pistol"), ("Melee", "Melee"), ("Grenade", "Throwable"), ("Flamethrower", "Flametrower") })
+            {
+                var section = New(type + " Section", menu.Root.transform, typeof(RectTransform)).AddComponent<IGASubsection>();
+                Button tab = NewButton(type, section.transform);
+                New("label", tab.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>().text = type;
+                var panel = New("Subsection", section.transform, typeof(RectTransform));
+                panel.SetActive(false);
+                Set(section, "SwitchButton", tab);
+                Set(section, "Subsection", panel);
+                Set(section, "Content", New("Content", panel.transform, typeof(RectTransform)).transform);
+                Set(menu, "IGAUIRoot_" + field, section);
+            }
+
+            GameObject.CreatePrimitive(PrimitiveType.Plane).name = "Ground";
+            GameObject target = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            target.name = "Target";
+            target.transform.position = new Vector3(0f, 1f, 10f);
+            target.AddComponent<Target>();
+
+            var puppets = ScriptableObject.CreateInstance<PuppetInformation>();
+            var puppet = new Puppet { PuppetID = "Puppet.Shooter", PuppetPrefab = Prefab("FenveNix/WeaponPuppet", () => New("Shooter", null, typeof(Animator), typeof(WeaponPuppetParts))) };
+            puppets.PuppetList = new List<PuppetInformation.PuppetCategory> { new PuppetInformation.PuppetCategory { PuppetTypeID = "Puppet.Weapon", ListPuppets = new List<Puppet> { puppet } } };
+            LinkAssets(Resources.Load<IGAInformations>("FenveNix/IGA Informations"), puppets);
+        }
+
+        /// <summary>An IGA of the sample game's menu: a button with the IGA's image and name.</summary>
+        private static GameObject EntryPrefab()
+        {
+            var entry = New("IGAEntry", null, typeof(RectTransform), typeof(Image), typeof(Button)).AddComponent<IGAEntry>();
+            entry.IGAButton = entry.GetComponent<Button>();
+            entry.IGAButton.targetGraphic = entry.GetComponent<Image>();
+            Set(entry, "IGAIcon", New("IGAIcon", entry.transform, typeof(RectTransform)).AddComponent<Image>());
+            Set(entry, "IGAName", New("IGAName", entry.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            return entry.gameObject;
+        }
+
         /// <summary>A type choice: a toggle with its tooltip, label and "coming soon" label.</summary>
         private static GameObject TypeTogglePrefab()
         {
@@ -534,11 +733,11 @@ namespace FenveNix.Host
             return step.gameObject;
         }
 
-        /// <summary>A sensitive content choice: a toggle with its label.</summary>
+        /// <summary>A sensitive content choice: a toggle and its label beside it (the review hides the toggle).</summary>
         private static GameObject SensitiveTagPrefab()
         {
-            var tag = New("SensitiveContentTag", null, typeof(RectTransform), typeof(Image), typeof(Toggle)).AddComponent<SensitiveContentInfo>();
-            tag.sensitiveToggle = tag.GetComponent<Toggle>();
+            var tag = New("SensitiveContentTag", null, typeof(RectTransform)).AddComponent<SensitiveContentInfo>();
+            tag.sensitiveToggle = New("toggle", tag.transform, typeof(RectTransform), typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
             tag.text = New("text", tag.transform, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
             return tag.gameObject;
         }
@@ -575,7 +774,7 @@ namespace FenveNix.Host
             foreach (MonoBehaviour component in roots.SelectMany(root => root.GetComponentsInChildren<MonoBehaviour>(true)))
                 for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
                     foreach (var field in type.GetFields(Fields))
-                        if (assets.FirstOrDefault(field.FieldType.IsInstanceOfType) is ScriptableObject asset)
+                        if (typeof(ScriptableObject).IsAssignableFrom(field.FieldType) && assets.FirstOrDefault(field.FieldType.IsInstanceOfType) is ScriptableObject asset)
                             field.SetValue(component, asset);
         }
 
@@ -601,7 +800,12 @@ namespace FenveNix.Host
         }
 
         /// <summary>Sets a private serialized field, as the scene file would.</summary>
-        private static void Set(object target, string field, object value) => target.GetType().GetField(field, Fields).SetValue(target, value);
+        private static void Set(object target, string field, object value)
+        {
+            Type type = target.GetType();
+            while (type.GetField(field, Fields) == null) type = type.BaseType;
+            type.GetField(field, Fields).SetValue(target, value);
+        }
 
         private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
     }
