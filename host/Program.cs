@@ -22,7 +22,8 @@ namespace FenveNix.Host
   click NAME          click a button, toggle, dropdown or any clickable object (by name or label; NAME#N: the Nth of that name)
   type NAME TEXT      type TEXT into an input field (by name or placeholder), then leave it
   choose NAME OPTION  choose a dropdown option (by text or index)
-  toggle NAME on|off  set a toggle
+  toggle NAME on|off  set a toggle (or the one beside a label)
+  slide NAME VALUE    drag a slider to VALUE
   key KEY             press and release a key (UnityEngine.KeyCode name)
   hold KEY / release KEY
   point X Y | point NAME      move the pointer over the 3D view to a screen point (pixels from the bottom left) or onto an object
@@ -104,8 +105,14 @@ namespace FenveNix.Host
                     dropdown.value = index >= 0 ? index : int.Parse(w[2]);
                     break;
                 case "toggle":
-                    var toggle = Find(w[1], false).GetComponent<Toggle>() ?? throw new ArgumentException(w[1] + " is not a toggle");
+                    GameObject named = Find(w[1], false);
+                    // A toggle, or the one beside a label.
+                    var toggle = named.GetComponent<Toggle>() ?? named.transform.parent?.GetComponentInChildren<Toggle>() ?? throw new ArgumentException(w[1] + " is not a toggle");
                     toggle.isOn = w.Length < 3 || w[2] == "on";
+                    break;
+                case "slide":
+                    var slider = Find(w[1], false).GetComponent<Slider>() ?? throw new ArgumentException(w[1] + " is not a slider");
+                    slider.value = float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case "key":
                     var key = Enum.Parse<KeyCode>(w[1], true);
@@ -215,7 +222,9 @@ namespace FenveNix.Host
             if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int nth))
                 return live.Where(g => g.name.Equals(name.Substring(0, hash), StringComparison.OrdinalIgnoreCase)).ElementAtOrDefault(nth - 1)
                        ?? throw new ArgumentException("nothing visible is named '" + name + "'");
-            GameObject byName = live.FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase) && (!clickable || g.GetComponent<IPointerClickHandler>() != null));
+            // The exact name first, then in any case; of several clickables (list entries), the first that takes a click.
+            GameObject byName = live.FirstOrDefault(g => g.name == name && clickable && g.GetComponent<Selectable>()?.IsInteractable() == true)
+                                ?? live.FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase) && (!clickable || g.GetComponent<IPointerClickHandler>() != null));
             if (byName != null) return byName;
             foreach (TMP_Text label in live.Select(g => g.GetComponent<TMP_Text>()).Where(t => t != null))
                 if (string.Equals(label.text?.Trim(), name, StringComparison.OrdinalIgnoreCase))

@@ -3,13 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using FenveNix.Host;
 using LANMERIA;
 using LANMERIA.Communication;
 using LANMERIA.Data;
 using LANMERIA.Encryptation.Types;
 using LANMERIA.Exceptions;
 using LANMERIA.Users;
+using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace FenveNix.Tests
@@ -245,6 +248,40 @@ namespace FenveNix.Tests
             Assert.NotSame(first, restored);
             Assert.Equal(A, restored.Username);
             Assert.Equal(first.UserCookie.ConnectSID, restored.UserCookie.ConnectSID);
+            Logout(restored);
+        }
+
+        [Fact]
+        public void ASavedSessionTheServerNoLongerKnowsIsDroppedAtItsFailedRestore()
+        {
+            Start();
+            TALDERENUserCookieEncrypt.ClearUserCookiesPrefs();
+            TALDERENUserCookieEncrypt.SaveUserCookie(A, new SessionCookie { CookieFieldName = DefaultRequester.SESSION_COOKIE_NAME, ConnectSID = "s%3Aended" });
+
+            Exception error = null;
+            TALDERENLogin.RestoreSession((u, e) => error = e, null);
+            Until(() => error != null);
+            Until(() => !TALDERENLogin.HasSavedSession);
+        }
+
+        [Fact]
+        public void GarageOnASecondStartRestoresTheSessionThroughTheLoginButton()
+        {
+            Start();
+            TALDERENUserCookieEncrypt.ClearUserCookiesPrefs(); // a new player: the first start has no saved session
+            Login(A);
+            Engine.Quit();
+            TALDEREN.ActiveSessions.Clear();
+
+            Scenes.Register();
+            SceneManager.LoadScene(Scenes.First, LoadSceneMode.Additive);
+            // The newest garage's (the scenes of one name share their roots here).
+            var login = SceneManager.GetSceneByName(Scenes.First).GetRootGameObjects().Last(root => root.name == "LoginController").GetComponent<LoginController>();
+            Until(() => login.getCurrentTalderenUser() != null);
+            TALDERENUser restored = TALDEREN.GetActiveUserSession();
+            Assert.Same(restored, login.getCurrentTalderenUser());
+            Assert.Equal(A, restored.Username);
+            Assert.Equal(restored.DisplayName, GameObject.Find("TALDERENLoginButton/usernameText").GetComponent<TMP_Text>().text);
             Logout(restored);
         }
     }

@@ -3,9 +3,12 @@ using System;
 using System.Linq;
 using System.Reflection;
 using LANMERIA.Scripts;
+using LANMERIA.UnityObjects.TALDERENObjects;
 using LANMERIA.UnityObjects.TALDERENWindows;
+using LANMERIA.UnityObjects.TALDERENWindows.Components;
 using LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs;
 using LANMERIA.UnityObjects.TALDERENWindows.UIElements;
+using LANMERIA.UnityObjects.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -101,8 +104,18 @@ namespace LANMERIA.UnityObjects
             {
                 var tabComponent = (TALDERENTab)NewObject(tab.name, profile.transform).AddComponent(tab.type);
                 tabComponent.TabName = tab.name;
+                // A tab shows only while it is open (TALDERENTab.Open activates it).
+                tabComponent.gameObject.SetActive(false);
                 return tabComponent;
             }).ToArray());
+            BuildAssetWallet(profile.GetComponentsInChildren<TALDERENTab>(true).First(tab => tab.TabName == "AssetWalllet"));
+            // The desktop leaderboard is a tab: the game's highscore leaderboards and its best players.
+            var leaderboard = profile.GetComponentsInChildren<TALDERENTab>(true).First(tab => tab.TabName == "Leaderboard");
+            Set(leaderboard, "components", new TALDERENComponent[]
+            {
+                NewObject("GlobalHighscores", leaderboard.transform).AddComponent<TALDERENGlobalHighscoresComponent>(),
+                NewObject("BestPlayers", leaderboard.transform).AddComponent<TALDERENBestPlayerListComponent>(),
+            });
             var navigation = NewObject("Navigation", profile.transform).AddComponent<ToggleGroup>();
             Set(profile, "navigationButtons", Tabs.Select(tab =>
             {
@@ -114,13 +127,62 @@ namespace LANMERIA.UnityObjects
                 navigationButton.Toggle = toggle;
                 return navigationButton;
             }).ToArray());
+            // The low-funds banner holds its label, so the label shows only with the banner.
+            var banner = NewObject("warningBannerObject", profile.transform);
+            Set(profile, "warningBannerObject", banner);
+            Set(profile, "warningBannerLabel", NewObject("warningBannerLabel", banner.transform).AddComponent<TextMeshProUGUI>());
             var menu = NewObject("navigatorMenu", profile.transform);
             menu.AddComponent<Button>();
             menu.AddComponent<Animator>();
             Set(profile, "navigatorMenu", menu.AddComponent<TALDERENHamburguerMenu>());
 
             SerializedFill.Fill(root);
+            HideListTemplates(root);
             return root;
+        }
+
+        /// <summary>
+        /// The list entries that TALDERENUtils.FillWithObjects clones (and shows) stay hidden themselves.
+        /// </summary>
+        private static void HideListTemplates(GameObject root)
+        {
+            foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true))
+                for (var type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+                    foreach (var field in type.GetFields(Fields).Where(f => typeof(TALDERENDisplayElement).IsAssignableFrom(f.FieldType)))
+                        (field.GetValue(component) as Component)?.gameObject.SetActive(false);
+        }
+
+        /// <summary>
+        /// The IGA asset wallet in its tab: the handler (the tab and the compatibility rules) over the filters and the
+        /// sorter, each with its own input or dropdown, and the grid that lists the user's IGAs from its element
+        /// prefabs.
+        /// </summary>
+        private static void BuildAssetWallet(TALDERENTab tab)
+        {
+            Set(tab.gameObject.AddComponent<IGAWalletHandler>(), "tab", tab);
+            var filters = NewObject("Filters", tab.transform).AddComponent<IGAFilterSystem>();
+            NewObject("NameFilter", filters.transform).AddComponent<NameFilter>();
+            var dropdowns = new[] { (typeof(PrimaryTypeFilter), "typeDropdown"), (typeof(SecondaryTypeFilter), "secondaryTypeDropdown"), (typeof(FilterByFilter), "filterByDropDown"), (typeof(DefaultSorter), "sortOptions") };
+            foreach (var (type, field) in dropdowns)
+            {
+                var dropdown = NewObject(field, filters.transform).AddComponent<TMP_Dropdown>();
+                Set(dropdown.gameObject.AddComponent(type), field, dropdown);
+            }
+            var grid = NewObject("GridIGAWallet", tab.transform).AddComponent<GridIGAWallet>();
+            Set(grid, "_filterSystem", filters);
+            Set(grid, "parentContent", NewObject("parentContent", grid.transform).transform);
+            Set(grid, "prefabIGAElement", IGAElementPrefab("IGAElement"));
+            Set(grid, "blockedPrefab", IGAElementPrefab("IGAElementBlocked"));
+        }
+
+        /// <summary>
+        /// An IGA wallet element: a prefab of its own (a root apart from the UI), with its name text and image.
+        /// </summary>
+        private static IGAElement IGAElementPrefab(string name)
+        {
+            var element = NewObject(name, null).AddComponent<IGAElement>();
+            SerializedFill.Fill(element.gameObject);
+            return element;
         }
 
         /// <summary>
