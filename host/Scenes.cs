@@ -136,6 +136,7 @@ namespace FenveNix.Host
             points.sensitiveManager.sensitiveContentTag = Prefab("FenveNix/SensitiveContentTag", SensitiveTagPrefab);
             EditorSteps(garage);
             ObjectsPointsReview(garage);
+            ReviewPreviewButton((ReviewView)garage.nftCreationSteps[9]);
             LinkAssets(Resources.Load<IGADataInformations>("FenveNix/IGA Data"), Puppets(), Resources.Load<TagsData>("IGA_Tags_Sensitive"),
                 Resources.Load<PropertiesSettings>("IGAPropertysSettings"));
             foreach (InspectorTransformLocker locker in canvas.GetComponentsInChildren<InspectorTransformLocker>(true))
@@ -286,6 +287,9 @@ namespace FenveNix.Host
             header.EditorContent.SetActive(false);
             NewButton("saveButton", header.EditorContent.transform).onClick.AddListener(() => Save_Load.instance.EnableOverriteMsg());
         }
+
+        /// <summary>The review step's preview button: the preview asks to save first (ReviewView.LoadPreviewMode).</summary>
+        private static void ReviewPreviewButton(ReviewView review) => NewButton("previewButton", review.transform).onClick.AddListener(review.LoadPreviewMode);
 
         /// <summary>
         /// The SDK's login button in the header (it restores the saved session on start; a click opens login, or the
