@@ -23,9 +23,8 @@ namespace FenveNix.Host
         internal static void Register()
         {
             SceneManager.RegisterScene(First, Garage);
-            // A guide part the type data places in the editor (its art is not in the repo): a small marker, with the box collider
-            // the code strips from guide parts (in the editor, the saved copy and the preview).
-            Resources.Register("FenveNix/GuidePart", () => GameObject.CreatePrimitive(PrimitiveType.Cube));
+            // A guide part the type data places in the editor (its art is not in the repo): a small marker.
+            Resources.Register("FenveNix/GuidePart", () => GameObject.CreatePrimitive(PrimitiveType.Sphere));
             SceneManager.RegisterScene("NFTEditorScene", Editor);
             SceneManager.RegisterScene("IGAPreview", Preview);
             SceneManager.RegisterScene("SdkExample", SdkExampleScene);
