@@ -33,9 +33,7 @@ namespace FenveNix.Tests
         [Fact]
         public void SavedProjectComesBack()
         {
-            Engine.InstallMainThread();
-            Scenes.Register();
-            SceneManager.LoadScene(Scenes.First, LoadSceneMode.Additive);
+            Garage();
             if (EditorSceneController.IsEditorLoaded) SdkJobTests.Wait(EditorSceneController.UnloadEditorAsync().AsTask());
             SdkJobTests.Wait(EditorSceneController.LoadEditorAsync(NftEditor.NftEditorMode.Editor).AsTask());
 
@@ -74,10 +72,7 @@ namespace FenveNix.Tests
         public void PreviewBuildsThePistolWithItsStatsAndItFires()
         {
             string garage = Project("Weapon.Pistol");
-            Engine.InstallMainThread();
-            Scenes.Register();
-            SceneManager.LoadScene(Scenes.First, LoadSceneMode.Additive);
-            Engine.RunFrame(0.1f);
+            Garage();
 
             PreviewNftView.instance.LoadPreviewContent();
             SdkJobTests.Until(() => FileBrowser.IsOpen);
@@ -109,6 +104,17 @@ namespace FenveNix.Tests
             exit.positiveButton.OnPointerClick(new PointerEventData(EventSystem.current));
             SdkJobTests.Until(() => !SceneManager.GetSceneByName("IGAPreview").isLoaded && !SceneManager.GetSceneByName("Preview3DWorld").isLoaded);
             Assert.True(GameObject.Find("MainContent") != null);
+        }
+
+        /// <summary>A garage of the test's own; an alert another test's garage left open is closed (one alert shows at a time).</summary>
+        private static void Garage()
+        {
+            Engine.InstallMainThread();
+            Scenes.Register();
+            SceneManager.LoadScene(Scenes.First, LoadSceneMode.Additive);
+            Engine.RunFrame(0.1f);
+            if (GarageWindow.IsDisplayingAlert) GarageWindow.DismissCurrentDisplayMessage();
+            Engine.RunFrame(0.1f);
         }
 
         private static void Key(KeyCode key)
