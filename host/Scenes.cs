@@ -647,15 +647,14 @@ namespace FenveNix.Host
         }
 
         /// <summary>
-        /// The weapon sample game: the login, its GameManager with the weapon manager as its manager, the player with its
+        /// The weapon sample game: its GameManager with the weapon manager as its manager, the player with its
         /// character controller and camera (the weapon puppet is placed at the ADS position under it), the Escape menu with
-        /// the sensitivity and one subsection per weapon type (a tab button, then its entries), the ammo count, the puppet
-        /// manager with the weapon puppet, the ground and a target.
+        /// the sensitivity and one subsection per weapon type (a tab button, then its entries), the ammo count, the SDK's login button
+        /// (it restores the saved session on start), the puppet manager with the weapon puppet, the ground and a target.
         /// </summary>
         private static void WeaponSampleGame()
         {
             New("EventSystem", null, typeof(EventSystem));
-            New("LoginController", null, typeof(LoginController));
             var game = New("GameManager", null).AddComponent<GameManager>();
             var weapons = New("WeaponManager", null).AddComponent<WeaponManager>();
             game.manager = weapons;
@@ -671,6 +670,7 @@ namespace FenveNix.Host
             Set(New("PuppetPlacer", game.puppetManager.transform).AddComponent<PuppetPlacer>(), "PuppetRoot", weapons.ADSPosition);
 
             Transform canvas = New("UI", null, typeof(RectTransform), typeof(Canvas), typeof(UIManager)).transform;
+            SdkButtons(canvas);
             Set(New("WeaponUI", canvas, typeof(RectTransform)).AddComponent<WeaponUIManager>(), "bulletAmmoCount", New("bulletAmmoCount", canvas, typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             var menu = New("Menu", canvas, typeof(RectTransform)).AddComponent<MenuManager>();
             menu.Root = New("Root", menu.transform, typeof(RectTransform));

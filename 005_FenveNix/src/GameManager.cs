@@ -1,4 +1,5 @@
 using FenveNix.NFTLoader;
+using LANMERIA;
 using LANMERIA.Data;
 using LANMERIA.Users;
 using System.Collections.Generic;
@@ -44,7 +45,7 @@ public class GameManager : MonoBehaviour
     void Start()
     {
         TALDERENUser.OnAnyUserLoggedIn += LoadIGAs;
-        if (LoginController.instance.getCurrentTalderenUser() is TALDERENUser user) LoadIGAs(user);
+        if (TALDEREN.GetActiveUserSession() is TALDERENUser user) LoadIGAs(user);
     }
 
     void OnDestroy() => TALDERENUser.OnAnyUserLoggedIn -= LoadIGAs;
@@ -62,7 +63,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public async Task SetIGAInformation()
     {
-        IGAList = await igaFactory.GetALLIGAsInformation(LoginController.instance.getCurrentTalderenUser());
+        IGAList = await igaFactory.GetALLIGAsInformation(TALDEREN.GetActiveUserSession());
     }
 
     public void isInGame(bool state)
