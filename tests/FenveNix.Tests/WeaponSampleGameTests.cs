@@ -90,16 +90,15 @@ namespace FenveNix.Tests
             Assert.NotNull(Wait(new QUDONFTClient(QUDONFTClient.EClientType.stage)
                 .CreateUserNftAsync(user, "Test Pistol", Pistol("Test Pistol"), new Texture2D(2, 2), 1, token, Application.version).AsTask()));
 
-            // A start with no remembered session: the login window opens and the person logs in.
-            PlayerPrefs.SetInt("ClosedLogged", 0);
+            // A logged-in person starts the sample game.
+            TALDERENUser player = Wait(TALDERENLogin.LoginAsync(user, "Passw0rd").AsTask());
             Scenes.Register();
             SceneManager.LoadScene(Scenes.WeaponSample, LoadSceneMode.Additive);
-            Engine.RunFrame(0.1f);
-            TALDERENUser player = Wait(TALDERENLogin.LoginAsync(user, "Passw0rd").AsTask());
 
             Transform section = GameObject.Find("UI/Menu").GetComponent<MenuManager>().Root.transform.Find("Pistol Section");
             Transform pistols = section.Find("Subsection/Content");
             Until(() => pistols.GetComponentsInChildren<IGAEntry>(true).Any(e => e.GetComponentInChildren<TextMeshProUGUI>(true).text == "Test Pistol"));
+            Assert.NotNull(pistols.Find("IGAEntry(Clone)/IGAIcon").GetComponent<Image>().sprite);
             Press(KeyCode.Escape);
             Click(section.Find("Pistol").gameObject);
             Click(pistols.GetComponentsInChildren<IGAEntry>().Last(e => e.GetComponentInChildren<TextMeshProUGUI>().text == "Test Pistol").gameObject);
