@@ -24,8 +24,12 @@ namespace FenveNix.Tests
     {
         private readonly string _dir = Directory.CreateTempSubdirectory("project-").FullName;
 
+        private Scene _garage;
+
         public void Dispose()
         {
+            // The test's garage goes, so no other test's garage finds its objects in place.
+            SceneManager.UnloadSceneAsync(_garage);
             Engine.UninstallMainThread();
             Directory.Delete(_dir, true);
         }
@@ -107,11 +111,12 @@ namespace FenveNix.Tests
         }
 
         /// <summary>A garage of the test's own; an alert another test's garage left open is closed (one alert shows at a time).</summary>
-        private static void Garage()
+        private void Garage()
         {
             Engine.InstallMainThread();
             Scenes.Register();
             SceneManager.LoadScene(Scenes.First, LoadSceneMode.Additive);
+            _garage = SceneManager.GetSceneAt(SceneManager.sceneCount - 1);
             Engine.RunFrame(0.1f);
             if (GarageWindow.IsDisplayingAlert) GarageWindow.DismissCurrentDisplayMessage();
             Engine.RunFrame(0.1f);
