@@ -75,6 +75,8 @@ namespace FenveNix.Tests
         [Fact]
         public void PreviewBuildsThePistolWithItsStatsAndItFires()
         {
+            // The host's builders first: the type data names the guide part prefab they register.
+            Scenes.Register();
             string garage = Project("Weapon.Pistol");
             Garage();
 
