@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
 using FenveNix.Host;
 using FenveNix.NFTCommon;
 using FenveNix.NFTCommon.Data;
@@ -26,23 +24,6 @@ namespace FenveNix.Tests
     public class WeaponSampleGameTests : IDisposable
     {
         public void Dispose() => Engine.UninstallMainThread();
-
-        private static void Until(Func<bool> done, int seconds = 30)
-        {
-            var end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!done() && DateTime.UtcNow < end)
-            {
-                Engine.RunFrame();
-                Thread.Sleep(5);
-            }
-            Assert.True(done(), "timed out");
-        }
-
-        private static T Wait<T>(Task<T> task)
-        {
-            Until(() => task.IsCompleted);
-            return task.GetAwaiter().GetResult();
-        }
 
         private static void Press(KeyCode key)
         {
@@ -85,25 +66,25 @@ namespace FenveNix.Tests
             string user = "g" + Guid.NewGuid().ToString("N").Substring(0, 10);
             bool? registered = null;
             TALDERENLogin.Register(user, "Passw0rd", user + "@example.com", null, "", true, true, false, false, (ok, e) => registered = ok);
-            Until(() => registered.HasValue);
+            SdkJobTests.Until(() => registered.HasValue);
             string token = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "auth.txt"));
-            Assert.NotNull(Wait(new QUDONFTClient(QUDONFTClient.EClientType.stage)
+            Assert.NotNull(SdkJobTests.Wait(new QUDONFTClient(QUDONFTClient.EClientType.stage)
                 .CreateUserNftAsync(user, "Test Pistol", Pistol("Test Pistol"), new Texture2D(2, 2), 1, token, Application.version).AsTask()));
 
             // A logged-in person starts the sample game.
-            TALDERENUser player = Wait(TALDERENLogin.LoginAsync(user, "Passw0rd").AsTask());
+            TALDERENUser player = SdkJobTests.Wait(TALDERENLogin.LoginAsync(user, "Passw0rd").AsTask());
             Scenes.Register();
             SceneManager.LoadScene(Scenes.WeaponSample, LoadSceneMode.Additive);
 
             Transform section = GameObject.Find("UI/Menu").GetComponent<MenuManager>().Root.transform.Find("Pistol Section");
             Transform pistols = section.Find("Subsection/Content");
-            Until(() => pistols.GetComponentsInChildren<IGAEntry>(true).Any(e => e.GetComponentInChildren<TextMeshProUGUI>(true).text == "Test Pistol"));
+            SdkJobTests.Until(() => pistols.GetComponentsInChildren<IGAEntry>(true).Any(e => e.GetComponentInChildren<TextMeshProUGUI>(true).text == "Test Pistol"));
             Assert.NotNull(pistols.Find("IGAEntry(Clone)/IGAIcon").GetComponent<Image>().sprite);
             Press(KeyCode.Escape);
             Click(section.Find("Pistol").gameObject);
             Click(pistols.GetComponentsInChildren<IGAEntry>().Last(e => e.GetComponentInChildren<TextMeshProUGUI>().text == "Test Pistol").gameObject);
             var weapons = UnityEngine.Object.FindObjectOfType<WeaponManager>();
-            Until(() => weapons.CurrentWeapon != null && weapons.CurrentWeapon.GetComponent<PistolIGA>() != null);
+            SdkJobTests.Until(() => weapons.CurrentWeapon != null && weapons.CurrentWeapon.GetComponent<PistolIGA>() != null);
             Press(KeyCode.Escape);
 
             var pistol = weapons.CurrentWeapon.GetComponent<PistolIGA>();
