@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using FenveNix.NFTCommon.Components;
 using FenveNix.UI;
 using ScriptableObjects;
 using TMPro;
@@ -23,8 +24,15 @@ namespace FenveNix.Host
         internal static void Register()
         {
             SceneManager.RegisterScene(First, Garage);
-            // A guide part the type data places in the editor (its art is not in the repo): a small marker.
-            Resources.Register("FenveNix/GuidePart", () => GameObject.CreatePrimitive(PrimitiveType.Sphere));
+            // The guide parts the type data places in the editor (their art is not in the repo): a small marker each,
+            // carrying the DefaultModel of its type as the prefab does.
+            foreach (DefaultModelsType type in Enum.GetValues(typeof(DefaultModelsType)))
+                Resources.Register("FenveNix/GuidePart/" + type, () =>
+                {
+                    GameObject marker = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+                    marker.AddComponent<DefaultModel>().modelType = type;
+                    return marker;
+                });
             SceneManager.RegisterScene("NFTEditorScene", Editor);
             SceneManager.RegisterScene("IGAPreview", Preview);
             SceneManager.RegisterScene("SdkExample", SdkExampleScene);
