@@ -120,8 +120,10 @@ public class GarageManager : View
     {
         base.Initialize();
         //setup the back and forth functionality
-        header.onQuitRequested.AddListener(() =>
+        header.onQuitRequested.AddListener(async () =>
         {
+            // Leaving the wizard resets it: the next project starts without this one's editor and steps.
+            await ResetScreen(0, true);
             // Jumping to -1 always fails and already switches to the main view, so this branch
             // never runs; quitting works through that side effect.
             if (JumpToStep(-1))

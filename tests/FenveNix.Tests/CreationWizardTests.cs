@@ -54,9 +54,10 @@ namespace FenveNix.Tests
             Until(() => EditorSceneController.NftEditor != null && EditorSceneController.NftEditor.assetManager.GetAssetList()?.Count > 0);
             Assert.Equal("Cube", EditorSceneController.NftEditor.assetManager.GetAssetList().Single().name);
             Assert.Equal("NFTEditorScene", EditorSceneController.NftEditor.assetManager.GetAssetList().Single().scene.name);
-            // The editor goes as the app unloads it, so a later garage load finds none left behind.
-            _ = EditorSceneController.UnloadEditorAsync();
+            // Quitting the wizard resets it: the editor goes and the mesh step is empty for the next project.
+            GameObject.Find("quitButton").GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
             Until(() => !EditorSceneController.IsEditorLoaded);
+            Assert.Equal("", ((MeshImportView)GarageManager.instance.nftCreationSteps[4]).importMeshInputField.text);
         }
 
         /// <summary>Clicks the active button or toggle labelled with the text, then runs a few frames.</summary>
