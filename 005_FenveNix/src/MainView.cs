@@ -46,8 +46,11 @@ public class MainView : View
 			return;
 		}
 		
-		// Clears the loaded flag so creation starts a new item rather than editing a loaded one.
+		// Clears the loaded flags, data and save path so creation starts a new item rather than editing a loaded or
+		// previewed one.
 		GarageManager.instance.isLoaded = false;
+		Save_Load.instance.isLoaded = false;
+		Save_Load.instance.DestroyData();
 		HeaderComponent.instance.HeaderControllerState(HeaderComponent.HeaderState.isInGarageFlow);
 		GarageWindow.ChangeToView(GarageWindow.GarageWindowViews.Create, null);
 	}

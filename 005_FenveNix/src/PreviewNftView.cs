@@ -55,6 +55,8 @@ public class PreviewNftView : View
         {
             Destroy(baseWeaponImported);
         }
+        // The loader lists every part it imported: the last preview's parts go first.
+        modelLoader.ClearModelsFromList();
         // The loader lifts the imported root's parts into its parent object and destroys the root:
         // that parent holds the weapon.
         baseWeaponImported = await modelLoader.ImportModel(CurrentNft.SelectedMeshPaths[0]) != null ? modelLoader.parentObject : null;

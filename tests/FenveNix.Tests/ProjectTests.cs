@@ -110,6 +110,12 @@ namespace FenveNix.Tests
             exit.positiveButton.OnPointerClick(new PointerEventData(EventSystem.current));
             SdkJobTests.Until(() => !SceneManager.GetSceneByName("IGAPreview").isLoaded && !SceneManager.GetSceneByName("Preview3DWorld").isLoaded);
             Assert.True(GameObject.Find("MainContent") != null);
+
+            // A second preview in the same session builds its weapon again.
+            PreviewNftView.instance.LoadPreviewContent();
+            SdkJobTests.Until(() => FileBrowser.IsOpen);
+            FileBrowser.Answer(new[] { garage });
+            SdkJobTests.Until(() => UnityEngine.Object.FindObjectOfType<PistolIGA>() != null);
         }
 
         /// <summary>A garage of the test's own; an alert another test's garage left open is closed (one alert shows at a time).</summary>
