@@ -199,6 +199,8 @@ public class AssetObjectManager : MonoBehaviour
         editor.hierarchyManager.RemoveHierachyChildElement(editor.hierarchyManager.GetCurrentHierarchyEntry(model));
 
         editor.hierarchyManager.VerifyIfTheresChildInAnyElement();
+        // Off the editor's list too, so its name is free again (a loaded guide part gave its name to the new one).
+        RemoveObjectFromEditor(model);
     }
 
 List<TransformData> DeleteModelInformation(GameObject model, List<TransformData> list)

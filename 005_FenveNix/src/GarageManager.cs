@@ -370,7 +370,8 @@ public class GarageManager : View
         headerComponent.propertyPoints_CreateView.ResetUI();
         headerComponent.review_CreateView.ResetUI();
         headerComponent.tip.gameObject.SetActive(false);
-        headerComponent.guideView.ResetUI();
+        // With the editor gone, its guide models go from the guide list too.
+        headerComponent.guideView.ResetScreen();
     }
     /// <summary>
     /// Full reset for a primary type change: clears the save path, the loaded flag, the data and

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using FenveNix.Host;
@@ -79,6 +80,28 @@ namespace FenveNix.Tests
             Frames(2);
             Key(KeyCode.Delete);
             Assert.Null(Row("Body"));
+        }
+
+        [Fact]
+        public void ADeletedPartLeavesItsNameToTheNextOne()
+        {
+            // As a load does: the saved guide parts are deleted, and the guide step's new ones must keep their names.
+            AtStep(5);
+            AssetObjectManager assets = NftEditor.instance.assetManager;
+            GameObject first = Part("Stock");
+            assets.DeleteModel(new List<LinkedGameObject> { NftEditor.instance.linkedManager.getLinkedGameobjectFromGameobject(first) });
+            GameObject second = Part("Stock");
+            Assert.Equal("Stock", second.name);
+            assets.DeleteModel(new List<LinkedGameObject> { NftEditor.instance.linkedManager.getLinkedGameobjectFromGameobject(second) });
+
+            static GameObject Part(string name)
+            {
+                GameObject part = GameObject.CreatePrimitive(PrimitiveType.Cube);
+                part.name = name;
+                part.transform.SetParent(NftEditor.instance.editorRoot, false);
+                NftEditor.instance.assetManager.OnNewModelLoadedToEditor(part);
+                return part;
+            }
         }
 
         [Fact]
