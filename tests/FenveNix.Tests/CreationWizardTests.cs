@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using FenveNix.Host;
 using SimpleFileBrowser;
 using TMPro;
@@ -24,7 +23,7 @@ namespace FenveNix.Tests
             Engine.InstallMainThread();
             Scenes.Register();
             SceneManager.LoadScene(Scenes.First);
-            Until(() => ModelLibrary.Models != null);
+            SdkJobTests.Until(() => ModelLibrary.Models != null);
             // What the Create button does for a logged-in user.
             GarageWindow.ChangeToView(GarageWindow.GarageWindowViews.Create);
 
@@ -46,17 +45,17 @@ namespace FenveNix.Tests
             Assert.IsType<MeshImportView>(GarageManager.instance.nftCreationSteps[GarageManager.instance._currentStep]);
 
             GameObject.Find("importMeshButton").GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
-            Until(() => FileBrowser.Pending != null);
+            SdkJobTests.Until(() => FileBrowser.Pending != null);
             FileBrowser.Answer(new[] { Application.streamingAssetsPath + "/ModelLibrary/Cube.gltf" });
-            Until(() => GarageStorageData.Instance.GetCurrentNFT().SelectedMeshPaths.Count == 1);
+            SdkJobTests.Until(() => GarageStorageData.Instance.GetCurrentNFT().SelectedMeshPaths.Count == 1);
             Click("Next");
 
-            Until(() => EditorSceneController.NftEditor != null && EditorSceneController.NftEditor.assetManager.GetAssetList()?.Count > 0);
+            SdkJobTests.Until(() => EditorSceneController.NftEditor != null && EditorSceneController.NftEditor.assetManager.GetAssetList()?.Count > 0);
             Assert.Equal("Cube", EditorSceneController.NftEditor.assetManager.GetAssetList().Single().name);
             Assert.Equal("NFTEditorScene", EditorSceneController.NftEditor.assetManager.GetAssetList().Single().scene.name);
             // Quitting the wizard resets it: the editor goes and the mesh step is empty for the next project.
             GameObject.Find("quitButton").GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
-            Until(() => !EditorSceneController.IsEditorLoaded);
+            SdkJobTests.Until(() => !EditorSceneController.IsEditorLoaded);
             Assert.Equal("", ((MeshImportView)GarageManager.instance.nftCreationSteps[4]).importMeshInputField.text);
         }
 
@@ -66,17 +65,6 @@ namespace FenveNix.Tests
             TMP_Text text = Object.FindObjectsOfType<TMP_Text>().First(t => t.text == label);
             ((IPointerClickHandler)text.GetComponentInParent<Selectable>()).OnPointerClick(new PointerEventData(EventSystem.current));
             for (int i = 0; i < 3; i++) Engine.RunFrame(0.1f);
-        }
-
-        private static void Until(Func<bool> done)
-        {
-            var end = DateTime.UtcNow.AddSeconds(20);
-            while (!done() && DateTime.UtcNow < end)
-            {
-                Engine.RunFrame(0.1f);
-                Thread.Sleep(5);
-            }
-            Assert.True(done(), "timed out");
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Threading;
 using FenveNix.Host;
 using FenveNix.NFTCommon;
 using FenveNix.NFTCommon.Data;
@@ -49,9 +48,9 @@ namespace FenveNix.Tests
             string user = "r" + Guid.NewGuid().ToString("N").Substring(0, 10);
             bool? registered = null;
             TALDERENLogin.Register(user, "Passw0rd", user + "@example.com", null, "", true, true, false, false, (ok, e) => registered = ok);
-            Until(() => registered.HasValue);
+            SdkJobTests.Until(() => registered.HasValue);
             _ = TALDERENLogin.LoginAsync(user, "Passw0rd");
-            Until(() => LoginController.instance.getCurrentTalderenUser() != null);
+            SdkJobTests.Until(() => LoginController.instance.getCurrentTalderenUser() != null);
             GarageWindow.ChangeToView(GarageWindow.GarageWindowViews.Create);
 
             // Steps 0-4 as they leave the item (a pistol named Viper, a one-part model), then the editor and guide steps.
@@ -63,7 +62,7 @@ namespace FenveNix.Tests
             nft.SelectedMeshPaths.Add(Application.streamingAssetsPath + "/ModelLibrary/Cube.gltf");
             GarageManager.instance._currentStep = -1;
             GarageManager.instance.JumpToStep(5);
-            Until(() => EditorSceneController.NftEditor?.assetManager.GetAssetList()?.Count > 0);
+            SdkJobTests.Until(() => EditorSceneController.NftEditor?.assetManager.GetAssetList()?.Count > 0);
             GarageManager.instance.NextStep();
             Frames();
             foreach (GuideEntry guide in Object.FindObjectsOfType<GuideEntry>()) Click("NextGuideButton");
@@ -77,7 +76,7 @@ namespace FenveNix.Tests
             {
                 Click(sound);
                 FileBrowser.Answer(new[] { Wav(sound) });
-                Until(() => Object.FindObjectsOfType<SelectorFilePicker>().Any(p => p.Title.text == sound && p.clip != null));
+                SdkJobTests.Until(() => Object.FindObjectsOfType<SelectorFilePicker>().Any(p => p.Title.text == sound && p.clip != null));
             }
             Click("Magazine");
             Click(Object.FindObjectsOfType<SelectorDropdowOption>().Single(o => o.GetComponentInChildren<TMP_Text>().text == "Cube").GetComponentInChildren<Button>().gameObject);
@@ -101,7 +100,7 @@ namespace FenveNix.Tests
 
             Click("mintAndUploadButton");
             Click("Upload");
-            Until(() => Alert()?.title.text == "Upload Successfull");
+            SdkJobTests.Until(() => Alert()?.title.text == "Upload Successfull");
 
             // What the server keeps for the user loads back through the gateway with the chosen stats and references.
             using var http = new HttpClient();
@@ -111,9 +110,9 @@ namespace FenveNix.Tests
                 .BuildNFTLoaderCustom(new IpfsAssetRetriever(new IpfsClient(null, new List<string> { "http://localhost:3000/ipfs/" })))
                 .AddDatabaseContext(new AssetLocalStorage(Path.Combine(_dir, "db"))).AddCustomDataImporter().GetNFTLoader();
             var asset = loader.GetAssetByIdAsync(cid).AsTask();
-            Until(() => asset.IsCompleted);
+            SdkJobTests.Until(() => asset.IsCompleted);
             var created = loader.CreateAssetObject(asset.Result).AsTask();
-            Until(() => created.IsCompleted);
+            SdkJobTests.Until(() => created.IsCompleted);
             GameObject weapon = created.Result.CreatedGameObject;
             var stats = weapon.GetComponent<PistolDefaultData>();
             Assert.Equal((90f, 100f, true, 3), (stats.Accuracy, stats.Range, stats.IsScoped, stats.BulletsPerTrigger));
@@ -126,7 +125,7 @@ namespace FenveNix.Tests
         {
             if (!EditorSceneController.IsEditorLoaded) return;
             var unload = EditorSceneController.UnloadEditorAsync().AsTask();
-            Until(() => unload.IsCompleted);
+            SdkJobTests.Until(() => unload.IsCompleted);
         }
 
         private static AlertWindow Alert() => Object.FindObjectOfType<AlertWindow>();
@@ -167,17 +166,6 @@ namespace FenveNix.Tests
         private static void Frames()
         {
             for (int i = 0; i < 3; i++) Engine.RunFrame(0.1f);
-        }
-
-        private static void Until(Func<bool> done)
-        {
-            var end = DateTime.UtcNow.AddSeconds(30);
-            while (!done() && DateTime.UtcNow < end)
-            {
-                Engine.RunFrame(0.1f);
-                Thread.Sleep(5);
-            }
-            Assert.True(done(), "timed out");
         }
     }
 }
