@@ -124,13 +124,11 @@ public class GarageManager : View
         {
             // Leaving the wizard resets it: the next project starts without this one's editor and steps.
             await ResetScreen(0, true);
-            // Jumping to -1 always fails and already switches to the main view, so this branch
-            // never runs; quitting works through that side effect.
-            if (JumpToStep(-1))
-            {
-                GarageWindow.ChangeToView(GarageWindow.GarageWindowViews.Main);
-                header.HeaderControllerState(HeaderComponent.HeaderState.isInMain);
-            }
+            // Jumping to -1 switches to the main view (and returns false); the shown step is hidden
+            // first and the header goes back to its main state.
+            if (_currentStep >= 0) nftCreationSteps[_currentStep].Hide();
+            JumpToStep(-1);
+            header.HeaderControllerState(HeaderComponent.HeaderState.isInMain);
         });
     }
 
