@@ -28,9 +28,11 @@ public class ChooseSecondaryTypeView : ValidatableView
 
     private void FillSecondaryNftTypeToggles()
     {
+        // Removed at once (Destroy waits for the frame's end), so UpdateToggles and the selection below find only the
+        // new toggles.
         foreach (NftTypeToggle toggle in _createdToggles)
         {
-            Destroy(toggle.gameObject);
+            DestroyImmediate(toggle.gameObject);
         }
         _createdToggles.Clear();
         _secondaryTypes.Clear();
