@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using FenveNix.Host;
 using SimpleFileBrowser;
@@ -20,8 +21,10 @@ namespace FenveNix.Tests
         [Fact]
         public void CreateWalksToTheEditorWithThePickedMesh()
         {
-            Engine.InstallMainThread();
             Scenes.Register();
+            // A saved pistol for the preview after the quit (written before the test's thread becomes the main thread).
+            string garage = ProjectTests.Project("Weapon.Pistol", Directory.CreateTempSubdirectory("quit-").FullName);
+            Engine.InstallMainThread();
             SceneManager.LoadScene(Scenes.First);
             SdkJobTests.Until(() => ModelLibrary.Models != null);
             // What the Create button does for a logged-in user.
@@ -38,6 +41,11 @@ namespace FenveNix.Tests
                 Click(choice);
                 Click("Next");
             }
+            // Back on the type step, the chosen type shows as chosen.
+            Click("Back");
+            var types = (ChooseSecondaryTypeView)GarageManager.instance.nftCreationSteps[1];
+            Assert.Equal("Pistol", types.secondaryNftTypeSelector.GetComponentsInChildren<Toggle>().Single(t => t.isOn).GetComponentInChildren<TMP_Text>().text);
+            Click("Next");
             GameObject.Find("nameInputField").GetComponent<TMP_InputField>().text = "Cube weapon";
             Click("Next");
             Click("Shooter");
@@ -57,6 +65,13 @@ namespace FenveNix.Tests
             GameObject.Find("quitButton").GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
             SdkJobTests.Until(() => !EditorSceneController.IsEditorLoaded);
             Assert.Equal("", ((MeshImportView)GarageManager.instance.nftCreationSteps[4]).importMeshInputField.text);
+            // The header is back in its main state, and a preview from the main view takes the picked item.
+            Assert.Null(GameObject.Find("quitButton"));
+            Assert.False(HeaderComponent.instance.EditorContent.activeSelf);
+            PreviewNftView.instance.LoadPreviewContent();
+            SdkJobTests.Until(() => FileBrowser.IsOpen);
+            FileBrowser.Answer(new[] { garage });
+            SdkJobTests.Until(() => Object.FindObjectOfType<PistolIGA>() != null);
         }
 
         /// <summary>Clicks the active button or toggle labelled with the text, then runs a few frames.</summary>

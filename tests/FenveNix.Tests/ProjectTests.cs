@@ -77,7 +77,7 @@ namespace FenveNix.Tests
         {
             // The host's builders first: the type data names the guide part prefab they register.
             Scenes.Register();
-            string garage = Project("Weapon.Pistol");
+            string garage = Project("Weapon.Pistol", _dir);
             Garage();
 
             PreviewNftView.instance.LoadPreviewContent();
@@ -139,7 +139,7 @@ namespace FenveNix.Tests
         }
 
         /// <summary>A weapon as the editor holds it (a body, a magazine, the type's guide parts), saved as the save path writes it.</summary>
-        private string Project(string type)
+        internal static string Project(string type, string dir)
         {
             IGASecondaryInformation info = Resources.Load<IGADataInformations>("FenveNix/IGA Data").GetSecondaryType(type);
             var root = new GameObject("EditorRoot");
@@ -154,7 +154,7 @@ namespace FenveNix.Tests
                 part.AddComponent<DefaultModel>().modelType = guide.DefaultModelsType;
             }
             var factory = new NftFactory();
-            string qnft = Path.Combine(_dir, "gun.qnft");
+            string qnft = Path.Combine(dir, "gun.qnft");
             Assert.True(factory.SaveAssetLocallyAsync(factory.CreateAssetFromGameObject(root).Asset, qnft).GetAwaiter().GetResult());
             UnityEngine.Object.Destroy(root);
 
@@ -170,7 +170,7 @@ namespace FenveNix.Tests
                     new NftData.NFT_Property("Property.FireRate", 5f), new NftData.NFT_Property("Property.Range", 50f), new NftData.NFT_Property("Property.Mechanism", "Semi-Auto") },
                 QNFTFilePaths = new List<string> { qnft },
             };
-            string garage = Path.Combine(_dir, "gun.garage");
+            string garage = Path.Combine(dir, "gun.garage");
             File.WriteAllText(garage, JsonUtility.ToJson(data));
             return garage;
         }
