@@ -116,6 +116,13 @@ namespace LANMERIA.UnityObjects
                 NewObject("GlobalHighscores", leaderboard.transform).AddComponent<TALDERENGlobalHighscoresComponent>(),
                 NewObject("BestPlayers", leaderboard.transform).AddComponent<TALDERENBestPlayerListComponent>(),
             });
+            // The about-game and highscores tabs hand their lifecycle to their content too; the highscores list clones its own row.
+            var aboutGame = profile.GetComponentsInChildren<TALDERENTab>(true).First(tab => tab.TabName == "AboutGame");
+            Set(aboutGame, "components", new TALDERENComponent[] { NewObject("AboutGame", aboutGame.transform).AddComponent<TALDERENAboutGameComponent>() });
+            var highscores = profile.GetComponentsInChildren<TALDERENTab>(true).First(tab => tab.TabName == "Highscores");
+            var highscoreList = NewObject("Highscores", highscores.transform).AddComponent<TALDERENHighscoreComponent>();
+            Set(highscoreList, "mainHighscoreObject", NewObject("mainHighscoreObject", highscoreList.transform).AddComponent<QUDOUIRewardDescriptionObject>());
+            Set(highscores, "components", new TALDERENComponent[] { highscoreList });
             var navigation = NewObject("Navigation", profile.transform).AddComponent<ToggleGroup>();
             Set(profile, "navigationButtons", Tabs.Select(tab =>
             {
