@@ -71,9 +71,10 @@ public class GuideSetupView : ValidatableView
             guideHierarchy.InitializeHierarchy();
             alreadyCreated = true;
 
-            // A loaded save counts as a finished walkthrough, so continuing is allowed at once and
-            // the collapse is turned back off.
-            if (Save_Load.instance.isLoaded)
+            // A loaded save that holds the guide parts counts as a finished walkthrough, so continuing
+            // is allowed at once and the collapse is turned back off; one saved before this step
+            // walks through as a new project does.
+            if (Save_Load.instance.isLoaded && Save_Load.instance.currentData.guideModelsInformation != null)
             {
                 defaultModelController.LoadModelsInformation();
                 guideHierarchy.StepTutorialFinished = true;

@@ -51,7 +51,8 @@ public class ObjectSelectotController : MonoBehaviour
             foreach (ObjectSelectorBase objectSelector in ListOfObjectSelectors)
             {
                 bool canleave = false;
-                foreach (NftData.NFT_Objects nftObj in Save_Load.instance.currentData.listOfObjs)
+                // A save made before this step holds no objects: the selectors stay empty.
+                foreach (NftData.NFT_Objects nftObj in Save_Load.instance.currentData.listOfObjs ?? new List<NftData.NFT_Objects>())
                 {
                     switch (objectSelector.type)
                     {

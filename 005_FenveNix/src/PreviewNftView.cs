@@ -44,7 +44,8 @@ public class PreviewNftView : View
             return;
         }
 
-        if (!await Save_Load.instance.LoadSystem(path, GarageWindow.GarageWindowViews.Preview) || CurrentNft.SelectedMeshPaths.Count == 0)
+        // A project saved before its last steps is refused, by the rule of the review step's preview.
+        if (!await Save_Load.instance.LoadSystem(path, GarageWindow.GarageWindowViews.Preview) || CurrentNft.SelectedMeshPaths.Count == 0 || !Save_Load.instance.VerifyData())
         {
             ShowLoadError();
             return;

@@ -306,7 +306,8 @@ public class PropertyPointsView : ValidatableView
         {
             foreach (PropritieCard card in bigCard.PropertiesCards)
             {
-                foreach (var property in Save_Load.instance.currentData.listOfProperties)
+                // A save made before this step holds no properties: the cards keep their defaults.
+                foreach (var property in Save_Load.instance.currentData.listOfProperties ?? new List<NftData.NFT_Property>())
                 {
                     if (card.PropertieID == property.PropertieID)
                     {

@@ -532,7 +532,7 @@ public class Save_Load : MonoBehaviour
     /// <summary>
     /// Checks only that the required sections are not null. An empty list still passes.
     /// </summary>
-    bool VerifyData()
+    public bool VerifyData()
     {
         if (Save_Load.instance.currentData.puppetInfo == null)
         {
@@ -734,9 +734,8 @@ public class Save_Load : MonoBehaviour
                 json = await reader.ReadToEndAsync();
             }
 
-            // This also assigns currentData as a side effect, so even the override lookup while
-            // saving replaces the data being edited.
-            return currentData = JsonUtility.FromJson<NftData>(json);
+            // The caller takes the data: the override lookup while saving keeps the data being edited.
+            return JsonUtility.FromJson<NftData>(json);
         }
         catch (Exception e)
         {

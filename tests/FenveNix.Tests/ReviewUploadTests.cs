@@ -24,8 +24,8 @@ using Object = UnityEngine.Object;
 namespace FenveNix.Tests
 {
     /// <summary>
-    /// The reference objects, properties and review steps (7-9) through the garage's own views, then the upload to the
-    /// server stand-in (tests/run starts it; the SDK's settings name it).
+    /// A project saved at the editor step and loaded again, then the reference objects, properties and review steps (7-9)
+    /// through the garage's own views, then the upload to the server stand-in (tests/run starts it; the SDK's settings name it).
     /// </summary>
     public class ReviewUploadTests : IDisposable
     {
@@ -60,8 +60,24 @@ namespace FenveNix.Tests
             secondary.InitializeType("Weapon.Pistol", "Pistol", "Pistol");
             (nft.IGASelectedPrimaryType, nft.IGASelectedSecondaryType, nft.Name, nft.Description, nft.PuppetID) = (primary, secondary, "Viper", "A test pistol", "Puppet.Shooter");
             nft.SelectedMeshPaths.Add(Application.streamingAssetsPath + "/ModelLibrary/Cube.gltf");
+            Save_Load.instance.currentData = new NftData { nft_naming = new NftData.NFT_Naming(nft.Name, nft.Description), puppetInfo = new NftData.NFT_PuppetInformation(nft.PuppetID),
+                meshInformation = new NftData.NFT_MeshInformation(nft.SelectedMeshPaths[0]), ThirdType = new NftData.NFT_Type("Weapon.Pistol.Pistol", "Pistol", "Weapon.Pistol.Pistol") };
             GarageManager.instance._currentStep = -1;
             GarageManager.instance.JumpToStep(5);
+            SdkJobTests.Until(() => EditorSceneController.NftEditor?.assetManager.GetAssetList()?.Count > 0);
+
+            // Saved at the editor step and quit: the main view's preview refuses it, and a load carries it on from there.
+            string garage = Path.Combine(_dir, "Viper.garage");
+            Pick("saveButton", _dir);
+            SdkJobTests.Until(() => Save_Load.instance.saveCurrentPathToSave == garage);
+            Click("quitButton");
+            Pick("previewNFTButton", garage);
+            SdkJobTests.Until(() => Alert()?.title.text == "Error Loading files");
+            Click(Alert().positiveButton.gameObject);
+            Assert.NotNull(GameObject.Find("MainContent"));
+            Pick("loadNFTButton", garage);
+            SdkJobTests.Until(() => GarageManager.instance.isLoaded);
+            for (int step = 0; step < 5; step++) GarageManager.instance.NextStep();
             SdkJobTests.Until(() => EditorSceneController.NftEditor?.assetManager.GetAssetList()?.Count > 0);
             GarageManager.instance.NextStep();
             Frames();
@@ -74,8 +90,7 @@ namespace FenveNix.Tests
             Refused("AudioClips not found! Please select one!!");
             foreach (string sound in new[] { "Shoot Sound", "Reload Sound" })
             {
-                Click(sound);
-                FileBrowser.Answer(new[] { Wav(sound) });
+                Pick(sound, Wav(sound));
                 SdkJobTests.Until(() => Object.FindObjectsOfType<SelectorFilePicker>().Any(p => p.Title.text == sound && p.clip != null));
             }
             Click("Magazine");
@@ -97,6 +112,18 @@ namespace FenveNix.Tests
             GarageManager.instance.NextStep();
             Assert.IsType<ReviewView>(GarageManager.instance.nftCreationSteps[GarageManager.instance._currentStep]);
             Assert.Contains(Object.FindObjectsOfType<TMP_Text>(), t => t.text == "Viper");
+
+            // The review's preview saves again over the loaded save, and opens with the item as it now stands.
+            Click("previewButton");
+            Click(Alert().positiveButton.gameObject);
+            Click(Alert().positiveButton.gameObject);
+            SdkJobTests.Until(() => Object.FindObjectOfType<PistolIGA>() != null);
+            Assert.Contains("Property.Accuracy", File.ReadAllText(garage));
+            Input.SetKey(KeyCode.Escape, true);
+            Frames();
+            Input.SetKey(KeyCode.Escape, false);
+            Click(Alert().positiveButton.gameObject);
+            SdkJobTests.Until(() => !SceneManager.GetSceneByName("IGAPreview").isLoaded);
 
             Click("mintAndUploadButton");
             Click("Upload");
@@ -143,6 +170,15 @@ namespace FenveNix.Tests
         /// <summary>Clicks the active object of that name, or the button or toggle labelled with the text, then runs a few frames.</summary>
         private static void Click(string label) =>
             Click(GameObject.Find(label) ?? Object.FindObjectsOfType<TMP_Text>().First(t => t.text == label).GetComponentInParent<Selectable>().gameObject);
+
+        /// <summary>Clicks the button, then answers the file browser it opens with the path.</summary>
+        private static void Pick(string button, string path)
+        {
+            Click(button);
+            SdkJobTests.Until(() => FileBrowser.IsOpen);
+            FileBrowser.Answer(new[] { path });
+            Frames();
+        }
 
         private static void Click(GameObject target)
         {
