@@ -16,10 +16,12 @@ namespace FenveNix.NFTCommon
 
         private static JsonSerializerSettings _jsonSerializerSettings;
         private static Formatting _jsonFormatting;
+        private static readonly LowercasePropertyNamesContractResolver LowercaseResolver = new LowercasePropertyNamesContractResolver { IsActive = true };
+        private static readonly LowercasePropertyNamesContractResolver DefaultResolver = new LowercasePropertyNamesContractResolver { IsActive = false };
 
         /// <summary>
-        /// One instance is shared, so IsActive is switched on every call; concurrent calls with
-        /// different flags can interfere.
+        /// One instance per flag is shared, and the settings switch between them on every call;
+        /// concurrent calls with different flags can interfere.
         /// </summary>
         private class LowercasePropertyNamesContractResolver : DefaultContractResolver
         {
@@ -123,7 +125,7 @@ namespace FenveNix.NFTCommon
                     new ColorSerializer(),
                     new MaterialSerializer()
                 },
-                ContractResolver = new LowercasePropertyNamesContractResolver(),
+                ContractResolver = LowercaseResolver,
                 TypeNameHandling = TypeNameHandling.Auto,
                 SerializationBinder = new AssetSerializationBinder()
             };
@@ -152,10 +154,10 @@ namespace FenveNix.NFTCommon
         {
             CheckForInit();
 
-            // The flag stays set until the next call changes it.
-            if (_jsonSerializerSettings is {ContractResolver: LowercasePropertyNamesContractResolver contractResolver })
+            // The chosen resolver stays set until the next call changes it.
+            if (_jsonSerializerSettings is {ContractResolver: LowercasePropertyNamesContractResolver })
             {
-                contractResolver.IsActive = useLowercaseResolver;
+                _jsonSerializerSettings.ContractResolver = useLowercaseResolver ? LowercaseResolver : DefaultResolver;
             }
 
             return JsonConvert.SerializeObject(value, _jsonFormatting, _jsonSerializerSettings);
@@ -174,9 +176,9 @@ namespace FenveNix.NFTCommon
                        .Replace("FenveNix.NFTCommon.AssetData", "FenveNix.NFTCommon.Data")
                 ;
             
-            if (_jsonSerializerSettings is {ContractResolver: LowercasePropertyNamesContractResolver contractResolver })
+            if (_jsonSerializerSettings is {ContractResolver: LowercasePropertyNamesContractResolver })
             {
-                contractResolver.IsActive = useLowercaseResolver;
+                _jsonSerializerSettings.ContractResolver = useLowercaseResolver ? LowercaseResolver : DefaultResolver;
             }
 
             return JsonConvert.DeserializeObject<T>(jsonData, _jsonSerializerSettings);
