@@ -22,7 +22,10 @@ namespace FenveNix.NFTCommon.Data
         public bool HasData<T>(string dataName, out T data)
         {
             data = GetData<T>(dataName);
-            if (data != null)
+            object stored;
+            if (data != null && !string.IsNullOrEmpty(dataName) && AttachedAssetObject.Asset != null &&
+                AttachedAssetObject.Asset.CustomData != null &&
+                AttachedAssetObject.Asset.CustomData.TryGetValue(dataName, out stored) && stored != null)
                 return true;
             return false;
         }
