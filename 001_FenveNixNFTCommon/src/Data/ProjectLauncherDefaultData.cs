@@ -96,9 +96,8 @@ namespace FenveNix.NFTCommon.Data
         
         internal override async UniTask OnDataIsReceived(AssetData assetData)
         {
-            // The base call is not awaited, so its reads and the shared fields may not be ready at
-            // this point.
-            base.OnDataIsReceived(assetData);
+            // The base call is awaited so its reads and the shared fields are ready at this point.
+            await base.OnDataIsReceived(assetData);
 
             FireRate = assetData.GetData<float>(DefaultProperties.GetPropertyName("FireRate"));
             AmmoOnWeapon = assetData.GetData<int>(DefaultProperties.GetPropertyName("MaxCartridgeAmmo"));
