@@ -146,8 +146,8 @@ namespace FenveNix.NFTCommon.Puppets
         }
         
         /// <summary>
-        /// Recursion stops at the first MeshRenderer on each branch, so meshes nested under a
-        /// rendered child keep their shadows.
+        /// Recursion continues below each MeshRenderer, so meshes nested under a
+        /// rendered child also lose their shadows.
         /// </summary>
         private void RemoveShadows(GameObject father)
         {
@@ -158,6 +158,7 @@ namespace FenveNix.NFTCommon.Puppets
                     MeshRenderer mesh = child.GetComponent<MeshRenderer>();
                     mesh.shadowCastingMode = ShadowCastingMode.Off;
                     mesh.staticShadowCaster = false;
+                    RemoveShadows(child.gameObject);
                     continue;
                 }
                 
