@@ -69,14 +69,13 @@ namespace FenveNix.NFTCommon.Puppets
             if (!_constraintsInitialized && _puppet)
             {
                 StartCoroutine(AddConstraintsDelayed());
-                _constraintsInitialized = true;
             }
         }
 
         private void OnDisable()
         {
-            // This cancels a constraint build that is still pending; because the flag is already
-            // set, that build is not restarted on the next enable.
+            // This cancels a constraint build that is still pending; the flag is only set once the
+            // build completes, so that build is restarted on the next enable.
             StopAllCoroutines();
         }
 
@@ -91,6 +90,7 @@ namespace FenveNix.NFTCommon.Puppets
         {
             yield return new WaitForSeconds(delay);
             AddConstraints();
+            _constraintsInitialized = true;
         }
         #endregion
         
@@ -139,7 +139,7 @@ namespace FenveNix.NFTCommon.Puppets
             if (gameObject.activeInHierarchy)
             {
                 StartCoroutine(AddConstraintsDelayed());
-                _constraintsInitialized = true;
+                _constraintsInitialized = false;
             }
             else
             {
