@@ -28,16 +28,17 @@ namespace FenveNix.NFTFactory.Exporters
         public override MeshColliderData ExportData(MeshCollider component, AssetObject assetObject)
         {
             // The mesh is registered on the asset, and the data refers to it only by name, so two
-            // meshes with the same name may collide. A null sharedMesh fails on the name read
-            // below.
-            assetObject.AddToData(component.sharedMesh, null);
+            // meshes with the same name may collide. A null sharedMesh is not registered and
+            // leaves the name empty.
+            if (component.sharedMesh != null)
+                assetObject.AddToData(component.sharedMesh, null);
 
             var ret = new MeshColliderData
             {
                 InstanceId = component.GetInstanceID(),
                 Convex = component.convex,
                 IsTrigger = component.isTrigger,
-                MeshName = component.sharedMesh.name,
+                MeshName = component.sharedMesh != null ? component.sharedMesh.name : null,
             };
 
             return ret;
