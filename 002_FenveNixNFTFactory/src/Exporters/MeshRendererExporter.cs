@@ -29,17 +29,17 @@ namespace FenveNix.NFTFactory.Exporters
         public override MeshRendererData ExportData(MeshRenderer component, AssetObject assetObject)
         {
             var mats = component.sharedMaterials;
-            // A null slot in sharedMaterials makes x.name throw below, so the whole renderer then
-            // exports as null data.
+            // A null slot in sharedMaterials is skipped here and exported below as an empty name.
             foreach (var mat in mats)
             {
+                if (mat == null) continue;
                 assetObject.AddToData(mat, null);
             }
 
             var ret = new MeshRendererData
             {
                 InstanceId = component.GetInstanceID(),
-                MaterialNames = (from x in mats select x.name).ToArray(),
+                MaterialNames = (from x in mats select x != null ? x.name : string.Empty).ToArray(),
             };
             return ret;
         }
