@@ -31,7 +31,7 @@ namespace FenveNix.NFTFactory.Exporters
                 InstanceId = component.GetInstanceID(),
                 MaterialNames = component.sharedMaterials.ToList().ConvertAll(x => x.name),
                 MeshName = component.sharedMesh.name,
-                RootBoneObjectId = component.rootBone.GetInstanceID(),
+                RootBoneObjectId = component.rootBone != null ? component.rootBone.GetInstanceID() : 0,
                 BonesObjectIds =  Array.ConvertAll(component.bones, x => x.GetInstanceID()),
             };
 
