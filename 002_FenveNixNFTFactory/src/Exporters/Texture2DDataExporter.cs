@@ -35,7 +35,9 @@ namespace FenveNix.NFTFactory.Exporters
 			var texture = new Texture2D(externalAsset.width, externalAsset.height, TextureFormat.ARGB32, false);
 			texture.SetPixels(pixels);
 			texture.Apply(true);
-			return texture.EncodeToPNG();
+			var png = texture.EncodeToPNG();
+			UnityEngine.Object.DestroyImmediate(texture);
+			return png;
 		}
 	}
 }
