@@ -199,9 +199,14 @@ namespace FenveNix.NFTLoader
                 return null;
             }
             
-            // If the user has no loaded asset with this template id, the result is null or
-            // default, and the next line dereferences it.
+            // If the user has no loaded asset with this template id, the result is null and
+            // nothing is fetched.
             var currData = user.AssetWallet.GetLoadedAssets().Find(nftData => nftData.TemplateID == igaID);
+            if (currData == null)
+            {
+                Debug.LogWarning($"NFT data with ID {igaID}, is not currently loaded, please load the User NFTs.");
+                return null;
+            }
             var template = await _nftLoader.GetTemplateAsync(currData.TemplateID, cancellationToken);
             return await _nftLoader.GetAssetByIdAsync(currData.FileCID, template, cancellationToken);
         }
