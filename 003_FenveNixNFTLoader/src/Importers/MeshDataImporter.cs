@@ -36,8 +36,8 @@ namespace FenveNix.NFTLoader.Importers
         {
             SimpleMesh simpleMesh = null;
 
-            // Registers a return to the caller's context on scope exit, so ToMesh and the result
-            // come back on the original thread.
+            // Registers a return to the caller's context on scope exit, so the result
+            // comes back on the original thread.
             await using var _ = UniTask.ReturnToCurrentSynchronizationContext();
             // Fetch and XML parsing run on the thread pool to keep the main thread free.
             await UniTask.SwitchToThreadPool();
@@ -52,6 +52,7 @@ namespace FenveNix.NFTLoader.Importers
                 simpleMesh = (SimpleMesh)xmlSerializer.Deserialize(xmlReader);
             }
 
+            await UniTask.SwitchToMainThread();
             return simpleMesh.ToMesh();
         }
     }
