@@ -45,9 +45,9 @@ namespace FenveNix.NFTLoader.Runtime.MaterialChangers
                 if (retDict.ContainsKey(rename.Key))
                 {
                     var value = retDict[rename.Key];
-                    // Add throws if the new name is already present, so input that holds both the
-                    // old and the new key fails here.
-                    retDict.Add(rename.Value,value);
+                    // The indexer overwrites the new name if it is already present, so input that
+                    // holds both the old and the new key keeps the old key's value.
+                    retDict[rename.Value] = value;
                     retDict.Remove(rename.Key);
                 }
             }
