@@ -48,12 +48,17 @@ namespace FenveNix.NFTLoader.Runtime.MaterialChangers
                 return properties;
             }
 
-            // The renames are stored on the instance, so once an unlit material has been
-            // converted, later lit materials also map "_MainTex" and "_Color" to the unlit names.
+            // The renames are stored on the instance, so "_MainTex" and "_Color" are set for the
+            // target shader on every conversion.
             if (shaderName.Equals("HDRP/Unlit"))
             {
                 AddPropertyRename("_MainTex", "_UnlitColorMap");
                 AddPropertyRename("_Color", "_UnlitColor");
+            }
+            else
+            {
+                AddPropertyRename("_MainTex", "_BaseColorMap");
+                AddPropertyRename("_Color", "_BaseColor");
             }
             
             var convertedDict = base.ConvertMaterialProperties(shaderName, properties, enabledKeywords, out renderQueue);
@@ -145,9 +150,9 @@ namespace FenveNix.NFTLoader.Runtime.MaterialChangers
                         newColor = Color.black;
                     }
 
-                    // The (int) unbox throws if "_EmissionEnabled" holds a boxed float or any
-                    // other non-int type.
-                    if (convertedDict.TryGetValue("_EmissionEnabled",out value) && (int)value == 0)
+                    // "_EmissionEnabled" may hold any numeric type, so it is converted before
+                    // the comparison.
+                    if (convertedDict.TryGetValue("_EmissionEnabled",out value) && Convert.ToSingle(value) == 0f)
                     {
                         newColor = Color.black;
                     }
