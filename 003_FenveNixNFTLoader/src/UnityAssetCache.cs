@@ -98,8 +98,9 @@ namespace FenveNix.NFTLoader
                 return false;
             }
             
-            // Only drops the dictionary entry; the hidden template object stays under the cache
+            // Drops the dictionary entry and destroys the hidden template object under the cache
             // parent.
+            Object.Destroy(_cachedObjects[key]);
             _cachedObjects.Remove(key);
             return true;
         }
