@@ -80,6 +80,7 @@ public class AutoLayoutTALDEREN : MonoBehaviour
             vLayout.childForceExpandHeight = childForceExpandHeight;
             vLayout.childForceExpandWidth = childForceExpandWidth;
             vLayout.childAlignment = ChildAlignement;
+            vLayout.padding = new RectOffset(Mathf.RoundToInt(Left), Mathf.RoundToInt(Right), Mathf.RoundToInt(Top), Mathf.RoundToInt(Bottom));
         }
         else
         {
@@ -98,6 +99,7 @@ public class AutoLayoutTALDEREN : MonoBehaviour
             hLayout.childForceExpandHeight = childForceExpandHeight;
             hLayout.childForceExpandWidth = childForceExpandWidth;
             hLayout.childAlignment = ChildAlignement;
+            hLayout.padding = new RectOffset(Mathf.RoundToInt(Left), Mathf.RoundToInt(Right), Mathf.RoundToInt(Top), Mathf.RoundToInt(Bottom));
         }
     }
 }
