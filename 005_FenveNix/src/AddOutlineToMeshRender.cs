@@ -19,7 +19,7 @@ public class AddOutlineToMeshRender : MonoBehaviour
         { 
             var outline = rend.gameObject.GetComponent<QuickOutline>() ?? rend.gameObject.AddComponent<QuickOutline>();
             outline.OutlineColor = outlineColor;
-            outline.OutlineWidth = 0f;
+            outline.OutlineWidth = outlineWidth;
             outline.OutlineMode = outlineMode;
         }
     }
