@@ -24,6 +24,7 @@ public class AssetImporter : MonoBehaviour
     bool pickingMaterial;
     Material lastLoadedMaterial;
     GameObject lastLoadedModel;
+    string lastNftDirectory;
 
     static readonly int MainTex = Shader.PropertyToID("_MainTex");
 
@@ -109,11 +110,12 @@ public class AssetImporter : MonoBehaviour
             }
             case ".qnft":
             {
-                if (loader is null || loader.GetType() != typeof(DefaultNamespace.NFTObjectLoader))
+                if (loader is null || loader.GetType() != typeof(DefaultNamespace.NFTObjectLoader)
+                    || lastNftDirectory != Path.GetDirectoryName(filepath))
                 {
-                    // The retriever is bound to the first .qnft file's directory and reused while
-                    // the loader stays an NFTObjectLoader, so later .qnft files from other folders
-                    // resolve against that first directory.
+                    // The retriever is bound to the .qnft file's directory and reused only while
+                    // later .qnft files come from that same directory.
+                    lastNftDirectory = Path.GetDirectoryName(filepath);
                     NftLoaderBuilder nftLoaderBuilder = new NftLoaderBuilder()
                         .BuildNFTLoaderCustom(new FenveNix.NFTLoader.Retrievers.LocalFileAssetRetriever(Path.GetDirectoryName(filepath)));
                     loader = new DefaultNamespace.NFTObjectLoader(nftLoaderBuilder.GetNFTLoader());
