@@ -118,9 +118,9 @@ public class AssetObjectManager : MonoBehaviour
 
         if(AddObjectToEditor(newModelToUse))
         {
-            // Replaces the stored parent with the parent of the fresh copy, which is editorRoot,
-            // so the saved parent is not used here.
-            dataToUse.parent = newModelToUse.transform.parent;
+            // Falls back to the parent of the fresh copy, which is editorRoot,
+            // only when the saved parent no longer exists.
+            if (dataToUse.parent == null) dataToUse.parent = newModelToUse.transform.parent;
             editor.linkedManager.CreateLinkedGameObject(newModelToUse);
             if (editor.hierarchyManager != null && editor.hierarchyManager.currentHierarchy != null)
             {
@@ -323,6 +323,10 @@ List<TransformData> DeleteModelInformation(GameObject model, List<TransformData>
             }
             if (countNameDuplicated != 0)
             {
+                while (objectsOnEditor.Any(x => x.name == currentName + "(" + countNameDuplicated + ")"))
+                {
+                    countNameDuplicated += 1;
+                }
                 currentName = currentName + "(" + countNameDuplicated + ")";
             }
         }
