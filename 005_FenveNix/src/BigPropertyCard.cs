@@ -83,9 +83,9 @@ public class BigPropertyCard : MonoBehaviour
             {
                 if (dropdownData.DropdownValues.Count == 0)
                 {
-                    // An empty dropdown list ends the whole loop, so later properties in the group
-                    // get no cards.
-                    break;
+                    // An empty dropdown list gets no card; later properties in the group
+                    // still get theirs.
+                    continue;
                 }
 
                 DropdownCard dropdownCard = Instantiate(dropdownCardPrefab, Content);
