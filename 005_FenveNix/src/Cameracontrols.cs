@@ -105,7 +105,7 @@ public class CameraControls : MonoBehaviour
         Vector3 center = mainCamera.transform.position + mainCamera.transform.forward * 2;
 
         mainCamera.transform.RotateAround(center, Vector3.up, MouseX);
-        mainCamera.transform.RotateAround(center, Vector3.right, MouseY);
+        mainCamera.transform.RotateAround(center, mainCamera.transform.right, MouseY);
         // Re-aim at the pivot after both rotations so the item stays centred.
         mainCamera.transform.LookAt(center);
     }
