@@ -84,6 +84,7 @@ public class CamerasController : MonoBehaviour
         Cooldown();
         if (Input.GetKeyDown(switchCamera) && canSwitch == true)
         {
+            canSwitch = false;
             StartCoroutine(SwitchCamera());
         }
     }
@@ -94,6 +95,7 @@ public class CamerasController : MonoBehaviour
         // Fade-in reaches full black in 0.5 s (speed 2), so the swap below happens while the
         // screen is covered.
         yield return new WaitForSeconds(0.5f);
+        timer = 0;
         // Each case sets the new type before calling SpawnAt, so the spawn position belongs to the
         // new view.
         switch (currentType)
