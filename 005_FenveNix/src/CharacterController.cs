@@ -91,8 +91,9 @@ public class CharacterController : MonoBehaviour
         _currentVelocity.x = Mathf.Lerp(_currentVelocity.x, Input.GetAxis("Horizontal") * adjustedSpeed, AnimationBlendSpeed * Time.fixedDeltaTime);
         _currentVelocity.y = Mathf.Lerp(_currentVelocity.y, Input.GetAxis("Vertical") * adjustedSpeed, AnimationBlendSpeed * Time.fixedDeltaTime);
 
-        var xVelDifference = _currentVelocity.x - _playerRigidbody.velocity.x;
-        var zVelDifference = _currentVelocity.y - _playerRigidbody.velocity.z;
+        var localVelocity = transform.InverseTransformVector(_playerRigidbody.velocity);
+        var xVelDifference = _currentVelocity.x - localVelocity.x;
+        var zVelDifference = _currentVelocity.y - localVelocity.z;
 
         // A VelocityChange force set to the difference makes the rigidbody velocity match the
         // smoothed target in local space, ignoring mass.
