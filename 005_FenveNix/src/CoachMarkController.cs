@@ -47,7 +47,9 @@ public class CoachMarkController : MonoBehaviour
         }
 
         // Then open the current screen to display them
-        CoachMarkScreens[currentScreenIndex].gameObject.SetActive(!disableAllCoachMarks);
+        int shownIndex = currentScreenIndex != -1 ? currentScreenIndex : saveLastIndexScreen;
+        if (shownIndex != -1)
+            CoachMarkScreens[shownIndex].gameObject.SetActive(!disableAllCoachMarks);
 
     }
 
@@ -69,7 +71,7 @@ public class CoachMarkController : MonoBehaviour
 
             // With coach marks disabled, only a screen that is already visible needs hiding; the
             // index becomes -1 to mark that none is shown.
-            if (!CoachMarkScreens[value].gameObject.activeInHierarchy) return;
+            if (value == -1 || !CoachMarkScreens[value].gameObject.activeInHierarchy) return;
 
             CoachMarkScreens[value].gameObject.SetActive(false);
             currentScreenIndex = -1;
