@@ -91,7 +91,7 @@ public class Color_Inspector : InspectorBase
     }
 
     /// <summary>
-    /// Preview only; nothing is recorded until submit, and cancel restores saveLastColor.
+    /// Preview only; nothing is recorded until submit, and cancel restores the applied colour.
     /// </summary>
     private void ColorPicker_OnChanged( Color color )
     {
@@ -104,7 +104,7 @@ public class Color_Inspector : InspectorBase
     }
     private void ColorPicker_OnCancel()
     {
-        currentMaterial.color = saveLastColor;
+        currentMaterial.color = colorImage.color;
     }
 
 }
