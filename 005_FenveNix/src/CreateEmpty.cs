@@ -95,7 +95,10 @@ public class CreateEmpty : MonoBehaviour
         Write.SetActive(!Write.activeInHierarchy);
 
         if (!Write.activeInHierarchy)
+        {
+            if (NftEditor.instance != null) NftEditor.instance.cantUseShortcuts = false;
             return;
+        }
 
         if (NftEditor.instance != null)
         {
@@ -135,6 +138,7 @@ public class CreateEmpty : MonoBehaviour
             GameObjectName = "";
             gameObjectName.text = GameObjectName;
             isOnTooltip = false;
+            if (NftEditor.instance != null) NftEditor.instance.cantUseShortcuts = false;
 
         }
 
