@@ -196,9 +196,8 @@ public class DetailedPointsCard : MonoBehaviour
                     {
                         valueToChange = Mathf.Clamp(valueToChange, newPropertyObject.slider.minValue,
                             newPropertyObject.slider.maxValue);
-                        // Rewriting the text re-enters this listener once with the clamped value,
-                        // which then parses to itself.
-                        newPropertyObject.sliderValueInput.text = valueToChange.ToString(CultureInfo.CurrentCulture);
+                        // The typed text is left as is while editing; it is rewritten when editing
+                        // ends.
                         // Sets the slider without notify, so the slider listener does not run
                         // again.
                         newPropertyObject.slider.SetValueWithoutNotify(valueToChange);
@@ -208,6 +207,13 @@ public class DetailedPointsCard : MonoBehaviour
                     newPropertyObject.totalPoints.text =
                         Mathf.RoundToInt(_createdPropertyPoints[newPropertyName] * _properties.totalPoints)
                             .ToString(CultureInfo.CurrentCulture);
+                });
+
+                // Once editing ends the field shows the clamped slider value.
+                newPropertyObject.sliderValueInput.onEndEdit.AddListener((_) =>
+                {
+                    newPropertyObject.sliderValueInput.SetTextWithoutNotify(
+                        newPropertyObject.slider.value.ToString(CultureInfo.CurrentCulture));
                 });
 
                 // Save to calculate the points
@@ -486,8 +492,7 @@ public class DetailedPointsCard : MonoBehaviour
             {
                 // Inverted scale where a lower value scores higher: min 0, max 10, value 2 gives
                 // 0.8.
-                value = (propertyPair.Value.Item1.maxValue - propertyPair.Value.Item1.value -
-                         propertyPair.Value.Item1.minValue) /
+                value = (propertyPair.Value.Item1.maxValue - propertyPair.Value.Item1.value) /
                         (propertyPair.Value.Item1.maxValue - propertyPair.Value.Item1.minValue);
             }
             else
