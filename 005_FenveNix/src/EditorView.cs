@@ -90,7 +90,7 @@ public class EditorView : ValidatableView
                 if (GarageManager.instance.isLoaded)
                 {
                     // Only the first non-empty path is imported because of the break; the loading
-                    // overlay stays up if every path is empty.
+                    // overlay is cleared once loading completes, even if every path is empty.
                     foreach (var element in Save_Load.instance.currentData.QNFTFilePaths)
                     {
                         if (!string.IsNullOrEmpty(element))
@@ -143,6 +143,7 @@ public class EditorView : ValidatableView
         else{
             GarageWindow.SetLoading(false);
         }
+        GarageWindow.SetLoading(false);
         HierarchyManager.SwitchHierachys(true);
 
     }
