@@ -159,17 +159,17 @@ namespace FenveNix.UI
                             bgImage.color = Settings.EmptyColor_bg;
                         }
 
-                        // ViewIndex starts at 0 for each batch, not at the existing count, so
-                        // toggles added on top of existing ones repeat low indices.
-                        info.ViewIndex = i;
+                        // ViewIndex continues from the existing count, so toggles added on top
+                        // of existing ones get the next step indices.
+                        info.ViewIndex = _createdToggles.Count;
                         info.breadcrumbController = this;
                     }
 
                     if (newToggle.TryGetComponent(out TooltipElement tooltip) && names != null)
                     {
-                        // The names list is indexed by the batch position, so it needs at least
-                        // amountToCreate entries.
-                        tooltip.tooltipMessage = names[i];
+                        // The names list is indexed by the step position, so it needs at least
+                        // one entry per step.
+                        tooltip.tooltipMessage = names[_createdToggles.Count];
                     }
                     
                     _createdToggles.Add(newToggle);
