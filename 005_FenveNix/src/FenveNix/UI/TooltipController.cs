@@ -64,6 +64,8 @@ namespace FenveNix.UI
                     _instance.fadeInDuration);
 
             _instance._currentTooltipElement = element;
+
+            _instance.StartCoroutine(_instance.AfterDisplayRoutine());
         }
 
         /// <summary>
