@@ -24,7 +24,7 @@ namespace FenveNix.UI
         {
             // Only clears the static reference if it still points here, so disabling an older
             // instance does not drop a newer one.
-            if (_instance.Equals(this))
+            if (_instance == this)
             {
                 _instance = null;
             }
