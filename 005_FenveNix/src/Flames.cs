@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -29,6 +30,9 @@ public class Flames : MonoBehaviour
     FlametrowerIGA weapon;
 
     WeaponManager weaponManager;
+
+    // Next time a damage popup may be shown for each collider in the cone.
+    private readonly Dictionary<Collider, float> nextPopupTime = new Dictionary<Collider, float>();
 
 
     /// <summary>
@@ -150,15 +154,25 @@ public class Flames : MonoBehaviour
                 Target.ApplyDamageOverTime(DamageOverTime,EffectDuraction);
             }
 
-            // Fires on every physics step of contact, so a popup and full damage are produced each
-            // step.
-            GameObject popUp = Instantiate(weaponManager.DamagePopupPrefab);
-            popUp.GetComponent<DamagePopup>().UpdateText(WeaponDamage.ToString());
-            popUp.transform.position = new Vector3(other.transform.position.x,other.transform.position.y, other.transform.position.z -0.1f);
+            // Fires on every physics step of contact; damage is scaled to a per-second rate and the
+            // popup shows at most once per second for each target.
+            float nextTime;
+            if (!nextPopupTime.TryGetValue(other, out nextTime) || Time.time >= nextTime)
+            {
+                nextPopupTime[other] = Time.time + 1f;
+                GameObject popUp = Instantiate(weaponManager.DamagePopupPrefab);
+                popUp.GetComponent<DamagePopup>().UpdateText(WeaponDamage.ToString());
+                popUp.transform.position = new Vector3(other.transform.position.x,other.transform.position.y, other.transform.position.z -0.1f);
+            }
 
 
-            Target.TakeDamage(WeaponDamage);
+            Target.TakeDamage(WeaponDamage * Time.deltaTime);
         }
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        nextPopupTime.Remove(other);
     }
 
 
