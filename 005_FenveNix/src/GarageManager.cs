@@ -301,23 +301,26 @@ public class GarageManager : View
         {
             //primary
             case 0:
+                await UnloadEditorSceneIfLoadedAsync();
                 ResetFromPrimaryTypeFoward();
                 JumpToStep(_currentStep + 1);
                 break;
             //secondary
             case 1:
+                await UnloadEditorSceneIfLoadedAsync();
                 ResetFromSecondaryTypeFoward();
                 JumpToStep(_currentStep + 1);
                 break;
 
             case 3:
+                await UnloadEditorSceneIfLoadedAsync();
                 ResetFromPuppetTypeFoward();
                 JumpToStep(_currentStep + 1);
                 break;
             //Mesh
             case 4:
                 // Awaited so the editor scene is unloaded before the next step opens; the other
-                // resets are fire-and-forget and may still be running after the jump.
+                // cases unload the editor scene first, so their resets finish before the jump.
                 await ResetFromMeshImportFowardAsync();
                 JumpToStep(_currentStep + 1);
                 break;
@@ -525,6 +528,20 @@ public class GarageManager : View
         
         headerComponent.tip.gameObject.SetActive(false);
         headerComponent.guideView.ResetUI();
+    }
+
+    private async UniTask UnloadEditorSceneIfLoadedAsync()
+    {
+        if (SceneManager.GetSceneByName("NFTEditorScene").isLoaded)
+        {
+            bool sucess = await EditorSceneController.UnloadEditorAsync();
+            GarageWindow.SetLoading(false);
+            GarageWindow.SetBackgroundState(true);
+            if (!sucess)
+            {
+                Debug.LogError("Couldn't unload the Editor Scene, please check this!");
+            }
+        }
     }
 
     public void NextStep()
