@@ -29,7 +29,15 @@ public static class GarageUtils
 
             // The local path is turned into a file URI so UnityWebRequest can read it like a
             // download.
-            UnityWebRequest request = await UnityWebRequestMultimedia.GetAudioClip("file://" + filePath, type).SendWebRequest();
+            UnityWebRequest request = UnityWebRequestMultimedia.GetAudioClip("file://" + filePath, type);
+            try
+            {
+                await request.SendWebRequest();
+            }
+            catch (UnityWebRequestException)
+            {
+                // The failed result is checked below.
+            }
 
             if (request.result != UnityWebRequest.Result.Success)
             {

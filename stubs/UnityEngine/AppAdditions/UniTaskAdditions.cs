@@ -14,6 +14,9 @@ namespace Cysharp.Threading.Tasks
         public static readonly AsyncUnit Default = new AsyncUnit();
     }
 
+    /// <summary>A web request awaited through UniTask that ends in an error; the stand-in's awaiter completes instead.</summary>
+    public class UnityWebRequestException : Exception { }
+
     public static partial class UniTaskExtensions
     {
         private sealed class CoroutineRunner : MonoBehaviour { }
