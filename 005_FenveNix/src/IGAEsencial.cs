@@ -93,9 +93,8 @@ public class IGAEsencial : MonoBehaviour
     }
 
     /// <summary>
-    /// Old parts are removed from the model before new ones are added. Destroy is deferred to the
-    /// end of the frame, so a part already holding the same component type is skipped by
-    /// AddPartComponent during this call.
+    /// Old parts are removed from the model before new ones are added. Removal is immediate, so
+    /// the new components are added during this call.
     /// </summary>
     public void AddLogicPart(string igaPart, ref GameObject model, Dictionary<string, object> data)
     {
@@ -108,10 +107,10 @@ public class IGAEsencial : MonoBehaviour
     {
         // Walks the whole subtree, so components on nested parts are cleared too.
         if (part.GetComponent<WeaponPart>() != null)
-            Destroy(part.GetComponent<WeaponPart>());
+            DestroyImmediate(part.GetComponent<WeaponPart>());
 
         if (part.GetComponent<CarPart>() != null)
-            Destroy(part.GetComponent<CarPart>());
+            DestroyImmediate(part.GetComponent<CarPart>());
 
         foreach (Transform child in part.transform)
             RemoveParts(child);
