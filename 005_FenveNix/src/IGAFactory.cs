@@ -95,9 +95,9 @@ public class IGAFactory
     public GameObject SetIGAType(GameObject iga, string type)
     {
         // GetDataName dereferences the Find result, so a type ID missing from IGAInformations
-        // yields a default struct with a null name; TryGetValue then throws on the null key rather
-        // than returning false.
-        if (IGATypeMap.TryGetValue(igaInfo.GetDataName(type), out var createIGA))
+        // yields a default struct with a null name, which is treated as an unknown type.
+        var typeName = igaInfo.GetDataName(type);
+        if (typeName != null && IGATypeMap.TryGetValue(typeName, out var createIGA))
         {
             return createIGA(iga);
         }
