@@ -63,7 +63,7 @@ public class IGASecondaryInformation : ScriptableObject
         {
             try
             {
-                return float.Parse(DefaultValue);
+                return float.Parse(DefaultValue, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (System.FormatException)
             {
