@@ -35,8 +35,8 @@ public class IGASubsection : MonoBehaviour
     {
         Subsection.SetActive(true);
         // The previous section is disabled after this one is shown. If this section was already
-        // current, it hides itself, so clicking its own button again leaves it inactive.
-        if (menuManager.currentSection != null)
+        // current, it is left visible, so clicking its own button again keeps it active.
+        if (menuManager.currentSection != null && menuManager.currentSection != this)
         {
             menuManager.currentSection.DisableScreen.Invoke();
         }
