@@ -212,7 +212,7 @@ public class IGAWeaponManager : WeaponManager
         { "Property.Weight", (data, prop) => data.Weight = Convert.ToSingle(prop) },
         { "Property.Durability", (data, prop) => data.Durability = Convert.ToSingle(prop) },
         { "Property.AmmoOnWeapon", (data, prop) => data.AmmoOnWeapon = Convert.ToInt32(prop) },
-        { "Property.Sound", (data, prop) => data.AmmoOnWeapon = Convert.ToInt32(prop) },
+        { "Property.Sound", (data, prop) => { } },
     };
 
     /// <summary>
@@ -275,10 +275,15 @@ public class IGAWeaponManager : WeaponManager
         
         if (CurrentWeapon != null)
         {
-            // The old weapon is destroyed before the new one is picked. In the main state this may
-            // be the same object as baseWeaponImported.
-            Destroy(CurrentWeapon);
+            // The old weapon is destroyed before the new one is picked. In the main state it is
+            // kept when it is the same object as baseWeaponImported.
+            if (!(HeaderComponent.instance.LastState == HeaderComponent.HeaderState.isInMain &&
+                  CurrentWeapon == PreviewNftView.instance.baseWeaponImported))
+            {
+                Destroy(CurrentWeapon);
+            }
         }
+        CurrentWeapon = null;
 
         switch (HeaderComponent.instance.LastState)
         {
@@ -290,15 +295,20 @@ public class IGAWeaponManager : WeaponManager
                 break;
             case HeaderComponent.HeaderState.isInGarageFlow:
             {
-                // If the garage reference is null, CurrentWeapon keeps the previous value, which
-                // has just been passed to Destroy.
+                // If the garage reference is null, CurrentWeapon stays null and nothing is shown.
                 if (GarageStorageData.Instance.GetNftObjectReference() != null)
                 {
                     CurrentWeapon = Instantiate(GarageStorageData.Instance.GetNftObjectReference());
+                    CurrentWeapon.SetActive(true);
                 }
-                CurrentWeapon.SetActive(true);
                 break;
             }
+        }
+
+        if (CurrentWeapon == null)
+        {
+            Debug.LogError("No weapon available to showcase for the current header state");
+            return;
         }
         
         // The puppet has to be placed first, because the weapon is parented to
