@@ -115,7 +115,7 @@ public class MenuManager : MonoBehaviour
             {
                 // The checks below are separate ifs, not else-ifs, so when several ids match, the
                 // last match decides the subsection. When none match, entry stays null and the
-                // InitializeUI call below throws.
+                // item is skipped.
                 IGAEntry entry = null;
 
                 if (data.Type == igaInfo.GetDataID("Rifle"))
@@ -156,6 +156,11 @@ public class MenuManager : MonoBehaviour
                 if (data.Type == igaInfo.GetDataID("Throwable"))
                 {
                     entry = IGAUIRoot_Grenade.AddEntry(IGAEntryPrefab);
+                }
+
+                if (entry == null)
+                {
+                    continue;
                 }
 
                 // Each image is awaited in turn, so entries appear one by one in the same order as
