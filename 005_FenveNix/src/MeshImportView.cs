@@ -67,11 +67,13 @@ public class MeshImportView : ValidatableView
 
     public override bool VerifyIfHadChanges()
     {
-        // This reads SelectedMeshPaths[0], which throws if the list is empty once a path was saved
-        // or an item is loaded.
+        // This reads the first of SelectedMeshPaths, treating an empty list as an empty path, once
+        // a path was saved or an item is loaded.
         if (saveselectedPath != "" || GarageManager.instance.isLoaded)
         {
-            if (GarageStorageData.Instance.GetCurrentNFT().SelectedMeshPaths[0] != saveselectedPath)
+            List<string> currentPaths = GarageStorageData.Instance.GetCurrentNFT().SelectedMeshPaths;
+            string currentPath = currentPaths.Count > 0 ? currentPaths[0] : "";
+            if (currentPath != saveselectedPath)
             {
                 return true;
             }
