@@ -204,7 +204,7 @@ public static class ModelLibrary
 
         if (!File.Exists(_cacheMetaDataFilePath))
         {
-            File.Create(_cacheMetaDataFilePath);
+            File.Create(_cacheMetaDataFilePath).Dispose();
         }
         else
         {
@@ -238,8 +238,9 @@ public static class ModelLibrary
     }
 
     /// <summary>
-    /// Names already in the cache get a rewritten entry. New names get an entry with no preview
-    /// path; a later run then looks them up by name with a null path.
+    /// Names already in the cache get a rewritten entry. New names get an entry whose preview path
+    /// points at their written preview, or null when they have no preview. The metadata is then
+    /// saved to the metadata file.
     /// </summary>
     private static async UniTask CacheModels(IList<ModelInfo> models)
     {
@@ -256,9 +257,13 @@ public static class ModelLibrary
                                                        {
                                                            Extension = model.Extension,
                                                            Hash = null,
-                                                           PreviewImagePath = null
+                                                           PreviewImagePath = model.PreviewImage
+                                                               ? await CacheModelImage(model.Name, model.PreviewImage.texture)
+                                                               : null
                                                        };
         }
+
+        await File.WriteAllTextAsync(_cacheMetaDataFilePath, JsonConvert.SerializeObject(_cacheMetadata));
     }
 
     /// <summary>
