@@ -167,8 +167,10 @@ public class ModelLoader : MonoBehaviour
     {
         // Descendants are listed before reparenting, because Reparent walks this list to lift
         // children of the imported root.
-        AddToList(modelImported, allModels);
-        Reparent(modelImported, parentObject.transform, allModels);
+        var imported = new List<GameObject>();
+        AddToList(modelImported, imported);
+        allModels.AddRange(imported);
+        Reparent(modelImported, parentObject.transform, imported);
     }
 
     /// <summary>
