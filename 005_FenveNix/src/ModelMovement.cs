@@ -57,9 +57,8 @@ public class ModelMovement : MonoBehaviour
                 // Point derived from the window hit, scaled by the distance between the two
                 // cameras, and used as the ray target from the model camera.
                 Vector3 screenPos = (modelCamera.transform.forward * Vector3.Distance(mainCamera.transform.position, windowHit.point) - windowHit.point) * Vector3.Distance(mainCamera.transform.position, modelCamera.transform.position);
-                // Operator precedence makes this mask ~1 shifted left, not ~(1 << layer), so it
-                // excludes layers below the TransparentFX index rather than that layer alone.
-                if (Physics.Raycast(modelCamera.transform.position, screenPos - modelCamera.transform.position, out RaycastHit hit, float.PositiveInfinity, ~1 << LayerMask.NameToLayer("TransparentFX")) && hit.transform)
+                // The mask excludes only the TransparentFX layer, so gizmo handles are skipped.
+                if (Physics.Raycast(modelCamera.transform.position, screenPos - modelCamera.transform.position, out RaycastHit hit, float.PositiveInfinity, ~(1 << LayerMask.NameToLayer("TransparentFX"))) && hit.transform)
                 {
                     if (Input.GetKey(KeyCode.LeftShift))
                     {
@@ -105,13 +104,13 @@ public class ModelMovement : MonoBehaviour
                 {
                     
                     selectedAxis = axisHit.transform.gameObject;
-                    // The handle's own material is kept to restore on release; reading .material
-                    // gives it its own instance.
-                    materialBuffer = selectedAxis.GetComponent<MeshRenderer>().material;
+                    // The handle's own material is kept to restore on release; reading .sharedMaterial
+                    // does not create an instance.
+                    materialBuffer = selectedAxis.GetComponent<MeshRenderer>().sharedMaterial;
 
-                    // Compares against a material instance, so this check depends on the renderer
-                    // sharing gizmoMaterials[3]; the array needs at least five entries.
-                    isCenterAxis = selectedAxis.transform.GetComponent<MeshRenderer>().material == gizmoMaterials[3];
+                    // Compares the shared material against gizmoMaterials[3]; the array needs at
+                    // least five entries.
+                    isCenterAxis = selectedAxis.transform.GetComponent<MeshRenderer>().sharedMaterial == gizmoMaterials[3];
 
                     selectedAxis.GetComponent<MeshRenderer>().material = gizmoMaterials[4];
                 }
