@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Extensions;
 using UnityEngine;
 using UnityEngine.Events;
@@ -18,6 +19,7 @@ public class MultiToggleElement : MonoBehaviour
     private Toggle[] _toggles;
     private ToggleGroup _toggleGroup;
     private int _previousNumberOfChildObjects;
+    private readonly Dictionary<Toggle, UnityAction<bool>> _toggleListeners = new Dictionary<Toggle, UnityAction<bool>>();
     /// <summary>
     /// -1 means no value has been set yet; SetValue only stores indices inside the toggle range.
     /// </summary>
@@ -70,7 +72,11 @@ public class MultiToggleElement : MonoBehaviour
                 toggle.interactable = interactable;
 
                 // Adds the on value changed listener
-                toggle.onValueChanged.AddListener(isOn => OnAnyToggleValueChanged(toggle, isOn));
+                if (_toggleListeners.TryGetValue(toggle, out UnityAction<bool> previousListener))
+                    toggle.onValueChanged.RemoveListener(previousListener);
+                UnityAction<bool> listener = isOn => OnAnyToggleValueChanged(toggle, isOn);
+                _toggleListeners[toggle] = listener;
+                toggle.onValueChanged.AddListener(listener);
                 
                 // Adds the toggle into the toggle group
                 toggle.group = _toggleGroup;
