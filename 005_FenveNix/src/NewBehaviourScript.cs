@@ -6,6 +6,7 @@ using UnityEngine.UI;
 public class NewBehaviourScript : MonoBehaviour
 {
 
+    [SerializeField]
     private ThumbnailManager thumbnailManager;
     public Sprite retrievedThumbnail;
 
