@@ -263,7 +263,7 @@ public class ObjectPickerComponent : MonoBehaviour
             {
                 if (ob.currentIdObjSelected == lgo.objID)
                 {
-                    ob.selectedObject = lgo.LinkedObject.transform;
+                    ob.PickObject(lgo.LinkedObject.gameObject);
                     break;
                 }
             }
