@@ -171,8 +171,9 @@ public class ObjectSelectotController : MonoBehaviour
 
     }
     /// <summary>
-    /// Clears any selector whose selected GameObject has the same name as the given entry's model;
-    /// selections stored as a Transform or a path string are not matched here.
+    /// Clears any selector whose selected GameObject has the same name as the given entry's model,
+    /// or whose selected Transform is that model's transform; selections stored as a path string
+    /// are not matched here.
     /// </summary>
     public void CheckIfTheresChanges(HierarchyEntry hierarchy)
     {
@@ -190,6 +191,10 @@ public class ObjectSelectotController : MonoBehaviour
                     }
                     else deleted = false;
 
+                }
+                else if (t.selectedObject is Transform selectedTransform && selectedTransform == hierarchy.Model.transform)
+                {
+                    deleted = true;
                 }
                
 
