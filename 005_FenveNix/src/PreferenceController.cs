@@ -234,7 +234,7 @@ public class PreferenceController : MonoBehaviour
             savedResolution = Screen.currentResolution;
         }
 
-        currentResolution = GetResolution(StorageManager.GetGarageData().editorSettings.SavedResolution ,StorageManager.GetGarageData().editorSettings.RefreshRate);
+        currentResolution = GetResolution(new Vector2Int(savedResolution.width, savedResolution.height), savedResolution.refreshRate);
         return GetResIndex(savedResolution);
     }
 
