@@ -149,8 +149,9 @@ public class ProjectileIGA : MonoBehaviour
 
     void OnCollisionEnter(Collision collision)
     {
-        if (projectileType == ProjectileType.Throwable)
+        if (projectileType == ProjectileType.Throwable && !hasExploded)
         {
+            hasExploded = true;
             Transform damageTransform = null;
             if (collision.transform.gameObject.GetComponent<IDamageable>() != null)
             {
