@@ -47,6 +47,7 @@ public class RotateModel : IModelTransformer
         // Deleting first also destroys GizmoParent, so the null check below always creates a fresh
         // parent.
         DeleteGizmos();
+        GizmoParent = null;
         if (GizmoParent == null)
 		{
             GizmoParent = new GameObject("Gizmos");
