@@ -68,7 +68,7 @@ public class ScaleModel : IModelTransformer
         for (int i = 0; i < GizmoParent.transform.childCount; i++)
         {
             Transform tr = GizmoParent.transform.GetChild(i);
-            Material mat = tr.GetComponent<MeshRenderer>().material;
+            Material mat = tr.GetComponent<MeshRenderer>().sharedMaterial;
             // Children are told apart by matching their material against GizmoMaterials in the
             // order X, Y, Z, so that array needs at least three entries; a child matching none
             // leaves the previous assignment in place.
