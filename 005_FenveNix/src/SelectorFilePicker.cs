@@ -57,10 +57,11 @@ public class SelectorFilePicker : ObjectSelectorBase
 
         else if (type == NftObjectDetails.NftObjectType.Model)
         {
-            // Unlike the audio branch, the path is stored and isSelected set without an empty-path
-            // check.
+            // As in the audio branch, an empty or cancelled pick leaves the previous selection
+            // untouched.
             FilePicker.RequestFilePathAsync("Pick Model", "Pick", false, SimpleFileBrowser.FileBrowser.PickMode.Files, new string[] { ".qnft", ".fbx", ".glb" }, ".glb").ContinueWith(path =>
             {
+                if (string.IsNullOrEmpty(path)) return;
                 SaveInformation(path);
                 isSelected = true;
             });
