@@ -48,8 +48,8 @@ public class ShotgunIGA : WeaponIGA<ShotgunDefaultData, PistolPuppet>
                 tracers.Add(trail.gameObject);
                 trail.AddPosition(BulletExit.transform.position);
 
-                // The spread vector is used as a direction, so its offset is in world X/Y rather
-                // than camera-relative.
+                // The spread vector is used as a direction, with its offset relative to the aim
+                // direction.
                 if (Physics.Raycast(Camera.transform.position, BulletPosition, out RaycastHit hit2, MaxRange))
                 {
                     if (hit2.transform.gameObject.GetComponent<IDamageable>() != null)
@@ -127,7 +127,7 @@ public class ShotgunIGA : WeaponIGA<ShotgunDefaultData, PistolPuppet>
             float radius = Mathf.Sqrt(Random.Range(0f, 1f))*maxSpreadAngle;
             float x = Mathf.Cos(angle) * radius;
             float y = Mathf.Sin(angle) * radius;
-            offset = new Vector3(x,y, 0); // Add the randomized spread based on Accuracy
+            offset = Quaternion.LookRotation(direction) * new Vector3(x,y, 0); // Add the randomized spread based on Accuracy
         }
         return direction +offset;
     }
