@@ -96,7 +96,7 @@ public class ToolsManager : MonoBehaviour
     private Vector3 FinalContextMenuPosition(Vector3 currentPosition)
     {
         Vector3 result = Vector3.zero;
-        result.x = currentPosition.x + RootSize.GetComponent<RectTransform>().sizeDelta.x < Screen.width ? currentPosition.x + this.GetComponent<RectTransform>().sizeDelta.x : currentPosition.x;
+        result.x = currentPosition.x + RootSize.GetComponent<RectTransform>().sizeDelta.x < Screen.width ? currentPosition.x + RootSize.GetComponent<RectTransform>().sizeDelta.x : currentPosition.x;
         // Near the bottom edge the menu moves up by its height: for example at y 50 with height
         // 200 it lands at 250.
         result.y = currentPosition.y - RootSize.GetComponent<RectTransform>().sizeDelta.y < 0 ? currentPosition.y + RootSize.GetComponent<RectTransform>().sizeDelta.y : currentPosition.y;
