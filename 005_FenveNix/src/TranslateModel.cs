@@ -63,7 +63,7 @@ public class TranslateModel : IModelTransformer
         for (int i = 0; i < GizmoParent.transform.childCount; i++)
         {
             Transform tr = GizmoParent.transform.GetChild(i);
-            Material mat = tr.GetComponent<MeshRenderer>().material;
+            Material mat = tr.GetComponent<MeshRenderer>().sharedMaterial;
             // Handles are identified by material order X, Y, Z in GizmoMaterials, which must hold
             // at least three materials.
             XGizmo = (mat == GizmoMaterials[0]) ? tr.gameObject : XGizmo;
