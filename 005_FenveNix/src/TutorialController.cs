@@ -29,14 +29,14 @@ public class TutorialController : MenuBase
             TutorialRoot.SetActive(true);
             showUITxt.text = "Dont Show again Tutorial";
         }
-        // Each toggle starts at the current flag, and any change to one flips the shared flag, so
-        // every toggle change counts as one flip.
+        // Each toggle starts at the current flag, and any change to one sets the shared flag to
+        // that toggle's value.
         foreach (var item in Toggles)
         {
             item.isOn = DontShowTutorial;
             item.onValueChanged.AddListener((value) =>
             {
-                DontShowTutorial = !DontShowTutorial;
+                DontShowTutorial = value;
             });
         }
     }
