@@ -30,9 +30,8 @@ public class Tutorial_Manager : MenuBase
             toggle.isOn = DontShowTutorial;
 
             toggle.onValueChanged.AddListener((value) => {
-                // Each toggle flips the flag and never reads its own value, so several toggles
-                // changing together may cancel each other out.
-                DontShowTutorial = !DontShowTutorial;
+                // Each toggle stores its own value as the flag.
+                DontShowTutorial = value;
             });
         }
     }
