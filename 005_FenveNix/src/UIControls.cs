@@ -107,6 +107,7 @@ public class UIControls : MonoBehaviour
         if (foundMatch)
         {
             targetSubmenu.panelObject.SetActive(true);
+            currentActiveSubMenu = targetSubmenu;
             var ObjectRef = targetSubmenu.panelObject.GetComponent<RectTransform>();
 
             Vector2 targetSize = new Vector2(ObjectRef.sizeDelta.x, targetSubmenu.originalHeight);
