@@ -61,7 +61,7 @@ public class UIModelView : MonoBehaviour, IDragHandler,
         }
 
         // The texture is created with no depth-stencil format.
-        _linkedRenderTexture = new RenderTexture(renderWidth, renderHeight, GraphicsFormat.R32G32B32A32_UInt,
+        _linkedRenderTexture = new RenderTexture(renderWidth, renderHeight, GraphicsFormat.R8G8B8A8_UNorm,
             GraphicsFormat.None);
 
         //Instantiate model viewer
