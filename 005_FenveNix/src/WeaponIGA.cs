@@ -206,10 +206,9 @@ public abstract class WeaponIGA<T, R> : IGA where T : WeaponDefaultData where R 
             //Get "Center" position with the camera
             RaycastHit firstHit;
             float firstPointHitDistance = 0;
-            // Rays reach past MaxRange so shots in the falloff band can still hit. Note this
-            // divides by the modifier, while CalculateDamage multiplies: with range 50 and
-            // modifier 2 the ray reaches 75 but damage only reaches zero at 150.
-            float raycastDistance = MaxRange + (MaxRange / weaponSampleGameSettings.DamageFallOffRangeModifier);
+            // Rays reach past MaxRange so shots in the falloff band can still hit, out to the
+            // same range at which CalculateDamage reaches zero.
+            float raycastDistance = MaxRange + (MaxRange * weaponSampleGameSettings.DamageFallOffRangeModifier);
             if (Physics.Raycast(Camera.transform.position, Camera.transform.forward, out firstHit, raycastDistance))
             {
                 // Stays 0 when the centre ray hits nothing, which collapses the spread radius to
@@ -269,10 +268,9 @@ public abstract class WeaponIGA<T, R> : IGA where T : WeaponDefaultData where R 
             }
             else
             {
-                // Direction times 1000 is treated as a world point, so the miss end is relative to
-                // the world origin, not the muzzle.
-                Debug.DrawLine(BulletExit.position, accuracyDirection * 1000, Color.red, 2f);
-                trail.transform.position = accuracyDirection * 1000;
+                // The miss end is placed 1000 units along the shot direction from the camera.
+                Debug.DrawLine(BulletExit.position, Camera.transform.position + accuracyDirection * 1000, Color.red, 2f);
+                trail.transform.position = Camera.transform.position + accuracyDirection * 1000;
                 Debug.Log("Did not Hit");
             }
 
@@ -333,9 +331,9 @@ public abstract class WeaponIGA<T, R> : IGA where T : WeaponDefaultData where R 
         float offsetX = Mathf.Cos(angle) * distance;
         float offsetY = Mathf.Sin(angle) * distance;
 
-        // The offset is added in world X/Y, not relative to the camera, so spread shape changes
-        // with facing direction.
-        return centerDirection + new Vector3(offsetX, offsetY, 0f);
+        // The offset is added in the plane perpendicular to the center direction, so spread shape
+        // does not change with facing direction.
+        return centerDirection + Quaternion.LookRotation(centerDirection) * new Vector3(offsetX, offsetY, 0f);
     }
 
     /// <summary>
