@@ -31,12 +31,15 @@ public class WeaponManager : ManagerFather
 
     LANMERIA.Data.IGAData currentIGA;
 
+    int switchRequest;
+
 
     /// <summary>
     /// async void: exceptions are not returned to the button handler that calls this.
     /// </summary>
     public async void SwitchWeapon(LANMERIA.Data.IGAData data)
     {
+        int request = ++switchRequest;
         if(CurrentWeapon != null)
         {
             Destroy(CurrentWeapon);
@@ -45,7 +48,16 @@ public class WeaponManager : ManagerFather
         // The puppet must be placed before fabrication, since the new weapon is parented to
         // currentInstantiatePuppet.
         gameManager.puppetManager.PupperPlacer(GameManager.Instance.igaFactory.GetIGAPuppet(data, "Weapon Puppet"), "Puppet.Weapon");
-        CurrentWeapon = await GameManager.Instance.igaFactory.FabricateIGAAsync(data);
+        GameObject fabricated = await GameManager.Instance.igaFactory.FabricateIGAAsync(data);
+        if(request != switchRequest)
+        {
+            if(fabricated != null)
+            {
+                Destroy(fabricated);
+            }
+            return;
+        }
+        CurrentWeapon = fabricated;
         CurrentWeapon.transform.parent = gameManager.puppetManager.currentInstantiatePuppet.transform;
         
         
