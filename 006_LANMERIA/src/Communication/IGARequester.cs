@@ -65,7 +65,7 @@ namespace LANMERIA.Communication {
                 _initializationCompletionSource.SetResult(false);
             }
             
-            return true;
+            return await _initializationCompletionSource.Task;
         }
 
         /// Chooses the host URL based on the TALDEREN backend mode.
