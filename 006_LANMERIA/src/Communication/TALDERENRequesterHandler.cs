@@ -99,14 +99,14 @@ namespace LANMERIA.Communication
 		    {
 			    var responseSuccess = await _requester.CreateRequestWithCookie<T>(url, jsonBody, requestMethod, newState, authenticate, _cookie);
 
-			    // Any result that returns without an exception is reported as 200 and Success
-			    // true, whatever the requester's response said.
+			    // Field values are copied from the requester's response into a new object, so its
+			    // own success flag and status are kept.
 			    return new RequestResponse<T>()
 			    {
-				    Success = true,
+				    Success = responseSuccess.Success,
 				    Data = responseSuccess.Data,
-				    ErrorMessage = "",
-				    StatusCode = 200,
+				    ErrorMessage = responseSuccess.ErrorMessage,
+				    StatusCode = responseSuccess.StatusCode,
 				    Cookies = responseSuccess.Cookies
 			    };
 		    }
