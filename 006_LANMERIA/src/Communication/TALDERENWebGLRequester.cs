@@ -175,16 +175,15 @@ namespace LANMERIA.Communication
                 Debug.LogWarning("Token invalid or expired! Re-trying authentication...");
                 return false;
             }
-            // Any transport or HTTP error also forces a re-authentication and retry, not just an
-            // expired token.
+            // Any other transport or HTTP error is left to the caller, which reports it without a
+            // re-authentication or retry.
             if (currRequest.result == UnityWebRequest.Result.ConnectionError || currRequest.result == UnityWebRequest.Result.ProtocolError)
             {
                 Debug.LogError("Error when checking the current token! Error returned from the gateway. Error: " + currRequest.error);
-                return false;
+                return true;
             }
-            // Only an exact 200 passes. Other success codes such as 201 or 204 are treated as
-            // failures and retried.
-            if (currRequest.responseCode != 200)
+            // Only a 2xx status passes. Other codes are treated as failures and retried.
+            if (currRequest.responseCode < 200 || currRequest.responseCode >= 300)
             {
                 Debug.LogError("Error while trying to check the current token! Check logs for more information");
                 Debug.LogWarning("Response with status: " + currRequest.responseCode);
