@@ -110,7 +110,14 @@ namespace LANMERIA.Communication
                 TALDEREN.State = newState;
 
                 Debug.Log("Antes de criar um request");
-                await currRequest!.SendWebRequest();
+                try
+                {
+                    await currRequest!.SendWebRequest();
+                }
+                catch (UnityWebRequestException)
+                {
+                    // Error results are read from currRequest below.
+                }
                 Debug.Log("Depois de criar um request");
 
                 // CheckAuthentication fails on any non-200 answer, not only 401, so every failed
@@ -302,7 +309,14 @@ namespace LANMERIA.Communication
                 TALDEREN.State = newState;
 
                 Debug.Log("Antes de criar um request");
-                await currRequest!.SendWebRequest();
+                try
+                {
+                    await currRequest!.SendWebRequest();
+                }
+                catch (UnityWebRequestException)
+                {
+                    // Error results are read from currRequest below.
+                }
                 Debug.Log("Depois de criar um request");
 
 
@@ -468,7 +482,14 @@ namespace LANMERIA.Communication
                 return null;
             }
 
-            await currRequest.SendWebRequest();
+            try
+            {
+                await currRequest.SendWebRequest();
+            }
+            catch (UnityWebRequestException)
+            {
+                // Error results are read from currRequest below.
+            }
                 
             if (!CheckAuthentication(currRequest))
             {
@@ -538,7 +559,14 @@ namespace LANMERIA.Communication
             authRequest.downloadHandler = new DownloadHandlerBuffer();
             
             authRequest.SetRequestHeader("Content-Type", "application/json");
-            await authRequest.SendWebRequest();
+            try
+            {
+                await authRequest.SendWebRequest();
+            }
+            catch (UnityWebRequestException)
+            {
+                // Error results are read from authRequest below.
+            }
 
             if (authRequest.result == UnityWebRequest.Result.ConnectionError || authRequest.result == UnityWebRequest.Result.ProtocolError) //Log an error if authentication request fails
             {
