@@ -145,7 +145,7 @@ namespace LANMERIA.Encryptation.Types
                     TALDERENUtils.PrintError("Empty ConnectSID found!", null, "[TALDEREN SECURITY]");
                     return;
                 }
-                Dictionary<string, string> cookies = TALDERENJson.Deserialize<Dictionary<string, string>>(PlayerPrefs.GetString(TALDEREN_COOKIE_SAVE_LOCATION, null));
+                Dictionary<string, string> cookies = TALDERENJson.Deserialize<Dictionary<string, string>>(PlayerPrefs.GetString(TALDEREN_COOKIE_SAVE_LOCATION, null)) ?? new Dictionary<string, string>();
                 string cookieWithKey = PlayerPrefs.GetString(TALDEREN_COOKIE_SAVE_LOCATION, null);
 
                 // Without an account name, the entry is found by comparing each stored cookie,
