@@ -35,12 +35,12 @@ namespace LANMERIA
         GETTING_INCREASES_LIST,
         GETTING_TRANSACTIONS_LIST,
         /// <summary>
-        /// This has the explicit value 27, and GIVING_ACHIEVEMENT restarts numbering at 14. Entries
-        /// after it keep counting from 14, so CHANGE_GAME_SESSION is also 27 and equals
-        /// GETTING_LEADERBOARDS when compared or switched on. Inserting or reordering entries here
+        /// This has the explicit value 39, one past GET_API, and GIVING_ACHIEVEMENT restarts numbering
+        /// at 14. Entries after it keep counting from 14 up to GET_API at 38, so adding entries after
+        /// GET_API would reach 39 and equal GETTING_LEADERBOARDS. Inserting or reordering entries here
         /// shifts every later value.
         /// </summary>
-        GETTING_LEADERBOARDS = 27,
+        GETTING_LEADERBOARDS = 39,
         /// <summary>
         /// GETTING_TRANSACTIONS_LIST just above is 13, so 14 keeps the sequence without a gap.
         /// </summary>
