@@ -40,6 +40,9 @@ public class GridIGAWallet : MonoBehaviour
     {
         _walletHandler = GetComponentInParent<IGAWalletHandler>();
 
+        if (_filterSystem == null)
+            _filterSystem = this.FindDependency<IGAFilterSystem>();
+
         if (refreshButton == null)
         {
             TALDERENUtils.PrintWarning("The refresh button is not assigned! The refresh functionality will not work!", null, "[TALDEREN UI]");
@@ -57,15 +60,16 @@ public class GridIGAWallet : MonoBehaviour
         if (_filterSystem != null)
             return;
         
-        // Looked up in Start, after OnEnable has already subscribed to it, so an unassigned filter
-        // system would fail in OnEnable first.
+        // Looked up again in Start in case it was not found in Awake.
         _filterSystem = this.FindDependency<IGAFilterSystem>();
     }
     
     private void OnEnable()
     {
-        _filterSystem.OnFiltersChanged += ApplyFiltersAndSorting;
-        refreshButton.onClick.AddListener(RefreshWallet);
+        if (_filterSystem != null)
+            _filterSystem.OnFiltersChanged += ApplyFiltersAndSorting;
+        if (refreshButton != null)
+            refreshButton.onClick.AddListener(RefreshWallet);
         _walletHandler.GetTab().OnOpenTab += OnTabOpened;
         _walletHandler.GetTab().OnCloseTab += OnTabClosed;
     }
@@ -113,13 +117,13 @@ public class GridIGAWallet : MonoBehaviour
 
     private void RefreshWallet()
     {
-        TALDERENUser currUser = TALDEREN.GetActiveUserSession();
+        TALDERENUser currUser = _currUser;
 
         foreach (IGAElement element in _elements)
         {
             // Imported assets are removed from the wallet before the reload so they are not kept
             // twice.
-            if(element.GetData().IsImported)
+            if(currUser != null && element.GetData().IsImported)
                 currUser.AssetWallet.RemoveImportedAsset(element.GetData());
             
             Destroy(element.gameObject);
@@ -238,8 +242,10 @@ public class GridIGAWallet : MonoBehaviour
     
     private async void OnDisable()
     {
-        _filterSystem.OnFiltersChanged -= ApplyFiltersAndSorting;
-        refreshButton.onClick.RemoveListener(RefreshWallet);
+        if (_filterSystem != null)
+            _filterSystem.OnFiltersChanged -= ApplyFiltersAndSorting;
+        if (refreshButton != null)
+            refreshButton.onClick.RemoveListener(RefreshWallet);
         _walletHandler.GetTab().OnOpenTab -= OnTabOpened;
         _walletHandler.GetTab().OnCloseTab -= OnTabClosed;
 
