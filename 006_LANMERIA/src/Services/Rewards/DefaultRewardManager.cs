@@ -77,8 +77,18 @@ namespace LANMERIA.Services.Rewards
             if (!response.Success)
                 throw new TALDERENException("Error while submitting Highscores! Error message : " + response.ErrorMessage);
 
-            // Cleared only after a successful response.
-            _cachedHighscores.Clear();
+            // Sent entries are removed only after a successful response; entries added or changed
+            // while the request was pending stay for a later send, an incremental one with only the
+            // part not yet sent.
+            foreach (SingleHighscoreData sent in highscores)
+            {
+                if (!_cachedHighscores.TryGetValue(sent.alias, out long current))
+                    continue;
+                if (current == sent.score)
+                    _cachedHighscores.Remove(sent.alias);
+                else if (TALDERENGame.Highscores?.Exists(h => h.Alias == sent.alias && h.Incremental) == true)
+                    _cachedHighscores[sent.alias] = current - sent.score;
+            }
         }
 
         /// <summary>
