@@ -321,7 +321,7 @@ namespace LANMERIA.Services.Transactions
             {
                 { "from", (object)_currUser.AccountName },
                 { "to", (object)to },
-                { "quantity", (object)$"{quantity:0.0000} {TALDERENConfigurations.Instance.TokenName}" },
+                { "quantity", (object)FormattableString.Invariant($"{quantity:0.0000} {TALDERENConfigurations.Instance.TokenName}") },
                 { "memo", (object)"Transfer" }
             };
 
@@ -334,7 +334,7 @@ namespace LANMERIA.Services.Transactions
             {
                 { "from", (object)_currUser.AccountName },
                 { "to", (object)TALDERENConfigurations.Instance.AppContract },
-                { "quantity", (object)$"{product.GetPrice(1):0.0000} {TALDERENConfigurations.Instance.TokenName}" },
+                { "quantity", (object)FormattableString.Invariant($"{product.GetPrice(1):0.0000} {TALDERENConfigurations.Instance.TokenName}") },
                 { "product", (object)productAlias },
                 { "memo", (object)$"Product purchase for game: {TALDERENGame.GameInfo.AccountName}" }
             };
