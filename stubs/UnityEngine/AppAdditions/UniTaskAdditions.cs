@@ -14,6 +14,18 @@ namespace Cysharp.Threading.Tasks
         public static readonly AsyncUnit Default = new AsyncUnit();
     }
 
+    public readonly partial struct UniTask
+    {
+        /// <summary>Completes on the first frame the predicate holds.</summary>
+        public static UniTask WaitUntil(Func<bool> predicate, PlayerLoopTiming timing = PlayerLoopTiming.Update, CancellationToken cancellationToken = default) =>
+            Until(predicate).ToUniTask(timing, cancellationToken);
+
+        private static IEnumerator Until(Func<bool> predicate)
+        {
+            while (!predicate()) yield return null;
+        }
+    }
+
     /// <summary>A web request awaited through UniTask that ends in an error; the stand-in's awaiter completes instead.</summary>
     public class UnityWebRequestException : Exception { }
 

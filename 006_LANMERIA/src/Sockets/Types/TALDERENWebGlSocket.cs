@@ -133,7 +133,8 @@ namespace LANMERIA.Sockets.Types
                         TALDERENNotificationManager.AddNotification(NotificationType.NORMAL, "Activity Report Offline", "Please contact TALDEREN Support team!");
                     }
 
-                    await Socket.Connect();
+                    _ = Socket.Connect();
+                    await UniTask.WaitUntil(() => Socket.State != NativeWebSocket.WebSocketState.Connecting);
                 }
 
                 if (Socket.State != NativeWebSocket.WebSocketState.Open)
