@@ -118,7 +118,7 @@ namespace LANMERIA
 
         public void OpenDashboard()
         {
-            if (user == null)
+            if (user == null || user.TelegramUser == null)
             {
                 TALDERENUtils.PrintError("TelegramUser is null, not in WebGL or another error may have occurred! Check previous logs!", null, "[TALDEREN TELEGRAM]");
                 return;
@@ -163,7 +163,13 @@ namespace LANMERIA
                         request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(body));
                         request.downloadHandler = new DownloadHandlerBuffer();
                         request.SetRequestHeader("Content-Type", "application/json");
-                        await request.SendWebRequest();
+                        try
+                        {
+                            await request.SendWebRequest();
+                        }
+                        catch (UnityWebRequestException)
+                        {
+                        }
                         // A network failure and unparseable JSON both come back as success false,
                         // so the callback reports false for either.
                         HandleResponse<T>(request, out var response);
