@@ -229,7 +229,7 @@ namespace LANMERIA.UnityObjects
                     GameObject currPoint;
 
                     // Point objects grow to the largest count seen and are reused; extra ones from
-                    // earlier renders are not hidden.
+                    // earlier renders are hidden after the loop.
                     if (_createdPoints.Count <= i)
                     {
                         currPoint = Instantiate(_pointObject, transform, false);
@@ -242,6 +242,7 @@ namespace LANMERIA.UnityObjects
 
                     // Z of -3 places points in front of the line at -1.
                     currPoint.transform.localPosition = new Vector3(positionNow.x, positionNow.y, -3);
+                    currPoint.SetActive(true);
 
                     // Each segment is two triangles from the baseline at 0 up to the line, in
                     // normalized 0 to 1 space.
@@ -274,6 +275,12 @@ namespace LANMERIA.UnityObjects
                     _triangles.Add(appendIndex + 5);
                 }
 
+                for (int i = _graphData.Count; i < _createdPoints.Count; i++)
+                {
+                    _createdPoints[i].SetActive(false);
+                }
+
+                _calculatedMesh.Clear();
                 _calculatedMesh.vertices = _vertices.ToArray();
                 _calculatedMesh.uv = _uv.ToArray();
                 _calculatedMesh.triangles = _triangles.ToArray();
