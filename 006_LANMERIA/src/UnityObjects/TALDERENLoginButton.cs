@@ -132,6 +132,15 @@ namespace LANMERIA.UnityObjects
         {
         }
 
+        private void OnDestroy()
+        {
+            TALDERENUser.OnAnyUserLoggedIn -= OnUserLoggedIn;
+            TALDERENUser.OnAnyUserLoggedOut -= OnUserLoggedOut;
+            TALDERENGame.OnLowGameBalance -= LowGameBalance;
+            TALDERENGame.OnRecoverFromLowGameBalance -= RecoverFromLowGameBalance;
+            TALDERENIconHandler.TALDERENIconStateHandler.RemoveListener(IconManagerState);
+        }
+
         /// <summary>
         /// Order matters: maintenance check, then version check, then the alert and session
         /// restore. Each early return clears the loading state first, or the button would stay
@@ -439,9 +448,12 @@ namespace LANMERIA.UnityObjects
         private void OnUserRestoreSession(TALDERENUser user, Exception exception)
         {
             // Another button's restore already owns the loading state; this one just stops showing
-            // loading and keeps its listeners removed.
+            // loading and takes back the listeners it removed.
             if (exception is TALDERENSessionAlreadyBeingRestoredException)
             {
+                clickButton.onClick.AddListener(OnButtonClicked);
+                TALDERENUser.OnAnyUserLoggedIn += OnUserLoggedIn;
+                TALDERENUser.OnAnyUserLoggedOut += OnUserLoggedOut;
                 SetAllLoadingState(false);
                 return;
             }
