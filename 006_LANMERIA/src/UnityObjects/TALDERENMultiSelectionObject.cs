@@ -103,8 +103,8 @@ namespace LANMERIA.UnityObjects
 
         public void UpdateChoices(string[] choices)
         {
-            // Extra toggles are hidden, never destroyed. No toggles are created here, so more
-            // choices than toggles makes the index below go out of range.
+            // Extra toggles are hidden, never destroyed. Missing toggles are created below from
+            // the selection object under the content.
             var dif = choices.Length - _createdToggles.Count;
 
             if (dif < 0)
@@ -116,6 +116,16 @@ namespace LANMERIA.UnityObjects
             }
             for (var index = 0; index < choices.Length; index++)
             {
+                if (index >= _createdToggles.Count)
+                {
+                    var created = Instantiate(_multiSelectionObject, _content);
+                    var createdToggle = created.GetComponentInChildren<Toggle>(true);
+                    _createdToggles.Add(createdToggle);
+                    if (isActiveAndEnabled)
+                    {
+                        createdToggle.onValueChanged.AddListener(status => OnSelectionChanged(createdToggle.gameObject.name, status));
+                    }
+                }
                 var multiSelectionObject = _createdToggles[index];
                 multiSelectionObject.gameObject.name = choices[index];
                 // Turning each toggle on raises its event, so every choice ends up selected.
