@@ -63,7 +63,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.Components
             
             // we want the player achievements to be at the beginning, so we ordered them by date.
             allAchievements.Sort((a, b) =>
-                DateTime.Parse(a.LastEarned) < DateTime.Parse(b.LastEarned) ? 1 : -1);
+                DateTime.Parse(b.LastEarned).CompareTo(DateTime.Parse(a.LastEarned)));
 
             // Get empty achievements
             var emptyAchievements = TALDERENGame.Achievements.Where(gameAchievement =>
