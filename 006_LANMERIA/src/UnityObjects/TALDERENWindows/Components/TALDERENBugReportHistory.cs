@@ -36,6 +36,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.Components
             // Reports cached on the user are shown at once; only a null cache triggers a fetch.
             if (user.UserBugsReported != null)
             {
+                if (loadingObject) loadingObject.SetActive(false);
                 _reportedBugs = user.UserBugsReported;
                 UpdateReportedBugs();
             }
