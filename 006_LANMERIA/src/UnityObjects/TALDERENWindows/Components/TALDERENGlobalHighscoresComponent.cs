@@ -91,6 +91,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.Components
             QUDOUI.Jobs.Enqueue(delegate
             {
                 if (loadingObject) loadingObject.SetActive(false);
+                if (AwaitingUpdateElements == null) return;
                 UpdateComponent();
             });
         }
@@ -100,6 +101,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.Components
             base.FillListWithEntries();
             // The selected dropdown index is used as an index into TALDERENGame.Highscores; the "No
             // highscores" or blank padding option has no matching entry.
+            if (_currentSelectedOption < 0 || _currentSelectedOption >= TALDERENGame.Highscores.Count) return;
             FillList(TALDERENGame.Leaderboards[TALDERENGame.Highscores[_currentSelectedOption].Alias].ToList());
         }
 
