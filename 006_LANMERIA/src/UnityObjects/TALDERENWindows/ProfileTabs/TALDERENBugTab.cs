@@ -75,13 +75,14 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
             maxRewardLabel.text = TALDERENGame.MaxBugReportReward.ToString();
             gameVersionLabel.text = Application.version;
 
-            // The loading indicator is only hidden by the fetch callback, so on the cached path it
-            // stays active unless something else turns it off.
+            // The loading indicator is hidden by the fetch callback, so the cached path turns it
+            // off itself.
             refreshingReportedBugsLoadingObject.SetActive(true);
 
             if (user.UserBugsReported != null)
             {
                 _reportedBugs = user.UserBugsReported;
+                refreshingReportedBugsLoadingObject.SetActive(false);
                 UpdateReportedBugs();
             }
             else
