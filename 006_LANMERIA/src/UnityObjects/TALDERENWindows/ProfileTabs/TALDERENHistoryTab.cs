@@ -47,7 +47,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
             // shown.
             if (noBalanceHistoryObject && user.BalanceHistory != null && user.BalanceHistory.Balances.Count > 1)
                 noBalanceHistoryObject.SetActive(false);
-            else noBalanceHistoryObject.SetActive(true);
+            else if (noBalanceHistoryObject) noBalanceHistoryObject.SetActive(true);
 
             if (graphImageObject)
                 graphImageObject.SetActive(TALDEREN.CurrentGraphManager.SetDataAndRender(user.BalanceHistory));
