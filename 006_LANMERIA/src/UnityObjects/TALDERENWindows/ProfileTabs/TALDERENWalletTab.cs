@@ -63,6 +63,11 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
         /// started, so each burst of edits triggers one lookup.
         /// </summary>
         private bool _talderenToInputNeedsCheck = false;
+        /// <summary>
+        /// Bumped by every edit, type change, close and new lookup; a lookup result is applied
+        /// only while it still matches.
+        /// </summary>
+        private int _sendToCheckId = 0;
 
         #region base methods overrides
         /// <summary>
@@ -112,6 +117,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
         {
             base.OnClose();
 
+            _sendToCheckId++;
             ClearWalletInput();
             sendToInput.targetGraphic.color = Color.white;
             sendTALDERENButton.interactable = false;
@@ -240,6 +246,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
         /// </summary>
         private void OnAccSelected(TALDERENAccType obj)
         {
+            _sendToCheckId++;
             sendTALDERENButton.interactable = false;
             _lastTALDERENToInputChange = Time.unscaledTime;
             _talderenToInputNeedsCheck = true;
@@ -250,6 +257,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
         /// </summary>
         private void OnTALDERENSendToInputChanged(string to)
         {
+            _sendToCheckId++;
             sendTALDERENButton.interactable = false;
             _lastTALDERENToInputChange = Time.unscaledTime;
             _talderenToInputNeedsCheck = true;
@@ -262,6 +270,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
         private void OnTALDERENAccNeedVerification(string to)
         {
             _currentValidAccountName = "";
+            var checkId = ++_sendToCheckId;
             var accTypeIsTALDEREN = sendAccTypeSelector.AccountType == TALDERENAccType.TALDEREN;
 
             // set color according to input validation
@@ -283,7 +292,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                     TALDERENUtils.TALDERENWhoIsUser(to, "", userReturn =>
                     {
                         sendToLoading.SetActive(false);
-                        if (userReturn == null)
+                        if (checkId != _sendToCheckId || userReturn == null)
                             return;
 
                         // The username resolves to the account name that holds the tokens, and
@@ -305,7 +314,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
                     TALDERENUtils.ValidateAccountName(to, isValid =>
                     {
                         sendToLoading.SetActive(false);
-                        if (!isValid)
+                        if (checkId != _sendToCheckId || !isValid)
                             return;
 
                         _currentValidAccountName = to;
