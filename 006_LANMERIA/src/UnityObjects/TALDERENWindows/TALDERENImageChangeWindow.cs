@@ -122,9 +122,13 @@ namespace LANMERIA.UnityObjects.TALDERENWindows
                     profileObject.StoredImageID = image;
                     if (image == CurrentUser.ImageID)
                     {
-                        // Only disables the current image's button; a reused button that was
-                        // disabled before is not re-enabled here.
+                        // Disables the current image's button; any other button, reused or new,
+                        // is enabled.
                         profileObject.ProfileButton.interactable = false;
+                    }
+                    else
+                    {
+                        profileObject.ProfileButton.interactable = true;
                     }
 
                     // Clears listeners left over from reuse so that a click selects only this
