@@ -149,6 +149,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows
             QUDOUI.Jobs.Enqueue(() =>
             {
                 loadingGameObject.SetActive(false);
+                if(_awaitingUpdateElements == null) return;
                 UpdateWindow();
                 Debug.Log("Enqueue Update Window");
             });
@@ -159,10 +160,13 @@ namespace LANMERIA.UnityObjects.TALDERENWindows
             // The pending image map is rebuilt on every refresh. Elements reused from the previous
             // fill must not carry over into the next lookup.
             _awaitingUpdateElements.Clear();
-            // The dropdown index is used directly as an index into TALDERENGame.Highscores. When there
+            // The dropdown index is used as an index into TALDERENGame.Highscores. When there
             // are no highscores, or the blank entry added on non-desktop UI is chosen, the index
-            // has no matching list and this line throws.
-            FillLeaderboard(TALDERENGame.Leaderboards[TALDERENGame.Highscores[_currentSelectedOption].Alias]);
+            // has no matching list and an empty leaderboard is shown.
+            if(_currentSelectedOption < TALDERENGame.Highscores.Count)
+                FillLeaderboard(TALDERENGame.Leaderboards[TALDERENGame.Highscores[_currentSelectedOption].Alias]);
+            else
+                FillLeaderboard(new List<LeaderboardEntry>());
             FillTopPlayers(TALDERENGame.TopPlayers);
             ConvertToImageIdsAndUpdate();
         }
@@ -171,7 +175,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows
         {
             // ContinueWith runs on a thread-pool thread. The result is therefore handed to
             // QUDOUI.Jobs so the sprites and GameObjects are touched only from the queued job.
-            GetUsersImageIDs(_awaitingUpdateElements).ContinueWith(task =>
+            GetUsersImageIDs(new Dictionary<string, List<TALDERENDisplayScoreElement>>(_awaitingUpdateElements)).ContinueWith(task =>
             {
                 QUDOUI.Jobs.Enqueue(() =>
                 {
@@ -210,7 +214,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows
                 {
                     // The sprite covers the whole texture with its pivot at the bottom-left
                     // corner.
-                    container.ProfileImage.sprite = Sprite.Create(imageTexture, Rect.MinMaxRect(0,0,imageTexture.width, imageTexture.height), Vector2.zero);
+                    if(imageTexture != null) container.ProfileImage.sprite = Sprite.Create(imageTexture, Rect.MinMaxRect(0,0,imageTexture.width, imageTexture.height), Vector2.zero);
                     container.LoadingObject.SetActive(false);
                 }
             }
