@@ -867,7 +867,11 @@ namespace LANMERIA.UnityObjects.TALDERENWindows
             // Removing listeners stops other buttons and inputs from acting while the request is
             // pending. CanBeClosed = false keeps the window open until UserLogin's finally block
             // runs.
+            var userLoginCallback = onUserLogin;
+            var userRegisterCallback = onUserRegister;
             RemoveAllListeners();
+            onUserLogin = userLoginCallback;
+            onUserRegister = userRegisterCallback;
 
             UserLogin(username, password);
         }
@@ -952,6 +956,18 @@ namespace LANMERIA.UnityObjects.TALDERENWindows
                 return;
             }
 
+            if (password != passwordConfirm)
+            {
+                QUDOUI.Warn("Password confirmation does not match.");
+                return;
+            }
+
+            if (!Regex.IsMatch(password, "^(?=.*\\d)(?=.*[a-z])(?=.*[A-Z])(?=.*[a-zA-Z])\\S{6,64}$"))
+            {
+                QUDOUI.Warn("Password must have upper, lower, number, 6–64 chars, no spaces.");
+                return;
+            }
+
             if (!acceptTermsAndConditionsToggle.isOn)
             {
                 QUDOUI.Warn("Please accept the Terms and Conditions to register!");
@@ -970,7 +986,11 @@ namespace LANMERIA.UnityObjects.TALDERENWindows
             // callback, whatever the result.
             CanBeClosed = false;
             registerLoadingObject.SetActive(true);
+            var loginCallback = onUserLogin;
+            var registerCallback = onUserRegister;
             RemoveAllListeners();
+            onUserLogin = loginCallback;
+            onUserRegister = registerCallback;
 
             TALDERENLogin.Register(username,
                 password,
@@ -994,14 +1014,20 @@ namespace LANMERIA.UnityObjects.TALDERENWindows
                         QUDOUI.Warn(error.Message.Contains("18+")
                             ? "We are sorry you are not yet eligible for a TALDEREN account. But you can still play the game!"
                             : error.Message);
+                        onUserRegister?.Invoke(false);
                         return;
                     }
 
                     // A failed result with no error closes nothing and shows nothing.
                     if (!success)
+                    {
+                        onUserRegister?.Invoke(false);
                         return;
+                    }
 
                     QUDOUI.Warn("You have been registered!\nCheck your email and confirm your account");
+
+                    onUserRegister?.Invoke(true);
 
                     Close();
                 });
