@@ -61,7 +61,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.UIElements
 		    if (Toggle)
 		    {
 		    	// Fires on every value change, both on and off, not only on selection.
-		    	Toggle.onValueChanged.AddListener((x) => OnConfirmed());
+		    	Toggle.onValueChanged.AddListener(OnToggleChanged);
 		    }
 
 		    // On the iOS layout the "Products" tab button is hidden. TabToOpen must not be null
@@ -73,6 +73,24 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.UIElements
         }
 
 		
+
+		private void OnDisable()
+		{
+			if (Button)
+			{
+				Button.onClick.RemoveListener(OnConfirmed);
+			}
+
+			if (Toggle)
+			{
+				Toggle.onValueChanged.RemoveListener(OnToggleChanged);
+			}
+		}
+
+		private void OnToggleChanged(bool x)
+		{
+			OnConfirmed();
+		}
 
 		/// <summary>
 		/// Exceptions from subscribers are logged, so a failing handler doesn't stop the UI event
