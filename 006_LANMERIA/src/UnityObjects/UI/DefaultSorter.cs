@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using LANMERIA.Data;
 using TMPro;
 using UnityEngine;
@@ -15,6 +16,9 @@ namespace LANMERIA.UnityObjects.UI
     {
         [SerializeField]
         private TMP_Dropdown sortOptions;
+
+        private readonly Dictionary<UnityAction, UnityAction<int>> listenerWrappers =
+            new Dictionary<UnityAction, UnityAction<int>>();
 
         private enum SortOptions
         {
@@ -61,13 +65,23 @@ namespace LANMERIA.UnityObjects.UI
 
         public override void AddListener(UnityAction action)
         {
-            sortOptions.onValueChanged.AddListener(_ => action());
+            if (!listenerWrappers.TryGetValue(action, out var wrapper))
+            {
+                wrapper = _ => action();
+                listenerWrappers[action] = wrapper;
+            }
+
+            sortOptions.onValueChanged.AddListener(wrapper);
         }
 
         public override void RemoveListener(UnityAction action)
         {
-            // This removes a new lambda, not the delegate added in AddListener.
-            sortOptions.onValueChanged.RemoveListener(_ => action());
+            // This removes the same wrapper delegate that was added in AddListener.
+            if (listenerWrappers.TryGetValue(action, out var wrapper))
+            {
+                sortOptions.onValueChanged.RemoveListener(wrapper);
+                listenerWrappers.Remove(action);
+            }
         }
     }
 }
