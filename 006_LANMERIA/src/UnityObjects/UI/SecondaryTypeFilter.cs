@@ -1,5 +1,6 @@
 // SecondaryTypeFilter.cs
 
+using System.Collections.Generic;
 using LANMERIA.Data;
 using TMPro;
 using UnityEngine;
@@ -12,6 +13,9 @@ namespace LANMERIA.UnityObjects.UI
     {
         [SerializeField]
         private TMP_Dropdown secondaryTypeDropdown;
+
+        private readonly Dictionary<UnityAction, UnityAction<int>> wrappedListeners =
+            new Dictionary<UnityAction, UnityAction<int>>();
 
         /// <summary>
         /// Returning false makes the filter system combine this filter with AND, so it narrows the
@@ -56,13 +60,22 @@ namespace LANMERIA.UnityObjects.UI
         public override void AddListener(UnityAction action)
         {
             // The listener ignores the new index and just signals that the filter changed.
-            secondaryTypeDropdown.onValueChanged.AddListener(_ => action());
+            if (!wrappedListeners.TryGetValue(action, out UnityAction<int> wrapper))
+            {
+                wrapper = _ => action();
+                wrappedListeners[action] = wrapper;
+            }
+            secondaryTypeDropdown.onValueChanged.AddListener(wrapper);
         }
 
         public override void RemoveListener(UnityAction action)
         {
-            // This lambda is a new delegate instance, distinct from the one added in AddListener.
-            secondaryTypeDropdown.onValueChanged.RemoveListener(_ => action());
+            // Removes the same wrapper delegate that AddListener registered for this action.
+            if (wrappedListeners.TryGetValue(action, out UnityAction<int> wrapper))
+            {
+                secondaryTypeDropdown.onValueChanged.RemoveListener(wrapper);
+                wrappedListeners.Remove(action);
+            }
         }
     }
 }
