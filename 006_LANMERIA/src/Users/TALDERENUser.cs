@@ -1525,12 +1525,12 @@ namespace LANMERIA.Users
 
                 
                 
-                if(!isChangingPassword)
+                if(!isChangingPassword && successful)
                     onComplete?.Invoke(response.Success, errorMessage);
             }
 
-            // Without a password change and with a failed profile call, the callback fires a
-            // second time here with false.
+            // A failed profile call reports false here, once, and stops before any password
+            // change.
             if (!successful)
             {
                 onComplete?.Invoke(false, errorMessage);
