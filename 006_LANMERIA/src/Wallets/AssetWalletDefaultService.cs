@@ -13,7 +13,7 @@ using UnityEngine;
 namespace LANMERIA.Wallets
 {
     /// <summary>
-    /// Backend sync for the imported list, with a cache of the last list it attempted to send.
+    /// Backend sync for the imported list, with a cache of the last list it sent.
     /// </summary>
     public class AssetWalletDefaultService : IAssetWalletService
     {
@@ -29,8 +29,9 @@ namespace LANMERIA.Wallets
                 return;
             }
 
-            // The cache is replaced before the request, so if the request fails, the same list is
-            // not resent until it changes.
+            // The cache is replaced before the request and restored if the request fails, so the
+            // same list can be sent again.
+            ConcurrentBag<int> previousImportedListUpdate = cachedImportedListUpdate;
             cachedImportedListUpdate = new ConcurrentBag<int>(AssetTemplateIds);
 
             Dictionary<string, object> reqValues = new Dictionary<string, object>()
@@ -43,6 +44,7 @@ namespace LANMERIA.Wallets
             RequestResponse<ImportedAssets> request = await TALDERENRequesterHandler.Instance.CreateRequestAsync<ImportedAssets>("profile/importedigas", TALDERENJson.Serialize(reqValues), RestMethodType.POST, TALDERENState.OTHER, true);
             if (!request.Success)
             {
+                cachedImportedListUpdate = previousImportedListUpdate;
                 TALDERENUtils.PrintError("Error updating Asset Wallet data! Error: " + request.ErrorMessage, null, "[TALDEREN WALLET]");
                 return;
             }
