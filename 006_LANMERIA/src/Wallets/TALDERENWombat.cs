@@ -15,6 +15,8 @@ namespace LANMERIA.Wallets
     /// </summary>
     internal abstract class TALDERENWombat
     {
+        private static Action<TALDERENWalletSignatureReturn> _pendingTransactionSigned;
+        private static bool _transactionListenerAdded;
 
         internal static bool IsAvailable()
         {
@@ -38,17 +40,23 @@ namespace LANMERIA.Wallets
                 return;
             }
 
-            // A handler is added on every request and never removed here, so earlier handlers also
-            // receive later results.
-            TALDERENWombatListener.OnTransactionSigned += (successful, signatures, serializedTransaction) =>
+            // A single handler is added once; each result goes only to the latest pending request.
+            _pendingTransactionSigned = onTransactionSigned;
+            if (!_transactionListenerAdded)
             {
-                if (!successful)
+                _transactionListenerAdded = true;
+                TALDERENWombatListener.OnTransactionSigned += (successful, signatures, serializedTransaction) =>
                 {
-                    onTransactionSigned?.Invoke(null);
-                    return;
-                }
-                onTransactionSigned?.Invoke(new TALDERENWalletSignatureReturn {PackedTrx = serializedTransaction, Signatures = signatures});
-            };
+                    var callback = _pendingTransactionSigned;
+                    _pendingTransactionSigned = null;
+                    if (!successful)
+                    {
+                        callback?.Invoke(null);
+                        return;
+                    }
+                    callback?.Invoke(new TALDERENWalletSignatureReturn {PackedTrx = serializedTransaction, Signatures = signatures});
+                };
+            }
 
             EOSJsonAction[] actions = {
                 TALDERENWalletUtils.CreateEOSJsonAction(accountName, to, memo, quantity, useMainWallet),
