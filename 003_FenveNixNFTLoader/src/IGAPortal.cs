@@ -224,11 +224,10 @@ namespace FenveNix.NFTLoader
                 return null;
             }
             
-            // FirstOrDefault gives null or default when no loaded asset matches; IsValid is then
-            // expected to reject it.
+            // FirstOrDefault gives null when no loaded asset matches, which is rejected as not loaded.
             var nftData = user.AssetWallet.GetLoadedAssets().FirstOrDefault(data => data.TemplateID == nftID);
             
-            if (!nftData.IsValid())
+            if (nftData == null || !nftData.IsValid())
             {
                 Debug.LogWarning($"NFT data with ID {nftID}, is not currently loaded, please load the User NFTs.");
                 return null;
