@@ -29,8 +29,8 @@ namespace FenveNix.NFTFactory.Exporters
             var data = new SkinnedMeshData
             {
                 InstanceId = component.GetInstanceID(),
-                MaterialNames = component.sharedMaterials.ToList().ConvertAll(x => x.name),
-                MeshName = component.sharedMesh.name,
+                MaterialNames = component.sharedMaterials.ToList().ConvertAll(x => x != null ? x.name : string.Empty),
+                MeshName = component.sharedMesh != null ? component.sharedMesh.name : null,
                 RootBoneObjectId = component.rootBone != null ? component.rootBone.GetInstanceID() : 0,
                 BonesObjectIds =  Array.ConvertAll(component.bones, x => x.GetInstanceID()),
             };

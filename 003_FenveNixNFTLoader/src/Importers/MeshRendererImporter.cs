@@ -37,6 +37,7 @@ namespace FenveNix.NFTLoader.Importers
             if(component != null)
                 foreach (Material material in component.materials)
                 {
+                    if (material == null) continue;
                     // For example, "Metal (Instance)" becomes "Metal".
                     material.name = material.name.Replace("(Instance)", string.Empty).Trim();
                     if (String.IsNullOrEmpty(material.name)) 
