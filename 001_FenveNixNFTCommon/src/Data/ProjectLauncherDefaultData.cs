@@ -60,9 +60,8 @@ namespace FenveNix.NFTCommon.Data
         #region METHOD
         internal override async UniTask OnDataIsRequested(AssetData assetData)
         {
-            // The base call is not awaited, so the base stores may finish after the keys below are
-            // written.
-            base.OnDataIsRequested(assetData);
+            // The base call is awaited so the base stores finish before the keys below are written.
+            await base.OnDataIsRequested(assetData);
 
             
 
