@@ -343,11 +343,18 @@ public class ReviewView : ValidatableView
                     audioType = AudioType.WAV;
 
                 UnityWebRequest www = UnityWebRequestMultimedia.GetAudioClip("file://" + filePath, audioType);
-                var uwr = await www.SendWebRequest();
-
-                if (uwr.result==UnityWebRequest.Result.Success)
+                try
                 {
-                    var retryClip = DownloadHandlerAudioClip.GetContent(uwr);
+                    await www.SendWebRequest();
+                }
+                catch (UnityWebRequestException)
+                {
+                    // The failed result is checked below.
+                }
+
+                if (www.result==UnityWebRequest.Result.Success)
+                {
+                    var retryClip = DownloadHandlerAudioClip.GetContent(www);
                     // A fresh GUID name keeps clips loaded from the same path distinct.
                     retryClip.name = System.Guid.NewGuid().ToString();
 

@@ -55,13 +55,20 @@ namespace LANMERIA.Communication
             // The state is switched before the request is sent. It is not switched back if the
             // request or its retries fail.
             TALDEREN.State = newState;
-            await newRequest.SendWebRequest();
+            try
+            {
+                await newRequest.SendWebRequest();
+            }
+            catch (UnityWebRequestException)
+            {
+                // Error results are read from newRequest below.
+            }
 
             // Check the authentication before parsing the result. API call might have failed because of
             // authentication error, in that case re-try the request with authentication renew
             if (!CheckAuthentication(newRequest))
             {
-                // Any failed check counts as a rejection here, not just 401. retryNumber starts at
+                // A 401 or a status outside 2xx counts as a rejection here. retryNumber starts at
                 // 0, so with MAX_RETRIES of 3 a request can be sent up to four times, with a new
                 // token fetched before each resend.
                 if (retryNumber >= MAX_RETRIES)
@@ -142,7 +149,14 @@ namespace LANMERIA.Communication
             })
             {
                 webRequest.SetRequestHeader("Content-Type", "application/json");
-                await webRequest.SendWebRequest();
+                try
+                {
+                    await webRequest.SendWebRequest();
+                }
+                catch (UnityWebRequestException)
+                {
+                    // Error results are read from webRequest below.
+                }
                 if (webRequest.result == UnityWebRequest.Result.ConnectionError ||
                     webRequest.result == UnityWebRequest.Result.ProtocolError)
                 {
