@@ -120,9 +120,8 @@ namespace LANMERIA.Communication
                 }
                 Debug.Log("Depois de criar um request");
 
-                // CheckAuthentication fails on any non-200 answer, not only 401, so every failed
-                // response leads to re-authentication and a repeat until the retry limit is
-                // reached.
+                // CheckAuthentication fails on a 401 or a status outside 2xx, which leads to
+                // re-authentication and a repeat until the retry limit is reached.
                 if (!CheckAuthentication(currRequest)) //Return if request failed or re-authenticate
                 {
                     if (retryNumber >= MAX_RETRIES)
@@ -592,8 +591,8 @@ namespace LANMERIA.Communication
         }
 
         /// <summary>
-        /// True only for a 200 answer. A 401, a connection or protocol error, or any other status
-        /// such as 204 or 302 returns false.
+        /// False for a 401 and for a status outside 2xx, which re-authenticate and retry. A connection
+        /// or protocol error is left to the caller, which reports it.
         /// </summary>
         private static bool CheckAuthentication(UnityWebRequest currRequest)
         {
@@ -606,10 +605,10 @@ namespace LANMERIA.Communication
             if( currRequest.result == UnityWebRequest.Result.ConnectionError || currRequest.result == UnityWebRequest.Result.ProtocolError) //Check if server returned some error.
             {
                     TALDERENUtils.PrintError("Error when checking the current token! Error returned from the gateway. Error: " + currRequest.error, null, "[TALDEREN WEBGL REQUEST]");
-                    return false;
+                    return true;
                 }
 
-            if ((int)currRequest.responseCode != 200)
+            if ((int)currRequest.responseCode < 200 || (int)currRequest.responseCode >= 300)
             {
                 TALDERENUtils.PrintError("Error while trying to check the current token! Check logs for more information \n Response with status: " + currRequest.responseCode, null, "[TALDEREN WEBGL REQUEST]");
                 return false;
