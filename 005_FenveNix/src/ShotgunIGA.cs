@@ -75,10 +75,9 @@ public class ShotgunIGA : WeaponIGA<ShotgunDefaultData, PistolPuppet>
                 }
                 else
                 {
-                    // BulletPosition is a direction, so scaling it by 1000 gives a far point along
-                    // that direction from the world origin.
-                    Debug.DrawLine(BulletExit.position, BulletPosition * 1000, Color.red, 2f);
-                    trail.transform.position = BulletPosition * 1000;
+                    // The miss end is placed 1000 units along the pellet's direction from the camera.
+                    Debug.DrawLine(BulletExit.position, Camera.transform.position + BulletPosition * 1000, Color.red, 2f);
+                    trail.transform.position = Camera.transform.position + BulletPosition * 1000;
                     Debug.Log("Did not Hit");
                 }
                 // Runs once per pellet with the same count, since ammo is only decremented after

@@ -266,7 +266,7 @@ public class WeaponController : MonoBehaviour
                     else
                     {
                         Debug.DrawRay(Camera.transform.position, Accuracy_Direction(Camera.gameObject.transform.TransformDirection(Vector3.forward) * 1000), Color.red);
-                        trailEffect.transform.position = Camera.gameObject.transform.TransformDirection(Vector3.forward) * 1000;
+                        trailEffect.transform.position = Camera.transform.position + Camera.gameObject.transform.TransformDirection(Vector3.forward) * 1000;
                     }
                 }
             }
@@ -294,7 +294,7 @@ public class WeaponController : MonoBehaviour
                     else
                     {
                         Debug.DrawRay(BulletExit.transform.position, Accuracy_Direction(BulletExit.gameObject.transform.TransformDirection(Vector3.right) * 1000), Color.red);
-                        trailEffect.transform.position = Camera.gameObject.transform.TransformDirection(Vector3.forward) * 1000;
+                        trailEffect.transform.position = Camera.transform.position + Camera.gameObject.transform.TransformDirection(Vector3.forward) * 1000;
                     }
                 }
             }
@@ -329,7 +329,7 @@ public class WeaponController : MonoBehaviour
                 else
                 {
                     Debug.DrawRay(Camera.transform.position, Accuracy_Direction(Camera.gameObject.transform.TransformDirection(Vector3.forward) * 1000), Color.red);
-                    trailEffect.transform.position = Camera.gameObject.transform.TransformDirection(Vector3.forward) * 1000;
+                    trailEffect.transform.position = Camera.transform.position + Camera.gameObject.transform.TransformDirection(Vector3.forward) * 1000;
                 }
             }
         }
@@ -350,7 +350,7 @@ public class WeaponController : MonoBehaviour
                 else
                 {
                     Debug.DrawRay(BulletExit.transform.position, Accuracy_Direction(BulletExit.gameObject.transform.TransformDirection(Vector3.forward) * 1000), Color.red);
-                    trailEffect.transform.position = BulletExit.gameObject.transform.TransformDirection(Vector3.forward) * 1000;
+                    trailEffect.transform.position = BulletExit.transform.position + BulletExit.gameObject.transform.TransformDirection(Vector3.forward) * 1000;
                 }
             }
         }
