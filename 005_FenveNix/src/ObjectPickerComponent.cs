@@ -167,6 +167,7 @@ public class ObjectPickerComponent : MonoBehaviour
                     false, pickMode: SimpleFileBrowser.FileBrowser.PickMode.Files,
                     filesFilter: new[] { ".ogg", ".mp3", ".wav" }, ".mp3").ContinueWith((path) =>
                     {
+                        if (string.IsNullOrEmpty(path)) { _isPickingFile = false; return; }
                         _currentSelectedPicker.selectedObject = path;
                         _currentSelectedPicker.PickObject(path);
                         _isPickingFile = false;
@@ -177,6 +178,7 @@ public class ObjectPickerComponent : MonoBehaviour
                 FilePicker.RequestFilePathAsync("Pick Model", "Pick", false, pickMode: SimpleFileBrowser.FileBrowser.PickMode.Files,
                     filesFilter: new[] { ".qnft", ".fbx", ".glb" }, ".glb").ContinueWith((path) =>
                     {
+                        if (string.IsNullOrEmpty(path)) { _isPickingFile = false; return; }
                         _currentSelectedPicker.selectedObject = path;
                         _currentSelectedPicker.PickObject(path);
                         _isPickingFile = false;
