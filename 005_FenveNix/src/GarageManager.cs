@@ -530,7 +530,7 @@ public class GarageManager : View
         headerComponent.guideView.ResetUI();
     }
 
-    private async UniTask UnloadEditorSceneIfLoadedAsync()
+    public async UniTask UnloadEditorSceneIfLoadedAsync()
     {
         if (SceneManager.GetSceneByName("NFTEditorScene").isLoaded)
         {

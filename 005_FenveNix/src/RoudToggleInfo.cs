@@ -132,12 +132,14 @@ public class RoudToggleInfo : MonoBehaviour
             case 0:
                 if (GarageNftView != null)
                 {
+                    await GarageNftView.UnloadEditorSceneIfLoadedAsync();
                     GarageNftView.ResetFromPrimaryTypeFoward();
                 }
                 return true;
             case 1:
                 if (GarageNftView != null)
                 {
+                    await GarageNftView.UnloadEditorSceneIfLoadedAsync();
                     GarageNftView.ResetFromSecondaryTypeFoward();
                 }
 
@@ -145,6 +147,7 @@ public class RoudToggleInfo : MonoBehaviour
             case 3:
                 if (GarageNftView != null)
                 {
+                    await GarageNftView.UnloadEditorSceneIfLoadedAsync();
                     GarageNftView.ResetFromPuppetTypeFoward();
                 }
 
