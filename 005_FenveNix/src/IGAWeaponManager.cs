@@ -386,7 +386,7 @@ public class IGAWeaponManager : WeaponManager
     /// </summary>
     public void AddIGAPartsInformation(ref GameObject IGAModel, string type)
     {
-        if (IGAPuppet.TryGetValue(igaInfo.GetDataName(type), out var puppetFunc))
+        if (IGAPuppet.TryGetValue(igaInfo.GetDataName(type) ?? string.Empty, out var puppetFunc))
         {
             var puppet = puppetFunc.Invoke(IGAModel);
             foreach (Transform part in IGAModel.transform)
@@ -459,7 +459,7 @@ public class IGAWeaponManager : WeaponManager
     /// </summary>
     private async UniTask AddIGAProprieties(GameObject weapon, string secondaryType)
     {
-        if (IGADataInfo.TryGetValue(igaInfo.GetDataName(secondaryType), out var dataFunc))
+        if (IGADataInfo.TryGetValue(igaInfo.GetDataName(secondaryType) ?? string.Empty, out var dataFunc))
         {
             var data = dataFunc.Invoke(weapon);
             await SetProprietiesInData(data);
@@ -703,7 +703,7 @@ public class IGAWeaponManager : WeaponManager
     /// </summary>
     private void AddIGAScript(ref GameObject weapon, string secondaryType)
     {
-        if (IGAScriptInfo.TryGetValue(igaInfo.GetDataName(secondaryType), out var scriptFunc))
+        if (IGAScriptInfo.TryGetValue(igaInfo.GetDataName(secondaryType) ?? string.Empty, out var scriptFunc))
         {
             var iga = scriptFunc.Invoke(weapon);
             iga.SetIGADependencies<IGAWeaponManager>(this);
