@@ -82,7 +82,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.Components
         /// </summary>
         private void ConvertToImageIdsAndUpdate()
         {
-            GetUsersImageIDs(AwaitingUpdateElements).ContinueWith(task =>
+            GetUsersImageIDs(new Dictionary<string, List<TALDERENDisplayScoreElement>>(AwaitingUpdateElements)).ContinueWith(task =>
             {
                 // A failed lookup leaves every row's loading object showing.
                 if (task.IsFaulted)
@@ -133,7 +133,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.Components
                 {
                     // Builds a sprite covering the whole texture, with its pivot at the
                     // bottom-left corner.
-                    displayScoreElement.ProfileImage.sprite = Sprite.Create(profileImage, Rect.MinMaxRect(0, 0, profileImage.width, profileImage.height), Vector2.zero);
+                    if (profileImage != null) displayScoreElement.ProfileImage.sprite = Sprite.Create(profileImage, Rect.MinMaxRect(0, 0, profileImage.width, profileImage.height), Vector2.zero);
                     displayScoreElement.LoadingObject.SetActive(false);
                 }
             }
