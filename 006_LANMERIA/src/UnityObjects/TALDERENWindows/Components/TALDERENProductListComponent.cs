@@ -43,7 +43,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.Components
         {
             // Sorts the caller's list in place by parsed LastPurchased, newest first; a value that
             // cannot be parsed makes DateTime.Parse throw.
-            products.Sort((a, b) => DateTime.Parse(a.LastPurchased) >= DateTime.Parse(b.LastPurchased) ? -1 : 1);
+            products.Sort((a, b) => DateTime.Parse(b.LastPurchased).CompareTo(DateTime.Parse(a.LastPurchased)));
 
             base.FillList(products);
 

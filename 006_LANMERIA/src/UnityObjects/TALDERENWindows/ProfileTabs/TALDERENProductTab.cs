@@ -35,10 +35,8 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
 
             var sortedProducts = new List<ProductData>();
             sortedProducts.AddRange(products);
-            // The comparer never returns 0, so equal purchase times end up in an unspecified
-            // order.
             sortedProducts.Sort((a, b) =>
-                DateTime.Parse(a.LastPurchased) < DateTime.Parse(b.LastPurchased) ? 1 : -1);
+                DateTime.Parse(b.LastPurchased).CompareTo(DateTime.Parse(a.LastPurchased)));
 
             if (sortedProducts.Count == 0)
             {

@@ -217,10 +217,9 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
 
             List<AchievementData> allAchievements = new List<AchievementData>();
             allAchievements.AddRange(playerAchievements);
-            // Sorts newest first by LastEarned. The comparer never returns 0, so equal dates still
-            // get an order, and a LastEarned that DateTime.Parse cannot read throws here and
-            // aborts the refresh.
-            allAchievements.Sort((a, b) => DateTime.Parse(a.LastEarned) < DateTime.Parse(b.LastEarned) ? 1 : -1);
+            // Sorts newest first by LastEarned. A LastEarned that DateTime.Parse cannot read throws
+            // here and aborts the refresh.
+            allAchievements.Sort((a, b) => DateTime.Parse(b.LastEarned).CompareTo(DateTime.Parse(a.LastEarned)));
             
             // Deferred query, but it runs in the foreach below, before any unearned entries are
             // added, so Find only sees the player's own entries.
@@ -279,7 +278,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows.ProfileTabs
 
             List<HighscoreData> allHighscores = new List<HighscoreData>();
             allHighscores.AddRange(playerHighscores);
-            allHighscores.Sort((a, b) => DateTime.Parse(a.LastEarned) < DateTime.Parse(b.LastEarned) ? 1 : -1);
+            allHighscores.Sort((a, b) => DateTime.Parse(b.LastEarned).CompareTo(DateTime.Parse(a.LastEarned)));
             
             var notObtainedHighscores = TALDERENGame.Highscores.Where(gameHighscore =>
             {
