@@ -82,9 +82,15 @@ namespace FenveNix.Tests
             Assert.NotNull(pistols.Find("IGAEntry(Clone)/IGAIcon").GetComponent<Image>().sprite);
             Press(KeyCode.Escape);
             Click(section.Find("Pistol").gameObject);
-            Click(pistols.GetComponentsInChildren<IGAEntry>().Last(e => e.GetComponentInChildren<TextMeshProUGUI>().text == "Test Pistol").gameObject);
+            // Clicked twice before the first is made: only the last one is kept.
+            GameObject entry = pistols.GetComponentsInChildren<IGAEntry>().Last(e => e.GetComponentInChildren<TextMeshProUGUI>().text == "Test Pistol").gameObject;
+            Click(entry);
+            Click(entry);
             var weapons = UnityEngine.Object.FindObjectOfType<WeaponManager>();
             SdkJobTests.Until(() => weapons.CurrentWeapon != null && weapons.CurrentWeapon.GetComponent<PistolIGA>() != null);
+            DateTime both = DateTime.UtcNow.AddSeconds(3);
+            SdkJobTests.Until(() => DateTime.UtcNow > both);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<PistolIGA>());
             Press(KeyCode.Escape);
 
             var pistol = weapons.CurrentWeapon.GetComponent<PistolIGA>();
