@@ -1,4 +1,5 @@
 using FenveNix.Host;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -46,6 +47,30 @@ namespace FenveNix.Tests
             Assert.Equal(wanted, OpenPreferences().isOn);
             SceneManager.UnloadSceneAsync(Scenes.First);
         }
+
+        [Fact]
+        public void RegisteringInTheLoginWindowWaitsForAMatchingConfirmation()
+        {
+            Scenes.Register();
+            SceneManager.LoadScene(Scenes.First);
+            Engine.RunFrame(0.1f);
+            Click("switchToRegisterButton");
+            string user = "w" + System.Guid.NewGuid().ToString("N").Substring(0, 10);
+            foreach (var (input, text) in new[] { ("emailRegisterInput", user + "@example.com"), ("usernameRegisterInput", user),
+                         ("passwordRegisterInput", "Passw0rd"), ("passwordConfirmRegisterInput", "Passw0rd1") })
+                GameObject.Find(input).GetComponent<TMP_InputField>().text = text;
+            GameObject.Find("acceptTermsAndConditionsToggle").GetComponent<Toggle>().isOn = true;
+            GameObject.Find("consentToAccountRelatedCommunicationsToggle").GetComponent<Toggle>().isOn = true;
+
+            Click("registerButton");
+            SdkJobTests.Until(() => Warning() == "Password confirmation does not match.");
+            GameObject.Find("passwordConfirmRegisterInput").GetComponent<TMP_InputField>().text = "Passw0rd";
+            Click("registerButton");
+            SdkJobTests.Until(() => Warning()?.StartsWith("You have been registered!") == true);
+            SceneManager.UnloadSceneAsync(Scenes.First);
+        }
+
+        private static string Warning() => GameObject.Find("warningWindow")?.transform.Find("windowSubtitle").GetComponent<TMP_Text>().text;
 
         private static Toggle OpenPreferences()
         {
