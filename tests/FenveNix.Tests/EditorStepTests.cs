@@ -71,15 +71,18 @@ namespace FenveNix.Tests
         }
 
         [Fact]
-        public void AfterACancelledTexturePickTheDeleteKeyStillDeletes()
+        public void AfterACancelledTexturePickTheDeleteKeyStillDeletesAndUndoPutsThePartBackUnderItsParent()
         {
             AtStep(5);
+            Transform gun = Row("Body").Model.transform.parent;
             Click(Row("Body").transform.Find("GeneralButton").gameObject);
             Click(Named("searchButton"));
             SimpleFileBrowser.FileBrowser.Cancel();
             Frames(2);
             Key(KeyCode.Delete);
             Assert.Null(Row("Body"));
+            MenuTool<UndoTool>();
+            Assert.Same(gun, Row("Body").Model.transform.parent);
         }
 
         [Fact]
