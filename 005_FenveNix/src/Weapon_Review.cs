@@ -93,13 +93,13 @@ public class Weapon_Review : MonoBehaviour
                 continue;
             }
 
-            var item_1 = item.GetComponent<DefaultModel>();
+            var defaultModel = item.GetComponent<DefaultModel>();
 
-            if (item_1 != null)
+            if (defaultModel != null)
             {
                 // DestroyImmediate removes the marker at once rather than at the end of the frame.
                 // This matters because the upload below runs in the same call.
-                DestroyImmediate(item_1);
+                DestroyImmediate(defaultModel);
             }
         }
 
@@ -186,11 +186,11 @@ public class Weapon_Review : MonoBehaviour
                 continue;
             }
 
-            var item_1 = item.GetComponent<DefaultModel>();
+            var defaultModel = item.GetComponent<DefaultModel>();
 
-            if (item_1 != null)
+            if (defaultModel != null)
             {
-                DestroyImmediate(item_1);
+                DestroyImmediate(defaultModel);
             }
         }
 
@@ -254,11 +254,11 @@ public class Weapon_Review : MonoBehaviour
                 continue;
             }
 
-            var item_1 = item.GetComponent<DefaultModel>();
+            var defaultModel = item.GetComponent<DefaultModel>();
 
-            if (item_1 != null)
+            if (defaultModel != null)
             {
-                DestroyImmediate(item_1);
+                DestroyImmediate(defaultModel);
             }
         }
 
@@ -398,11 +398,11 @@ public class Weapon_Review : MonoBehaviour
                 continue;
             }
 
-            var item_1 = item.GetComponent<DefaultModel>();
+            var defaultModel = item.GetComponent<DefaultModel>();
 
-            if (item_1 != null)
+            if (defaultModel != null)
             {
-                DestroyImmediate(item_1);
+                DestroyImmediate(defaultModel);
             }
         }
 
@@ -478,11 +478,11 @@ public class Weapon_Review : MonoBehaviour
                 continue;
             }
 
-            var item_1 = item.GetComponent<DefaultModel>();
+            var defaultModel = item.GetComponent<DefaultModel>();
 
-            if (item_1 != null)
+            if (defaultModel != null)
             {
-                DestroyImmediate(item_1);
+                DestroyImmediate(defaultModel);
             }
         }
         
@@ -559,11 +559,11 @@ public class Weapon_Review : MonoBehaviour
                 continue;
             }
 
-            var item_1 = item.GetComponent<DefaultModel>();
+            var defaultModel = item.GetComponent<DefaultModel>();
 
-            if (item_1 != null)
+            if (defaultModel != null)
             {
-                DestroyImmediate(item_1);
+                DestroyImmediate(defaultModel);
             }
         }
         
@@ -643,11 +643,11 @@ public class Weapon_Review : MonoBehaviour
                 continue;
             }
 
-            var item_1 = item.GetComponent<DefaultModel>();
+            var defaultModel = item.GetComponent<DefaultModel>();
 
-            if (item_1 != null)
+            if (defaultModel != null)
             {
-                DestroyImmediate(item_1);
+                DestroyImmediate(defaultModel);
             }
         }
         
@@ -713,11 +713,11 @@ public class Weapon_Review : MonoBehaviour
                 continue;
             }
 
-            var item_1 = item.GetComponent<DefaultModel>();
+            var defaultModel = item.GetComponent<DefaultModel>();
 
-            if (item_1 != null)
+            if (defaultModel != null)
             {
-                DestroyImmediate(item_1);
+                DestroyImmediate(defaultModel);
             }
         }
 
