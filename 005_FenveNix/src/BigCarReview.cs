@@ -56,12 +56,12 @@ public class BigCarReview : MonoBehaviour
 
             if(input is SliderProperty)
             {
-                var temp = (SliderProperty)input;
+                var sliderProperty = (SliderProperty)input;
                 NumberCard card = Instantiate(numberCardPrefab, RootTransform);
 
 
                 // Values are looked up by property name with whitespace removed.
-                var getPoints = currentNFT.GetPropertyPoint<object>(RemoveSpaces(temp.PropertyName));
+                var getPoints = currentNFT.GetPropertyPoint<object>(RemoveSpaces(sliderProperty.PropertyName));
 
                 // Only float and int values fill the card. Any other type leaves the number card
                 // with its prefab text, although it is still added.
@@ -69,31 +69,31 @@ public class BigCarReview : MonoBehaviour
                 {
                   
                     float points = (float)getPoints;
-                    card.SetUpCard(temp.PropertyName, temp.PropertyType, points, propertyGroup.PropertyColor);
+                    card.SetUpCard(sliderProperty.PropertyName, sliderProperty.PropertyType, points, propertyGroup.PropertyColor);
                 }
                 else if(getPoints is int)
                 {
                     int points = (int)getPoints;
-                    card.SetUpCard(temp.PropertyName, temp.PropertyType, points, propertyGroup.PropertyColor);
+                    card.SetUpCard(sliderProperty.PropertyName, sliderProperty.PropertyType, points, propertyGroup.PropertyColor);
                 }
 
                 PreviewCard.Add(card);
             }
             else if(input is ToggleProperty)
             {
-                var temp = (ToggleProperty)input;
+                var toggleProperty = (ToggleProperty)input;
      
                 WordCard card = Instantiate(wordCardPrefab, RootTransform);
 
                 // Any value other than true is shown as "No".
-                if (currentNFT.GetPropertyPoint<bool>(RemoveSpaces(temp.PropertyName)) == true)
+                if (currentNFT.GetPropertyPoint<bool>(RemoveSpaces(toggleProperty.PropertyName)) == true)
                 {
 
-                    card.SetUpCard(temp.PropertyName, "Yes" , propertyGroup.PropertyColor);
+                    card.SetUpCard(toggleProperty.PropertyName, "Yes" , propertyGroup.PropertyColor);
                 }
                 else
                 {
-                    card.SetUpCard(temp.PropertyName, "No", propertyGroup.PropertyColor);
+                    card.SetUpCard(toggleProperty.PropertyName, "No", propertyGroup.PropertyColor);
                 }
 
                 PreviewCard.Add(card);
@@ -102,36 +102,36 @@ public class BigCarReview : MonoBehaviour
             }
             else if(input is DropdownProperty)
             {
-                var temp = (DropdownProperty)input;
+                var dropdownProperty = (DropdownProperty)input;
 
                 WordCard card = Instantiate(wordCardPrefab, RootTransform);
 
                 // The stored string is shown as it is.
-                string currentValue = currentNFT.GetPropertyPoint<string>(RemoveSpaces(temp.PropertyName));
-                card.SetUpCard(temp.PropertyName, currentValue, propertyGroup.PropertyColor);
+                string currentValue = currentNFT.GetPropertyPoint<string>(RemoveSpaces(dropdownProperty.PropertyName));
+                card.SetUpCard(dropdownProperty.PropertyName, currentValue, propertyGroup.PropertyColor);
 
                 PreviewCard.Add(card);
 
             }
             else if(input is IncreaseProperty)
             {
-                var temp = (IncreaseProperty)input;
+                var increaseProperty = (IncreaseProperty)input;
 
                 NumberCard card = Instantiate(numberCardPrefab, RootTransform);
 
 
-                var getPoints = currentNFT.GetPropertyPoint<object>(RemoveSpaces(temp.PropertyName));
+                var getPoints = currentNFT.GetPropertyPoint<object>(RemoveSpaces(increaseProperty.PropertyName));
 
                 if (getPoints is float)
                 {
 
                     float points = (float)getPoints;
-                    card.SetUpCard(temp.PropertyName, temp.PropertyType, points, propertyGroup.PropertyColor);
+                    card.SetUpCard(increaseProperty.PropertyName, increaseProperty.PropertyType, points, propertyGroup.PropertyColor);
                 }
                 else if (getPoints is int)
                 {
                     int points = (int)getPoints;
-                    card.SetUpCard(temp.PropertyName, temp.PropertyType, points, propertyGroup.PropertyColor);
+                    card.SetUpCard(increaseProperty.PropertyName, increaseProperty.PropertyType, points, propertyGroup.PropertyColor);
                 }
 
                 PreviewCard.Add(card);

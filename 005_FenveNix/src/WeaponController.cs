@@ -249,7 +249,7 @@ public class WeaponController : MonoBehaviour
                 trailEffect.AddPosition(BulletExit.transform.position);
                 muzzleObj.GetComponent<ParticleSystem>().Play();
                 Vector3 aim = ShotgunShoot(Camera.gameObject.transform.TransformDirection(Vector3.forward), i);
-                for (int i_1 = 1; i_1 <= BulletsPerShot; i_1++)
+                for (int shot = 1; shot <= BulletsPerShot; shot++)
                 {
                     if (Physics.Raycast(Camera.transform.position, Accuracy_Direction(aim), out hit, WeaponRange))
                     {
@@ -280,7 +280,7 @@ public class WeaponController : MonoBehaviour
                 muzzleObj.GetComponent<ParticleSystem>().Play();
                 // In third person the barrel's local right axis is treated as its forward.
                 Vector3 aim = ShotgunShoot(BulletExit.gameObject.transform.TransformDirection(Vector3.right), i);
-                for (int i_1 = 1; i_1 <= BulletsPerShot; i_1++)
+                for (int shot = 1; shot <= BulletsPerShot; shot++)
                 {
                     if (Physics.Raycast(BulletExit.transform.position, Accuracy_Direction(aim), out hit, WeaponRange))
                     {

@@ -170,12 +170,12 @@ namespace LANMERIA.Communication
 
                     response = Encoding.UTF8.GetString(data);
 
-                    JObject teste = JObject.Parse(response);
+                    JObject responseJson = JObject.Parse(response);
                     // The login answer carries the session id in its JSON body as "connectsid". It
                     // is returned in Cookies and the whole body is also deserialized into T.
                     if (url == "gateway/login")
                     {
-                        string connectSidValue = (string)teste["connectsid"];
+                        string connectSidValue = (string)responseJson["connectsid"];
 
                         var cookies = new Dictionary<string, string>
                 {
@@ -366,10 +366,10 @@ namespace LANMERIA.Communication
 
                     response = Encoding.UTF8.GetString(data);
 
-                    JObject teste = JObject.Parse(response);
+                    JObject responseJson = JObject.Parse(response);
                     if (url == "gateway/login")
                     {
-                        string connectSidValue = (string)teste["connectsid"];
+                        string connectSidValue = (string)responseJson["connectsid"];
 
                         var cookies = new Dictionary<string, string>
                 {
