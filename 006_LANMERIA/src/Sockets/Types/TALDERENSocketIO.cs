@@ -202,12 +202,12 @@ namespace LANMERIA.Sockets.Types
             Socket.On("active_game_session_switch", (response) =>
             {
                 if (User._appPaused) return;
-                QUDOUI.Jobs.Enqueue(() => User.AskSessionSwitch(TALDERENJson.Deserialize<UserActiveGameSession>(((object)response.GetValue()).ToString())));
+                QUDOUI.Jobs.Enqueue(() => User.AskSessionSwitch(TALDERENJson.Deserialize<UserActiveGameSession>(response.GetValue().ToString())));
             });
             Socket.On("new_active_game_session", (response) =>
             {
                 if (User._appPaused) return;
-                QUDOUI.Jobs.Enqueue(() => User.SessionChanged(TALDERENJson.Deserialize<UserActiveGameSession>(((object)response.GetValue()).ToString())));
+                QUDOUI.Jobs.Enqueue(() => User.SessionChanged(TALDERENJson.Deserialize<UserActiveGameSession>(response.GetValue().ToString())));
             });
         }
 

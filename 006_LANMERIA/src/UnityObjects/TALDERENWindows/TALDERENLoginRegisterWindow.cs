@@ -765,7 +765,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows
             }
 
             OnTELOSAccountNameUpdate(usernameRegisterInput.text);
-            ((TMP_Text)(object)telosAccountNameInput.placeholder).text =
+            ((TMP_Text)telosAccountNameInput.placeholder).text =
                 state ? "Existing TELOS Account Name" : "New TELOS Account Name";
         }
 
@@ -1172,7 +1172,7 @@ namespace LANMERIA.UnityObjects.TALDERENWindows
             // OnHasTELOSStateChange.
             hasTELOSToggle.isOn = false;
             _isTelosAccountValid = false;
-            ((TMP_Text)(object)telosAccountNameInput.placeholder).text = "New TELOS Account Name";
+            ((TMP_Text)telosAccountNameInput.placeholder).text = "New TELOS Account Name";
 
             referralUsername.text = "";
 
