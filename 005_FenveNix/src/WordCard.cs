@@ -1,27 +1,30 @@
-using UnityEngine;
+using System;
+using FenveNix.UI;
 using TMPro;
+using UnityEngine;
 using UnityEngine.UI;
-
+using Object = UnityEngine.Object;
+using Random = UnityEngine.Random;
 
 /// <summary>
-/// Review card showing a property name and a text value such as Yes or No.
+/// A preview card that shows a title, a word for its points and a tint on the body image.
 /// </summary>
 public class WordCard : PreviewCard
 {
-
     [Header("Text")]
     public TextMeshProUGUI CardTitle;
-
-    [Header("Content")]
-    public TextMeshProUGUI ContentText;
+    public TextMeshProUGUI PointText;
 
     [Header("Image")]
     public Image BodyImage;
 
-    public void SetUpCard (string title, string content, Color color)
+    /// <summary>
+    /// Only sets text and colour; the caller picks the colour.
+    /// </summary>
+    public void SetUpCard(string CardName,string PointWord,Color color)
     {
-        CardTitle.text = title;
-        ContentText.text = content;
+        CardTitle.text = CardName;
         BodyImage.color = color;
+        PointText.text = PointWord;
     }
 }
