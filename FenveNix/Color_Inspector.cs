@@ -13,7 +13,7 @@ public class Color_Inspector : InspectorBase
 
     [SerializeField] Image colorImage;
 
-    Material currentMaterial;
+    public Material currentMaterial;
     public Color currentColor;
     public Color saveLastColor;
     void Start()
@@ -78,10 +78,15 @@ public class Color_Inspector : InspectorBase
         CommandManager.SavedExecutedCommand(Command);
     }
 
-    public void ColorCommand(Color newColor)
+    /// <summary>
+    /// Sets the colour on the material the command was made for; the swatch follows only while
+    /// that material is the one inspected.
+    /// </summary>
+    public void ColorCommand(Material material, Color newColor)
     {
-        currentMaterial.color = newColor;
-        colorImage.color = newColor;
+        material.color = newColor;
+        if (material == currentMaterial)
+            colorImage.color = newColor;
     }
 
     public void OpenColorPicker()

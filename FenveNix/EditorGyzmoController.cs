@@ -404,9 +404,9 @@ public class EditorGyzmoController : MonoBehaviour
     }
 
     /// <summary>
-    /// Maps the axis vector to the object's own local axis, so scaling follows the object's
-    /// orientation. Vector3.one passes through unchanged, and anything else gives zero, meaning no
-    /// scale change.
+    /// Maps the axis vector to the object's own local axis, the space localScale is in, so scaling
+    /// follows the object's orientation. Vector3.one passes through unchanged, and anything else
+    /// gives zero, meaning no scale change.
     /// </summary>
     Vector3 SetCorrectVector()
     {
@@ -415,22 +415,22 @@ public class EditorGyzmoController : MonoBehaviour
             return _trueEditPlaneVector;
         //Z+
         if (_trueEditPlaneVector == new Vector3(0, 0, 1))
-            return _objectBeingEdited.transform.forward.normalized;
+            return Vector3.forward;
         //Z-
         if (_trueEditPlaneVector == new Vector3(0, 0, -1))
-            return -_objectBeingEdited.transform.forward.normalized;
+            return -Vector3.forward;
         //X+
         if (_trueEditPlaneVector == new Vector3(1, 0, 0))
-            return _objectBeingEdited.transform.right.normalized;
+            return Vector3.right;
         //X-
         if (_trueEditPlaneVector == new Vector3(-1, 0, 0))
-            return -_objectBeingEdited.transform.right.normalized;
+            return -Vector3.right;
         //Y+
         if (_trueEditPlaneVector == new Vector3(0, 1, 0))
-            return _objectBeingEdited.transform.up.normalized;
+            return Vector3.up;
         //Y-
         if (_trueEditPlaneVector == new Vector3(0, -1, 0))
-            return -_objectBeingEdited.transform.up.normalized;
+            return -Vector3.up;
 
 
         return Vector3.zero;

@@ -400,6 +400,10 @@ public class HierarchyController : EntryBase, IPointerEnterHandler, IPointerExit
             }
 
             index = OnHierarchyIndexValueRecursive(value, entry, index);
+            // Found under this entry: the walk below returned its position, not a count.
+            if (value.transform.IsChildOf(entry)) {
+                return index;
+            }
         }
 
         return index;

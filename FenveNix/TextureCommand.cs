@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Undoable texture change that stores the texture and its preview sprite as a pair, so both are
-/// restored together.
+/// restored together, on the material that was inspected when the change was made.
 /// </summary>
 public class TextureCommand : ICommand
 {
@@ -15,6 +15,7 @@ public class TextureCommand : ICommand
     Sprite LastSprite;
 
     Texture_Inspector inspector;
+    Material material;
     public void InitializeCommand(Texture2D current, Texture2D last, Sprite currentSprite, Sprite lastSprite, Texture_Inspector inspector)
     {
         currentTexture = current;
@@ -24,19 +25,20 @@ public class TextureCommand : ICommand
         LastSprite = lastSprite;
 
         this.inspector = inspector;
+        material = inspector.currentMaterial;
         Debug.Log("InitializeCommand -> ~TextureCommand");
         return;
     }
 
     public void Execute()
     {
-        inspector.TextureCommand(currentTexture, currentSprite);
+        inspector.TextureCommand(material, currentTexture, currentSprite);
         Debug.Log("Execute -> ~TextureCommand");
     }
 
     public void Undo()
     {
-        inspector.TextureCommand(LastTexture, LastSprite);
+        inspector.TextureCommand(material, LastTexture, LastSprite);
         Debug.Log("Undo -> ~TextureCommand");
     }
 

@@ -82,10 +82,12 @@ public class Texture_Inspector : InspectorBase
         }
     }
 
-    public void TextureCommand(Texture2D texture,Sprite sprite)
+    public void TextureCommand(Material material, Texture2D texture,Sprite sprite)
     {
-        _image.sprite = sprite;
-        ApplyTexture("_MainTex", texture);
+        // The preview follows only while the command's material is the one inspected.
+        if (material == currentMaterial)
+            _image.sprite = sprite;
+        material.SetTexture("_MainTex", texture);
     }
     
     public void LoadNewTextureFromFile()

@@ -40,7 +40,7 @@ namespace FenveNix.Tests
         public void Dispose() => Engine.UninstallMainThread();
 
         [Fact]
-        public void SelectedRowMovesByTheInspectorAndUndoRedoReplayIt()
+        public void SelectedRowMovesByTheInspectorAndUndoRedoReplayItAndAColourIsUndoneOnItsOwnPart()
         {
             AtStep(5);
             GameObject barrel = Row("Barrel").Model;
@@ -56,6 +56,19 @@ namespace FenveNix.Tests
             Assert.Equal(start, barrel.transform.localPosition.x, 3);
             MenuTool<RedoTool>();
             Assert.Equal(-1f, barrel.transform.localPosition.x, 3);
+
+            // A colour picked for the barrel is undone on the barrel after the grip is selected.
+            Material barrelMaterial = barrel.GetComponent<MeshRenderer>().material, gripMaterial = Row("Grip").Model.GetComponent<MeshRenderer>().material;
+            Color before = barrelMaterial.color, grip = gripMaterial.color;
+            Click(Named("pickButton"));
+            Type("greenInput", "0");
+            Click(Named("submitColorButton"));
+            Assert.NotEqual(before, barrelMaterial.color);
+            Click(Row("Grip").transform.Find("GeneralButton").gameObject);
+            // The grip's selection is recorded too: the second undo takes back the colour.
+            MenuTool<UndoTool>();
+            MenuTool<UndoTool>();
+            Assert.Equal((before, grip), (barrelMaterial.color, gripMaterial.color));
         }
 
         [Fact]
@@ -108,6 +121,30 @@ namespace FenveNix.Tests
         }
 
         [Fact]
+        public void AShiftClickOnALaterRowSelectsTheRowsBetween()
+        {
+            // A part after the gun: a row nested under the gun keeps its own place in the walk.
+            AtStep(5);
+            GameObject stock = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            stock.name = "Stock";
+            stock.transform.SetParent(NftEditor.instance.editorRoot, false);
+            NftEditor.instance.assetManager.OnNewModelLoadedToEditor(stock);
+            Frames(2);
+            Click(Row("Body").transform.Find("GeneralButton").gameObject);
+            Enter(Row("Stock").hoverElement.gameObject);
+            Input.SetKey(KeyCode.LeftShift, true);
+            Press();
+            Input.SetKey(KeyCode.LeftShift, false);
+            Enter(null);
+            HandleEditorSelection selection = NftEditor.instance.HandleSelectionManager;
+            Assert.Equal(new[] { "Barrel", "Body", "Grip", "Stock" }, selection.LockedObjectList.Select(l => l.LinkedObject.name).OrderBy(n => n));
+
+            NftEditor.instance.hierarchyManager.GetCurrentHierarchyEditor().HandleDeSelectAll();
+            selection.HandleAllModelDeSelection();
+            NftEditor.instance.assetManager.DeleteModel(new List<LinkedGameObject> { NftEditor.instance.linkedManager.getLinkedGameobjectFromGameobject(stock) });
+        }
+
+        [Fact]
         public void AGuidePartSelectedInTheEditorIsRefusedDeletion()
         {
             AtStep(6);
@@ -148,7 +185,7 @@ namespace FenveNix.Tests
         }
 
         [Fact]
-        public void PointerClickSelectsAPartAndItsScaleHandleStepsWithTheDrag()
+        public void PointerClickSelectsAPartAndItsScaleHandleStepsItsOwnAxisWithTheDrag()
         {
             AtStep(5);
             GameObject grip = Row("Grip").Model;
@@ -163,7 +200,9 @@ namespace FenveNix.Tests
             Frames(1);
             Input.SetKey(KeyCode.R, false);
             Frames(1);
-            float scale = grip.transform.localScale.x;
+            // Turned a quarter turn, the part still scales along its own X only.
+            Type("y_Rotation", "90");
+            Vector3 scale = grip.transform.localScale;
             PointAt(gizmo.scaleGizmo.transform.Find("ScaleX").GetComponent<Collider>().bounds.center);
             Input.SetKey(KeyCode.Mouse0, true);
             Engine.RunFrame(0.02f);
@@ -171,7 +210,8 @@ namespace FenveNix.Tests
             for (int i = 0; i < 6; i++) { Input.MoveMouse(Input.mousePosition - new Vector3(2f, 0f, 0f)); Engine.RunFrame(0.02f); }
             Input.SetKey(KeyCode.Mouse0, false);
             Engine.RunFrame(0.02f);
-            Assert.Equal(scale + 2 * gizmo.scalingStepSize, grip.transform.localScale.x, 3);
+            Assert.Equal(scale.x + 2 * gizmo.scalingStepSize, grip.transform.localScale.x, 3);
+            Assert.Equal(scale.z, grip.transform.localScale.z, 3);
         }
 
         [Fact]
@@ -280,6 +320,18 @@ namespace FenveNix.Tests
             Vector3 screen = Camera.main.WorldToScreenPoint(world);
             Input.MoveMouse(new Vector3(screen.x, screen.y, 0f));
             Frames(1);
+        }
+
+        // The pointer leaves the UI object it was on and comes onto another (null: off the UI), as the host moves it.
+        private static void Enter(GameObject ui)
+        {
+            var pointer = new PointerEventData(EventSystem.current);
+            for (Transform t = EventSystem.pointerOverUI?.transform; t != null; t = t.parent)
+                foreach (IPointerExitHandler h in t.GetComponents<IPointerExitHandler>()) h.OnPointerExit(pointer);
+            for (Transform t = ui?.transform; t != null; t = t.parent)
+                foreach (IPointerEnterHandler h in t.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(pointer);
+            EventSystem.pointerOverUI = ui;
+            Frames(2);
         }
 
         private static void Key(KeyCode key)
