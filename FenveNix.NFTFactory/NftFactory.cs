@@ -259,9 +259,13 @@ namespace FenveNix.NFTFactory
         /// <returns>An array of bytes containing the asset</returns>
         public byte[] GetAssetBytes(Asset asset)
         {
-            // A null package gives the UTF-8 bytes of "null"; a null asset also makes asset.Name
-            // in the catch throw.
+            // A failed package gives null, as a failed conversion below does.
             var package = PackageAsset(asset);
+            if (package == null)
+            {
+                return null;
+            }
+
             try
             {
                 return Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(package));

@@ -134,18 +134,17 @@ public class IncreaseCard : PropritieCard
 
         // LISTENER DECREASE BUTTON
         DecreasePointsButton.onClick.AddListener(() => {
-            // The total is computed before clamping at zero, so stepping below zero can leave a
-            // negative total while CurrentPoints shows 0.
+            // Clamped at zero before the total is computed, so the total follows the value shown.
             CurrentPoints -= pointPerValueIncrease;
-
-            if (!DontUsePoints)
-            {
-                TotalPointsWithoutModifier = CurrentPoints * ModifierPointsPerValue;
-            }
 
             if (CurrentPoints < 0)
             {
                 CurrentPoints = 0;
+            }
+
+            if (!DontUsePoints)
+            {
+                TotalPointsWithoutModifier = CurrentPoints * ModifierPointsPerValue;
             }
 
             PointsInputField.text = CurrentPoints.ToString();
@@ -156,14 +155,14 @@ public class IncreaseCard : PropritieCard
         {
             CurrentPoints -= pointPerValueIncrease;
 
-            if (!DontUsePoints)
-            {
-                TotalPointsWithoutModifier = CurrentPoints * ModifierPointsPerValue;
-            }
-
             if (CurrentPoints < 0)
             {
                 CurrentPoints = 0;
+            }
+
+            if (!DontUsePoints)
+            {
+                TotalPointsWithoutModifier = CurrentPoints * ModifierPointsPerValue;
             }
 
             PointsInputField.text = CurrentPoints.ToString();

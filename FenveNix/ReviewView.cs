@@ -242,24 +242,32 @@ public class ReviewView : ValidatableView
 
         GarageWindow.SetLoading(true, "Uploading...");
 
-        // The auth token is read from a streaming-assets file on every upload; a missing file
-        // throws before the loading overlay is cleared.
-        var rawAuthToken = await File.ReadAllTextAsync(
-            Path.Combine(Application.streamingAssetsPath, "auth.txt")
-        );
+        // The auth token is read from a streaming-assets file on every upload; a missing file,
+        // like any other throw on the way, counts as a failed upload.
+        NftDetail uploadedNFT = null;
+        try
+        {
+            var rawAuthToken = await File.ReadAllTextAsync(
+                Path.Combine(Application.streamingAssetsPath, "auth.txt")
+            );
 
-        // Uses the staging client type.
-        var client = new QUDONFTClient(QUDONFTClient.EClientType.stage);
+            // Uses the staging client type.
+            var client = new QUDONFTClient(QUDONFTClient.EClientType.stage);
 
-        var uploadedNFT = await client.CreateUserNftAsync(
-            LoginController.instance.getCurrentTalderenUser().Username,
-            nftData.Name,
-            nftFactory.GetAssetBytes(nftAsset.Asset),
-            thumbnailPreview.getNFT_Thumbnail(),
-            (int)paymentController.AssetCopiesValueSave,
-            rawAuthToken,
-            Application.version
-        );
+            uploadedNFT = await client.CreateUserNftAsync(
+                LoginController.instance.getCurrentTalderenUser().Username,
+                nftData.Name,
+                nftFactory.GetAssetBytes(nftAsset.Asset),
+                thumbnailPreview.getNFT_Thumbnail(),
+                (int)paymentController.AssetCopiesValueSave,
+                rawAuthToken,
+                Application.version
+            );
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+        }
         
         var uploadSuccess = uploadedNFT is not null;
 

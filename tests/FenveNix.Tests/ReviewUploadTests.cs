@@ -103,7 +103,13 @@ namespace FenveNix.Tests
             Card<IncreaseCard>("Bullets Per Trigger").PointsInputField.onEndEdit.Invoke("60");
             Refused("Total amount of points is higher than the limit (128.3/100)");
             Card<SliderCard>("Range").PointsSlider.value = 100;
-            Card<IncreaseCard>("Bullets Per Trigger").PointsInputField.onEndEdit.Invoke("3");
+            // A press of decrease at zero keeps the value and the total.
+            var bullets = Card<IncreaseCard>("Bullets Per Trigger");
+            bullets.PointsInputField.onEndEdit.Invoke("0");
+            float total = Object.FindObjectOfType<PropertyPointsView>().totalPointsSlider.value;
+            Click(bullets.DecreasePointsButton.gameObject);
+            Assert.Equal(("0", total), (bullets.PointsInputField.text, Object.FindObjectOfType<PropertyPointsView>().totalPointsSlider.value));
+            bullets.PointsInputField.onEndEdit.Invoke("3");
             Card<SliderCard>("Accuracy").PointsSlider.value = 90;
             Card<ToggleCard>("Scoped").Toggle.isOn = true;
             Refused("Tags are not selected , please select at least one tag in on each type!");
@@ -125,8 +131,20 @@ namespace FenveNix.Tests
             Click(Alert().positiveButton.gameObject);
             SdkJobTests.Until(() => !SceneManager.GetSceneByName("IGAPreview").isLoaded);
 
-            Click("mintAndUploadButton");
-            Click("Upload");
+            // Without the upload's token file the upload fails and says so; with it back, Retry uploads.
+            string token = Path.Combine(Application.streamingAssetsPath, "auth.txt");
+            File.Move(token, Path.Combine(_dir, "auth.txt"));
+            try
+            {
+                Click("mintAndUploadButton");
+                Click("Upload");
+                SdkJobTests.Until(() => Alert()?.title.text == "Upload Unsuccessfull");
+            }
+            finally
+            {
+                File.Move(Path.Combine(_dir, "auth.txt"), token);
+            }
+            Click(Alert().positiveButton.gameObject);
             SdkJobTests.Until(() => Alert()?.title.text == "Upload Successfull");
 
             // What the server keeps for the user loads back through the gateway with the chosen stats and references.
