@@ -276,7 +276,7 @@ public class Save_Load : MonoBehaviour
         GameObject SaveCurrentSavedObj = Object.Instantiate(NftEditor.instance.editorRoot.gameObject);
         GameObjectToSave(ref SaveCurrentSavedObj);
         // Create the asset to be saved
-        AssetObject gameObject = factory.CreateAssetFromGameObject(NftEditor.instance.editorRoot.gameObject);
+        AssetObject gameObject = factory.CreateAssetFromGameObject(SaveCurrentSavedObj);
         string qnftPath = Path.Combine(pathName, nftName + NFT_ENDING);
         
         // When overriding, pathName is already the full .qnft path taken from the loaded data, so

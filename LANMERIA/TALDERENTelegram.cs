@@ -130,14 +130,17 @@ namespace LANMERIA
         }
 
         /// <summary>
-        /// Every path ends in the same return of null, so callers always receive null from this
-        /// method.
+        /// The game info from a successful reply; null after a logged error.
         /// </summary>
         internal static async UniTask<GameInfo> GetGameInfo() {
 
             try
             {
                 var response = await TALDERENRequesterHandler.Instance.CreateRequestAsync<GameInfo>($"api/gameinfo?gamename={TALDERENConfigurations.Instance.AppName}", null, RestMethodType.GET, TALDERENState.CHECKING_GAME_INFO, true);
+                if (response.Success)
+                {
+                    return response.Data;
+                }
                 TALDERENUtils.PrintError($"Error when getting game info! Error from server: {response.ErrorMessage}", null, "[TALDEREN GAME]");
             }
             catch (Exception e)

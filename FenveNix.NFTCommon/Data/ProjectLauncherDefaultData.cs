@@ -65,8 +65,6 @@ namespace FenveNix.NFTCommon.Data
 
             
 
-            // ReloadSpeedMultiplier is never stored or read here, so it does not survive a round
-            // trip.
             assetData.StoreData(DefaultProperties.GetPropertyName("FireRate"), FireRate);
             assetData.StoreData(DefaultProperties.GetPropertyName("MaxCartridgeAmmo"), AmmoOnWeapon);
             // "MaxRange" and "TimeToDetonate" are the same keys the flamethrower and throwable
@@ -79,6 +77,7 @@ namespace FenveNix.NFTCommon.Data
             assetData.StoreData(DefaultProperties.GetPropertyName("ExplosionRadius"), ExplosionRadius);
             assetData.StoreData(DefaultProperties.GetPropertyName("BulletVelocityIntensity"), BulletVelocityIntensity);
             assetData.StoreData(DefaultProperties.GetPropertyName("IsScoped"), IsScoped);
+            assetData.StoreData(DefaultProperties.GetPropertyName("ReloadSpeedMultiplier"), ReloadSpeedMultiplier);
             
             if (ShootSound) 
             {
@@ -109,6 +108,7 @@ namespace FenveNix.NFTCommon.Data
             BulletVelocityIntensity = assetData.GetData<float>(DefaultProperties.GetPropertyName("BulletVelocityIntensity"));
             IsScoped = assetData.GetData<bool>(DefaultProperties.GetPropertyName("IsScoped"));
             ProjectileLauncherType = assetData.GetData<string>(DefaultProperties.GetPropertyName("ProjectileLauncherType"));
+            ReloadSpeedMultiplier = assetData.GetData<float>(DefaultProperties.GetPropertyName("ReloadSpeedMultiplier"));
 
             // Shoot and reload clips are fetched only when their stored names are non-empty.
             var shootClip =  assetData.GetData<string>(DefaultProperties.GetPropertyName("ShootSoundName"));

@@ -174,9 +174,12 @@ namespace FenveNix.Tests
             melee.AttackRate = 1.5f;
             var pistol = NewStats<PistolDefaultData>("0.6");
             pistol.RecoilIntensity = 0.3f;
+            var launcher = NewStats<ProjectLauncherDefaultData>("0.6");
+            launcher.ReloadSpeedMultiplier = 2f;
 
             Assert.Equal(1.5f, (await ReloadStats(melee)).AttackRate);
             Assert.Equal(0.3f, (await ReloadStats(pistol)).RecoilIntensity);
+            Assert.Equal(2f, (await ReloadStats(launcher)).ReloadSpeedMultiplier);
         }
 
         [Fact]

@@ -113,6 +113,7 @@ namespace FenveNix.Tests
             Start();
             TALDERENUser user = Login(A);
             Assert.Equal("FenveNix", TALDERENGame.GameInfo.Name);
+            Assert.Equal("FenveNix", Wait(TALDERENTelegram.GetGameInfo().AsTask()).Name);
             Assert.Equal(12, TALDERENGame.Achievements.Count);
             Assert.Equal(25, TALDERENGame.Highscores.Count);
             Assert.Equal("extraslot", TALDERENGame.Products.Single().Alias);
