@@ -429,11 +429,11 @@ public class HierarchyController : EntryBase, IPointerEnterHandler, IPointerExit
     }
 
     /// <summary>
-    /// Returns half the span count, rounded away from zero: max 5, min 2 gives (5 - 1) / 2 = 2; max
-    /// 4, min 2 gives 1.5, rounded to 2.
+    /// Returns the midpoint of the range, rounded down: max 6, min 3 gives 4 (4.5), so a position
+    /// above it is nearer max.
     /// </summary>
     private double GetCenter(int max, int min) {
-        return Math.Round((max - (min - 1)) / 2.0,MidpointRounding.AwayFromZero);
+        return Math.Floor((max + min) / 2.0);
     }
     
     /// <summary>
@@ -560,7 +560,7 @@ public class HierarchyController : EntryBase, IPointerEnterHandler, IPointerExit
                 if (CurrentIndexOfHoverObject > MiddleSelected) {
                     if (CurrentIndexOfHoverObject > HigherSelected) {
                         // Bounds are hierarchy positions minus one, compared with each transform's
-                        // sibling index; skip = true keeps editorRoot itself out of the range.
+                        // own position minus one; skip = true keeps editorRoot itself out of the range.
                         HigherThenLockedAdd(editor.editorRoot,HigherSelected-1,CurrentIndexOfHoverObject-1,true);
                         currentSingleSelected = GetCurrentEntryHover();
                         multipleSelection = true;
@@ -617,7 +617,7 @@ public class HierarchyController : EntryBase, IPointerEnterHandler, IPointerExit
     /// with skip false.
     /// </summary>
     private void HigherThenLockedAdd(Transform father, int lowerIndex, int higherIndex, bool skip = false) {
-        if (father.GetSiblingIndex() >= lowerIndex && father.GetSiblingIndex() <= higherIndex && !skip &&
+        if ((OnHierarchyIndexValue(father.gameObject) - 1) >= lowerIndex && (OnHierarchyIndexValue(father.gameObject) - 1) <= higherIndex && !skip &&
             !ListOfCurrentSelected.Contains(GetCurrentEntryUsingGameobject(father.gameObject))) {
             HandleSingleLockedSelection(GetCurrentEntryUsingGameobject(father.gameObject), true);
             editor.HandleSelectionManager.HandleOneSelection(editor.linkedManager.getLinkedGameobjectFromGameobject(father.gameObject), true);
@@ -632,8 +632,8 @@ public class HierarchyController : EntryBase, IPointerEnterHandler, IPointerExit
     /// </summary>
     private void HigherThenLockedRemove(Transform father, int baseIndex, int higherIndex, bool skip = false) {
         if (ListOfCurrentSelected.Contains(GetCurrentEntryUsingGameobject(father.gameObject)) &&
-            father.GetSiblingIndex() >= baseIndex &&
-            father.GetSiblingIndex() < higherIndex && !skip) {
+            (OnHierarchyIndexValue(father.gameObject) - 1) >= baseIndex &&
+            (OnHierarchyIndexValue(father.gameObject) - 1) < higherIndex && !skip) {
             HandleSingleLockedSelection(GetCurrentEntryUsingGameobject(father.gameObject), false);
             editor.HandleSelectionManager.HandleOneSelection(
                 editor.linkedManager.getLinkedGameobjectFromGameobject(father.gameObject), false);
@@ -647,7 +647,7 @@ public class HierarchyController : EntryBase, IPointerEnterHandler, IPointerExit
         }
     }
     private void LowerThenLockedAdd(Transform father, int baseIndex, int LowerIndex, bool skip = false) {
-        if ( !ListOfCurrentSelected.Contains(GetCurrentEntryUsingGameobject(father.gameObject)) && father.GetSiblingIndex() <= baseIndex && father.GetSiblingIndex() >= LowerIndex && !skip) {
+        if ( !ListOfCurrentSelected.Contains(GetCurrentEntryUsingGameobject(father.gameObject)) && (OnHierarchyIndexValue(father.gameObject) - 1) <= baseIndex && (OnHierarchyIndexValue(father.gameObject) - 1) >= LowerIndex && !skip) {
             HandleSingleLockedSelection(GetCurrentEntryUsingGameobject(father.gameObject), true);
             editor.HandleSelectionManager.HandleOneSelection(editor.linkedManager.getLinkedGameobjectFromGameobject(father.gameObject), true);
             if (!ListOfCurrentSelected.Contains(GetCurrentEntryUsingGameobject(father.gameObject))) {
@@ -666,7 +666,7 @@ public class HierarchyController : EntryBase, IPointerEnterHandler, IPointerExit
     /// </summary>
     private void LowerThenLockedRemove(Transform father, int baseIndex, int LowerIndex, bool skip = false) {
         if (ListOfCurrentSelected.Contains(GetCurrentEntryUsingGameobject(father.gameObject)) &&
-            father.GetSiblingIndex() <= baseIndex && father.GetSiblingIndex() > LowerIndex && !skip) {
+            (OnHierarchyIndexValue(father.gameObject) - 1) <= baseIndex && (OnHierarchyIndexValue(father.gameObject) - 1) > LowerIndex && !skip) {
             HandleSingleLockedSelection(GetCurrentEntryUsingGameobject(father.gameObject), false);
             editor.HandleSelectionManager.HandleOneSelection(
                 editor.linkedManager.getLinkedGameobjectFromGameobject(father.gameObject), false);
@@ -686,6 +686,10 @@ public class HierarchyController : EntryBase, IPointerEnterHandler, IPointerExit
     /// </summary>
     private void HandleSingleControlSelection() {
         if (!InsideHierarchy) return;
+        // As in HandleSingleSelection, since a Ctrl-click can come before any plain click.
+        if (editor == null && NftEditor.instance != null) {
+            editor = NftEditor.instance;
+        }
         if (GetCurrentEntryHover() != null) {
             var CurrentIndexOfHoverObject = OnHierarchyIndexValue(GetCurrentEntryHover().Model);
             HierarchyEntry currentHoverEntry = GetCurrentEntryHover();
@@ -699,15 +703,16 @@ public class HierarchyController : EntryBase, IPointerEnterHandler, IPointerExit
                 HandleSingleLockedSelection(GetCurrentEntryUsingGameobject(currentHoverEntry.Model), true);
                 editor.HandleSelectionManager.HandleOneSelection(
                     editor.linkedManager.getLinkedGameobjectFromGameobject(currentHoverEntry.Model), true);
-                ListOfCurrentSelected.Add(GetCurrentEntryUsingGameobject(currentHoverEntry.Model));
+                // HandleEntrySelection has already added it when it was not selected.
+                if (!ListOfCurrentSelected.Contains(GetCurrentEntryUsingGameobject(currentHoverEntry.Model)))
+                    ListOfCurrentSelected.Add(GetCurrentEntryUsingGameobject(currentHoverEntry.Model));
 
-                // With exactly one entry selected, all three indices are taken from
-                // currentSingleSelected before it is replaced by the hovered entry, so that order
-                // matters.
+                // With exactly one entry selected, all three indices are taken from the hovered
+                // entry, which then becomes currentSingleSelected.
                 if (ListOfCurrentSelected.Count == 1) //Caso seja apenas 1 deixamos para ser Unico
                 {
                     HigherSelected = LowerSelected = MiddleSelected =
-                        CurrentIndexOfHoverObject = OnHierarchyIndexValue(currentSingleSelected.Model);
+                        CurrentIndexOfHoverObject = OnHierarchyIndexValue(currentHoverEntry.Model);
                     currentSingleSelected = currentHoverEntry;
                 }
                 else {
@@ -720,7 +725,7 @@ public class HierarchyController : EntryBase, IPointerEnterHandler, IPointerExit
                     }
 
                     // The middle is recomputed from the new bounds, e.g. Higher 6 and Lower 3 give
-                    // (6 - 2) / 2 = 2.
+                    // 4.
                     MiddleSelected = (int)GetCenter(HigherSelected, LowerSelected);
                     multipleSelection = true;
                 }

@@ -121,9 +121,10 @@ namespace FenveNix.Tests
         }
 
         [Fact]
-        public void AShiftClickOnALaterRowSelectsTheRowsBetween()
+        public void AShiftClickSelectsTheRowsBetweenInTheWalkAndCtrlClicksSetTheRange()
         {
-            // A part after the gun: a row nested under the gun keeps its own place in the walk.
+            // A part after the gun: a row nested under the gun keeps its own place in the walk (Gun 1, Body 2, Barrel 3,
+            // Grip 4, Stock 5).
             AtStep(5);
             GameObject stock = GameObject.CreatePrimitive(PrimitiveType.Cube);
             stock.name = "Stock";
@@ -131,15 +132,28 @@ namespace FenveNix.Tests
             NftEditor.instance.assetManager.OnNewModelLoadedToEditor(stock);
             Frames(2);
             Click(Row("Body").transform.Find("GeneralButton").gameObject);
-            Enter(Row("Stock").hoverElement.gameObject);
-            Input.SetKey(KeyCode.LeftShift, true);
-            Press();
-            Input.SetKey(KeyCode.LeftShift, false);
-            Enter(null);
+            ModifiedClick("Stock", KeyCode.LeftShift);
             HandleEditorSelection selection = NftEditor.instance.HandleSelectionManager;
             Assert.Equal(new[] { "Barrel", "Body", "Grip", "Stock" }, selection.LockedObjectList.Select(l => l.LinkedObject.name).OrderBy(n => n));
 
-            NftEditor.instance.hierarchyManager.GetCurrentHierarchyEditor().HandleDeSelectAll();
+            // From the gun to its second part: the rows between in the walk, not by the place among siblings.
+            HierarchyController hierarchy = NftEditor.instance.hierarchyManager.GetCurrentHierarchyEditor();
+            hierarchy.HandleDeSelectAll();
+            selection.HandleAllModelDeSelection();
+            Click(Row("Gun").transform.Find("GeneralButton").gameObject);
+            ModifiedClick("Barrel", KeyCode.LeftShift);
+            Assert.Equal(new[] { "Barrel", "Body", "Gun" }, selection.LockedObjectList.Select(l => l.LinkedObject.name).OrderBy(n => n));
+
+            // With nothing selected (a click beside the rows), Ctrl-clicks on Body and Stock; a Shift-click on Barrel, nearer
+            // Body, fills from Body.
+            hierarchy.HandleSingleSelection(null);
+            selection.HandleAllModelDeSelection();
+            ModifiedClick("Body", KeyCode.LeftControl);
+            ModifiedClick("Stock", KeyCode.LeftControl);
+            ModifiedClick("Barrel", KeyCode.LeftShift);
+            Assert.Equal(new[] { "Barrel", "Body", "Stock" }, selection.LockedObjectList.Select(l => l.LinkedObject.name).OrderBy(n => n));
+
+            hierarchy.HandleDeSelectAll();
             selection.HandleAllModelDeSelection();
             NftEditor.instance.assetManager.DeleteModel(new List<LinkedGameObject> { NftEditor.instance.linkedManager.getLinkedGameobjectFromGameobject(stock) });
         }
@@ -332,6 +346,15 @@ namespace FenveNix.Tests
                 foreach (IPointerEnterHandler h in t.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(pointer);
             EventSystem.pointerOverUI = ui;
             Frames(2);
+        }
+
+        private static void ModifiedClick(string row, KeyCode modifier)
+        {
+            Enter(Row(row).hoverElement.gameObject);
+            Input.SetKey(modifier, true);
+            Press();
+            Input.SetKey(modifier, false);
+            Enter(null);
         }
 
         private static void Key(KeyCode key)
