@@ -329,7 +329,7 @@ public class Save_Load : MonoBehaviour
         }
     }
 
-    private async UniTask SaveGarageDataModel(string pathmodel, string nftName, bool canOverride, NftData data)
+    private async UniTask<bool> SaveGarageDataModel(string pathmodel, string nftName, bool canOverride, NftData data)
     {
         
         try
@@ -353,11 +353,19 @@ public class Save_Load : MonoBehaviour
             using StreamWriter writer = new StreamWriter(stream);
             await writer.WriteAsync(json);
             saveCurrentPathToSave = filePath;
-
+            return true;
         }
         catch (Exception e)
         {
             Debug.Log("Error trying to save data \n " + e);
+            GarageWindow.AddMessage(new GarageWindow.DisplayMessage
+            {
+                MessageType = GarageWindow.DisplayMessageType.ERROR,
+                Title = "Error Saving files",
+                Subtitle = "The project could not be saved in this folder!",
+                PositiveMessage = "Ok"
+            });
+            return false;
         }
     }
     private void SetNftTypeInformation()
@@ -395,7 +403,7 @@ public class Save_Load : MonoBehaviour
     /// Every section of currentData is gathered from the UI before the write, because the JSON is
     /// serialized from currentData as it stands.
     /// </summary>
-    async UniTask SaveMethod(string pathmodel, bool canOverride)
+    async UniTask<bool> SaveMethod(string pathmodel, bool canOverride)
     {
         currentData.guideModelsInformation = SaveGuideModelInformation();
         SetPickerValues();
@@ -406,7 +414,7 @@ public class Save_Load : MonoBehaviour
         SetModelPositionInformation();
         SaveTags();
 
-        await SaveGarageDataModel(pathmodel, currentData.nft_naming.Name, canOverride, currentData);
+        return await SaveGarageDataModel(pathmodel, currentData.nft_naming.Name, canOverride, currentData);
     }
 
     public async void EnableOverriteMsgForPreview()
@@ -502,11 +510,14 @@ public class Save_Load : MonoBehaviour
             saveCurrentPathToSave = path;
             GarageWindow.SetLoading(true, "Saving...");
 
-            await SaveMethod(path, canOverrite);
+            bool saved = await SaveMethod(path, canOverrite);
+
+            GarageWindow.SetLoading(false, "");
             
             alertWindowbackgroundFocus.SetActive(false);
 
-            LoadPreviewFromEditor();
+            if (saved)
+                LoadPreviewFromEditor();
 
 
 

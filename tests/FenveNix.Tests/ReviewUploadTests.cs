@@ -131,6 +131,19 @@ namespace FenveNix.Tests
             Click(Alert().positiveButton.gameObject);
             SdkJobTests.Until(() => !SceneManager.GetSceneByName("IGAPreview").isLoaded);
 
+            // A save that fails says so and stays at the review: a new save in a folder that is not there, then saving over it.
+            Click("previewButton");
+            Click(Alert().positiveButton.gameObject);
+            Pick("No", Path.Combine(_dir, "gone"));
+            foreach (bool overriding in new[] { false, true })
+            {
+                if (overriding) { Click("previewButton"); Click(Alert().positiveButton.gameObject); Click(Alert().positiveButton.gameObject); }
+                SdkJobTests.Until(() => Alert()?.title.text == "Error Saving files");
+                Click(Alert().positiveButton.gameObject);
+                Assert.Null(GameObject.Find("fullscreenLoading"));
+                Assert.False(SceneManager.GetSceneByName("IGAPreview").isLoaded);
+            }
+
             // Without the upload's token file the upload fails and says so; with it back, Retry uploads.
             string token = Path.Combine(Application.streamingAssetsPath, "auth.txt");
             File.Move(token, Path.Combine(_dir, "auth.txt"));
