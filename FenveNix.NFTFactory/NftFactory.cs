@@ -82,9 +82,7 @@ namespace FenveNix.NFTFactory
                     // treat a missing field as its default.
                     var serializedClass = JsonConvert.SerializeObject(objectToStore,
                         new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore, DefaultValueHandling = DefaultValueHandling.Ignore });
-                    // ASCII turns any character outside 0 to 127 into '?', so non-ASCII text in
-                    // names or strings does not survive this encoding.
-                    AddToInternalStorage(asset, storagePath, Encoding.ASCII.GetBytes(serializedClass));
+                    AddToInternalStorage(asset, storagePath, Encoding.UTF8.GetBytes(serializedClass));
                 }
                 else
                 {
@@ -406,7 +404,7 @@ namespace FenveNix.NFTFactory
                 {
                     var serializedClass = JsonConvert.SerializeObject(toStoreObject,
                         new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore, DefaultValueHandling = DefaultValueHandling.Ignore });
-                    AddToInternalStorage(asset, storagePath, Encoding.ASCII.GetBytes(serializedClass));
+                    AddToInternalStorage(asset, storagePath, Encoding.UTF8.GetBytes(serializedClass));
                 }
                 else
                 {

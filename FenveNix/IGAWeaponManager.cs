@@ -488,7 +488,7 @@ public class IGAWeaponManager : WeaponManager
                         // cannot parse, for example "abc" for a float or "yes" for a bool. That
                         // exception ends this loop, so later properties and sounds are not
                         // applied.
-                        propertyFunc.Invoke(riffle, listOfProperty.PropertieValue.PropertieValueSerialized);
+                        propertyFunc.Invoke(riffle, Convert.ToString(listOfProperty.GetPropertieValue()));
                     }
 
                     // Matches a part by its ObjectPartName against the "Reference.*" keys in
@@ -514,7 +514,7 @@ public class IGAWeaponManager : WeaponManager
                 {
                     if (ShotgunPropertyActions.TryGetValue(listOfProperty.PropertieID, out var propertyFunc))
                     {
-                        propertyFunc.Invoke(shotgun, listOfProperty.PropertieValue.PropertieValueSerialized);
+                        propertyFunc.Invoke(shotgun, Convert.ToString(listOfProperty.GetPropertieValue()));
                     }
                     
                     foreach (var nft in Save_Load.instance.currentData.listOfObjs) 
@@ -536,7 +536,7 @@ public class IGAWeaponManager : WeaponManager
                 {
                     if (SMGPropertyActions.TryGetValue(listOfProperty.PropertieID, out var propertyFunc))
                     {
-                        propertyFunc.Invoke(smg, listOfProperty.PropertieValue.PropertieValueSerialized);
+                        propertyFunc.Invoke(smg, Convert.ToString(listOfProperty.GetPropertieValue()));
                     }
                     
                     foreach (var nft in Save_Load.instance.currentData.listOfObjs)
@@ -559,7 +559,7 @@ public class IGAWeaponManager : WeaponManager
                 {
                     if (SniperPropertyActions.TryGetValue(listOfProperty.PropertieID, out var propertyFunc))
                     {
-                        propertyFunc.Invoke(sniper, listOfProperty.PropertieValue.PropertieValueSerialized);
+                        propertyFunc.Invoke(sniper, Convert.ToString(listOfProperty.GetPropertieValue()));
                     }
                     
                     foreach (var nft in Save_Load.instance.currentData.listOfObjs) 
@@ -581,7 +581,7 @@ public class IGAWeaponManager : WeaponManager
                 {
                     if (MeleePropertyActions.TryGetValue(listOfProperty.PropertieID, out var propertyFunc))
                     {
-                        propertyFunc.Invoke(melee, listOfProperty.PropertieValue.PropertieValueSerialized);
+                        propertyFunc.Invoke(melee, Convert.ToString(listOfProperty.GetPropertieValue()));
                     }
                     
                     foreach (var nft in Save_Load.instance.currentData.listOfObjs)
@@ -604,7 +604,7 @@ public class IGAWeaponManager : WeaponManager
                 {
                     if (PistolPropertyActions.TryGetValue(listOfProperty.PropertieID, out var propertyFunc))
                     {
-                        propertyFunc.Invoke(pistol, listOfProperty.PropertieValue.PropertieValueSerialized);
+                        propertyFunc.Invoke(pistol, Convert.ToString(listOfProperty.GetPropertieValue()));
                     }
                     
                     foreach (var nft in Save_Load.instance.currentData.listOfObjs)
@@ -626,7 +626,7 @@ public class IGAWeaponManager : WeaponManager
                 {
                     if (ProjectileLauncherPropertyActions.TryGetValue(listOfProperty.PropertieID, out var propertyFunc))
                     {
-                        propertyFunc.Invoke(projectile, listOfProperty.PropertieValue.PropertieValueSerialized);
+                        propertyFunc.Invoke(projectile, Convert.ToString(listOfProperty.GetPropertieValue()));
                     }
                     
                     foreach (var nft in Save_Load.instance.currentData.listOfObjs)
@@ -653,7 +653,7 @@ public class IGAWeaponManager : WeaponManager
                 {
                     if (ThrowablePropertyActions.TryGetValue(listOfProperty.PropertieID, out var propertyFunc))
                     {
-                        propertyFunc.Invoke(throwable, listOfProperty.PropertieValue.PropertieValueSerialized);
+                        propertyFunc.Invoke(throwable, Convert.ToString(listOfProperty.GetPropertieValue()));
                     }
                     
                     foreach (var nft in Save_Load.instance.currentData.listOfObjs)
@@ -677,7 +677,7 @@ public class IGAWeaponManager : WeaponManager
                 {
                     if (FlamethrowerPropertyActions.TryGetValue(listOfProperty.PropertieID, out var propertyFunc))
                     {
-                        propertyFunc.Invoke(flame, listOfProperty.PropertieValue.PropertieValueSerialized);
+                        propertyFunc.Invoke(flame, Convert.ToString(listOfProperty.GetPropertieValue()));
                     }
                     
                     foreach (var nft in Save_Load.instance.currentData.listOfObjs)

@@ -160,8 +160,8 @@ public class NftData
         }
         
         /// <summary>
-        /// Parse uses the current culture, as ToString did when storing, so a float stored as "1,5"
-        /// fails to read under a culture that expects "1.5".
+        /// A float is read in the invariant culture it is stored in, so a save reads the same on
+        /// every machine.
         /// </summary>
         public object GetPropertieValue()
         {
@@ -170,7 +170,7 @@ public class NftData
                 case "int":
                     return int.Parse(PropertieValue.PropertieValueSerialized);
                 case "float":
-                    return float.Parse(PropertieValue.PropertieValueSerialized);
+                    return float.Parse(PropertieValue.PropertieValueSerialized, System.Globalization.CultureInfo.InvariantCulture);
                 case "string":
                     return PropertieValue.PropertieValueSerialized;
                 case "bool":
@@ -190,7 +190,7 @@ public class NftData
             }
             else if (value is float)
             {
-                PropertieValue = new NFT_PropertyPoints("float", value.ToString());
+                PropertieValue = new NFT_PropertyPoints("float", ((float)value).ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
             else if (value is string)
             {

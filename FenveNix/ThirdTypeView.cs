@@ -41,7 +41,9 @@ public class ThirdTypeView : MonoBehaviour
 
     private void Start()
     {
-        FillSecondaryNftTypeToggles();
+        // OnEnable has already filled and selected on the first activation.
+        if (!alreadyloaded)
+            FillSecondaryNftTypeToggles();
     }
 
     private void OnEnable()
@@ -157,9 +159,9 @@ public class ThirdTypeView : MonoBehaviour
 
         foreach (NftTypeToggle nftTypeToggle in _createdToggles)
         {
-            // Compares the saved type name with the toggle label; a difference counts as a change.
+            // Compares the saved type name with the toggle's type name; a difference counts as a change.
             if (nftTypeToggle.gameObject.GetComponent<Toggle>().isOn)
-                if (_SavedselectedThirdNftType != nftTypeToggle.text.text)
+                if (_SavedselectedThirdNftType != igaType[_createdToggles.IndexOf(nftTypeToggle)].IGATypeName)
                     return true;
         }
         return false;

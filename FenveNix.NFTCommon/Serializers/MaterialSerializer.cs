@@ -26,9 +26,7 @@ namespace FenveNix.NFTCommon.Serializers
 
                 if (value.mainTexture != null)
                 {
-                    // The main texture is cast to Texture2D, so a material whose main texture is
-                    // any other texture type throws here.
-                    Texture2D mainTexture = (Texture2D)value.mainTexture;
+                    Texture mainTexture = value.mainTexture;
                     mat.TextureSize = new Vector2(mainTexture.width, mainTexture.height);
                 }
 

@@ -43,7 +43,7 @@ namespace FenveNix.NFTLoader.Importers
             if (data == null || !data.Any())
                 return null;
 
-            var wholeObject = JsonConvert.DeserializeObject<JObject>(Encoding.ASCII.GetString(data));
+            var wholeObject = JsonConvert.DeserializeObject<JObject>(Encoding.UTF8.GetString(data));
 
             // audioData is a zipped JSON list where each entry is the bytes of one float sample.
             var dataBytesListBytes = JsonConvert.DeserializeObject<List<byte[]>>(CompressionUtils.UnzipString((byte[])wholeObject["audioData"]));

@@ -54,8 +54,7 @@ namespace FenveNix.NFTLoader.Importers
             if (data == null || data.Length == 0)
                 return null;
 
-            // The record is decoded as ASCII, so any non-ASCII characters in names become '?'.
-            var text = System.Text.Encoding.ASCII.GetString(data);
+            var text = System.Text.Encoding.UTF8.GetString(data);
             var matDataDic = AssetSerializer.DeserializeObject<Dictionary<string, object>>(text);
 
             // The exporter writes the shader name and its properties; besides the shader's own

@@ -36,7 +36,7 @@ namespace FenveNix.NFTLoader.Retrievers
         {
             // Assets are stored under the name "<id>.txt" inside their own id entry.
             var data = await _assetDatabaseContext.RetrieveAsync(id, id + ".txt", cancellationToken);
-            // Decoded as UTF-8, unlike the ASCII decoding used by the data importers.
+            // Decoded as UTF-8, as the data importers decode their records.
             return data == null ? null : AssetSerializer.DeserializeObject<AssetStorage>(Encoding.UTF8.GetString(data), true);
         }
 

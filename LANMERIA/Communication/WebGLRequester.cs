@@ -27,7 +27,7 @@ namespace LANMERIA.Communication
     {
         private static readonly int MAX_RETRIES = 3;
         /// <summary>
-        /// Counts re-authentications across all calls on this instance. Once it reaches
+        /// Counts re-authentications since a call last passed the check. Once it reaches
         /// MAX_RETRIES, a failed check returns an error instead of authenticating again.
         /// </summary>
         private int retryNumber = 0;
@@ -146,6 +146,7 @@ namespace LANMERIA.Communication
 
                     return requestResponse;
                 }
+                retryNumber = 0;
 
                 if (currRequest.result == UnityWebRequest.Result.ConnectionError ||
                     currRequest.result == UnityWebRequest.Result.ProtocolError) //Check if server returned some error.
@@ -342,6 +343,7 @@ namespace LANMERIA.Communication
                     
                     return requestResponse;
                 }
+                retryNumber = 0;
 
                 if (currRequest.result == UnityWebRequest.Result.ConnectionError ||
                     currRequest.result == UnityWebRequest.Result.ProtocolError) //Check if server returned some error.
@@ -505,6 +507,7 @@ namespace LANMERIA.Communication
                 // retryNumber.
                 return await CreateRawRequestAsync(request, parameters, requestMethod); //Restart request because of token
             }
+            retryNumber = 0;
             
             if (currRequest.result == UnityWebRequest.Result.ConnectionError ||
                 currRequest.result == UnityWebRequest.Result.ProtocolError)

@@ -86,7 +86,7 @@ namespace FenveNix.Tests
         [Fact]
         public async Task WeaponWithMaterialStatsSoundAndParticlesComesBack()
         {
-            var texture = new Texture2D(2, 2) { name = "Wood" };
+            var texture = new Texture2D(2, 2) { name = "Bétula" };
             texture.SetPixels(new[] { Color.red, Color.green, Color.blue, Color.white });
             var material = new Material(Shader.Find("Standard")) { name = "WoodMat", color = new Color(1f, 0f, 0f, 1f), mainTexture = texture };
             material.SetFloat("_Glossiness", 0.25f);
@@ -217,7 +217,7 @@ namespace FenveNix.Tests
                 Rotation = new Quaternion(0.5f, 0.25f, 0.125f, 0.8f),
                 Matrix = Matrix4x4.TRS(new Vector3(1f, 2f, 3f), Quaternion.Euler(10f, 20f, 30f), new Vector3(2f, 2f, 2f)),
                 Color = new Color(0.1f, 0.2f, 0.3f, 0.4f),
-                Material = new Material(Shader.Find("Standard")) { color = Color.green, mainTextureScale = new Vector2(2f, 3f) }
+                Material = new Material(Shader.Find("Standard")) { color = Color.green, mainTextureScale = new Vector2(2f, 3f), mainTexture = new RenderTexture(4, 4, 0) }
             };
             var culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using FenveNix.Host;
@@ -77,7 +78,11 @@ namespace FenveNix.Tests
         {
             // The host's builders first: the type data names the guide part prefab they register.
             Scenes.Register();
+            // Saved where a decimal point is written, previewed where a comma is.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             string garage = Project("Weapon.Pistol", _dir);
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             Garage();
 
             PreviewNftView.instance.LoadPreviewContent();
@@ -91,7 +96,8 @@ namespace FenveNix.Tests
             Assert.Same(UnityEngine.Object.FindObjectOfType<PuppetManager>().currentInstantiatePuppet.transform, weapon.transform.parent);
             Assert.NotNull(weapon.GetComponent<PistolPuppet>().BulletExitTransform);
             var stats = weapon.GetComponent<PistolDefaultData>();
-            Assert.Equal(40f, stats.Damage);
+            Assert.Equal((40f, 50.5f), (stats.Damage, stats.Range));
+            CultureInfo.CurrentCulture = culture;
             Assert.Equal(7, stats.AmmoOnWeapon);
             TMP_Text ammo = GameObject.Find("UI/weaponUIManager/bulletAmmoCount").GetComponent<TMP_Text>();
             Assert.StartsWith("7 /", ammo.text);
@@ -167,7 +173,7 @@ namespace FenveNix.Tests
                 modelPositions = new List<NftData.NFT_ModelPosition>(),
                 listOfObjs = new List<NftData.NFT_Objects>(),
                 listOfProperties = new List<NftData.NFT_Property> { new NftData.NFT_Property("Property.Damage", 40f), new NftData.NFT_Property("Property.AmmoOnWeapon", 7), new NftData.NFT_Property("Property.BulletsPerTrigger", 1),
-                    new NftData.NFT_Property("Property.FireRate", 5f), new NftData.NFT_Property("Property.Range", 50f), new NftData.NFT_Property("Property.Mechanism", "Semi-Auto") },
+                    new NftData.NFT_Property("Property.FireRate", 5f), new NftData.NFT_Property("Property.Range", 50.5f), new NftData.NFT_Property("Property.Mechanism", "Semi-Auto") },
                 QNFTFilePaths = new List<string> { qnft },
             };
             string garage = Path.Combine(dir, "gun.garage");

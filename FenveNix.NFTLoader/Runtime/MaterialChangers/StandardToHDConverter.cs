@@ -107,6 +107,7 @@ namespace FenveNix.NFTLoader.Runtime.MaterialChangers
                     convertedDict["_AlphaCutoffEnable"] = 0; //Alpha Cutoff
                     convertedDict["_EnableBlendModePreserveSpecularLighting"] = 0;
                     convertedDict["_TransparentDepthPrepassEnable"] = 1;
+                    enabledKeywords.Add("_SURFACE_TYPE_TRANSPARENT");
                     renderQueue = HDRenderQueue.ChangeType(HDRenderQueue.RenderQueueType.Transparent);
                     break;
                 case (int)StandardRenderingMode.Transparent:
