@@ -48,9 +48,8 @@ public class IGAWeaponManager : WeaponManager
     };
 
     /// <summary>
-    /// Property ID to setter tables, one per data type. Each setter parses the serialized string
-    /// with Convert, which uses the current culture, so decimal separators depend on the device
-    /// locale.
+    /// Property ID to setter tables, one per data type. Each setter parses the value's text with
+    /// Convert, in the current culture that Convert.ToString wrote it in.
     /// </summary>
     private static readonly Dictionary<string, Action<RiffleDefaultData, string>> RifflePropertyActions = new Dictionary<string, Action<RiffleDefaultData, string>>
     {
@@ -484,8 +483,8 @@ public class IGAWeaponManager : WeaponManager
                     // stat has to be added to the table for each weapon type that should take it.
                     if (RifflePropertyActions.TryGetValue(listOfProperty.PropertieID, out var propertyFunc))
                     {
-                        // The Convert calls inside the table throw FormatException on text they
-                        // cannot parse, for example "abc" for a float or "yes" for a bool. That
+                        // Reading the stored value throws FormatException on text it cannot
+                        // parse, for example "abc" for a float or "yes" for a bool. That
                         // exception ends this loop, so later properties and sounds are not
                         // applied.
                         propertyFunc.Invoke(riffle, Convert.ToString(listOfProperty.GetPropertieValue()));
